@@ -1,0 +1,10 @@
+using System;
+
+namespace Potato.Ar.Api.Sdk.Models
+{
+    [Serializable]
+    public class AppUpdateDataInfo
+    {
+        public AppUpdateInfo info;
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+using Potato.Ar.Api.Sdk.Restful;
+
+namespace Potato.Ar.Api.Sdk.Requests
+{
+    [Serializable]
+    public class SendSmsRequest:BaseRequestResponse
+    {
+        public string receive;
+        public string useType;
+    }
+}

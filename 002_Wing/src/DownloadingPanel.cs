@@ -1,0 +1,41 @@
+using UnityEngine;
+using FairyGUI;
+
+public class DownloadingPanel : BasePanel
+{
+    private Transition controller;
+
+    public DownloadingPanel(string packageName, UIPanelType uiPanelType, UIMananger uiManager)
+        : base(packageName, uiPanelType, uiManager)
+    {
+    }
+
+    protected override void OnInitPanel()
+    {
+    }
+    protected override void OnShown()
+    {
+        PlatformUtils.TDAA_PAGE_TrackPageBegin("打开下载资源页面");
+        controller = this.contentPane.GetTransition("Rotate");
+        controller.Play();
+
+        Timers.inst.Add(0.001f, 0, ProgressBar);
+
+    }
+    protected override void OnHide()
+    {
+        base.OnHide();
+        PlatformUtils.TDAA_PAGE_TrackPageEnd("关闭下载资源页面");
+    }
+    #region 进度条
+    private void ProgressBar(object param)
+    {
+        if (!PlatformUtils.Downloading)
+        {
+            Timers.inst.Remove(ProgressBar);
+            controller.Stop();
+            Hide();
+        }
+    }
+    #endregion
+}

@@ -1,0 +1,23 @@
+using System;
+using UnityEngine.Networking;
+
+namespace Wing.Tools.UWebCache
+{
+    public enum ESourceType
+    {
+        Memory,
+        Disk,
+        Web,
+        None
+    }
+
+    [Serializable]
+    public class CacheInfo
+    {
+        [NonSerialized]
+        public bool locked = false;
+        public int expires;
+        public string etag;
+        public string lastmodified;
+    }
+}
