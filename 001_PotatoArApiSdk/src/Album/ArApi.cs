@@ -32,7 +32,7 @@ namespace Potato.Ar.Api.Sdk.Album
         /// <param name="history"></param>
         /// <returns></returns>
         public async Task<Models.ArCard> ImageSearchAsync(string imageBase64, DeviceModelSystem modelSystem,
-            bool history)
+            bool history = false)
         {
             _apiFactory.ResetNowTs();
             _apiFactory.ApiSign(PATH_IMAGE_SEARCH);

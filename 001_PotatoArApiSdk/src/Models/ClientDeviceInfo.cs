@@ -4,7 +4,7 @@ using UnityEngine;
 namespace Potato.Ar.Api.Sdk.Models
 {
     [Serializable]
-    public class ClientDeviceInfo
+    public partial class ClientDeviceInfo
     {
         public string operatingSystem;
         public int systemMemorySize;
