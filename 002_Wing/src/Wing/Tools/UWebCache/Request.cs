@@ -8,9 +8,6 @@ using UnityEngine.Networking;
 
 namespace Wing.Tools.UWebCache
 {
-    public delegate void RequestEventHanlder(Request request, bool success, long resultCode, string error);
-    public delegate void RequestProgressEventHanlder(Request request, float progress);
-
     public abstract class Request
     {
         public const string ERR_CANCELED = "Request aborted";

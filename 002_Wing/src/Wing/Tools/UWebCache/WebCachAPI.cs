@@ -3,14 +3,6 @@ using UnityEngine.Networking;
 
 namespace Wing.Tools.UWebCache
 {
-    public enum ESourceType
-    {
-        Memory,
-        Disk,
-        Web,
-        None
-    }
-
     [Serializable]
     public class CacheInfo
     {
