@@ -12,7 +12,6 @@ using easyar;
 using Potato.Ar.Api.Sdk.Models;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using DYQDebug;
 
 public class ArService
 {

@@ -86,7 +86,7 @@ public class InstantiateModelPrefab : MonoBehaviour
                     DYQDebug.Log("当前识别图的资源类型："+rlt.Result.resource.cate);
                     
                     // ResourceCate (3D)
-                    if (rlt.Result.resource.cate == ResourceCate._3D.ToString())
+                    if (rlt.Result.resource.cate == ResourceCate.AR_MODEL.ToString())
                     {
                         AppConfig.Current.ResourceCateImage = false;
                         PlatformUtils.ModelName = rlt.Result.name;
@@ -132,7 +132,7 @@ public class InstantiateModelPrefab : MonoBehaviour
                     }
 
                     //ResourceCate_Image(0)
-                    else if (rlt.Result.resource.cate == ResourceCate._Image.ToString()) 
+                    else if (rlt.Result.resource.cate == ResourceCate.IMAGE.ToString()) 
                     {
                         AppConfig.Current.ResourceCateImage = true;
                         PlatformUtils.ModelName = rlt.Result.name;
@@ -200,7 +200,7 @@ public class InstantiateModelPrefab : MonoBehaviour
                     }
                     
                     //ResourceCate_TransparencyVideo(2)
-                    else if (rlt.Result.resource.cate == ResourceCate._TransparencyVideo.ToString())
+                    else if (rlt.Result.resource.cate == ResourceCate.TRANSPARENCY_VIDEO.ToString())
                     {
                         AppConfig.Current.ResourceCateImage = true;
                         PlatformUtils.ModelName = rlt.Result.name;
@@ -262,7 +262,7 @@ public class InstantiateModelPrefab : MonoBehaviour
                     }
                     
                     // ResourceCate_Video(1)
-                    else if (rlt.Result.resource.cate == ResourceCate._Video.ToString())
+                    else if (rlt.Result.resource.cate == ResourceCate.VIDEO.ToString())
                     {
                         AppConfig.Current.ResourceCateImage = true;
                         PlatformUtils.ModelName = rlt.Result.name;

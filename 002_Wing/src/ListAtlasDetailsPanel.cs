@@ -1,5 +1,4 @@
 using System;
-using ArInterface;
 using FairyGUI;
 using Potato.Ar.Api.Sdk;
 using Potato.Ar.Api.Sdk.Models;
@@ -228,7 +227,7 @@ public class ListAtlasDetailsPanel : BasePanel
         if (errorMsg.IndexOf("被锁定") >= 0 || errorMsg.IndexOf("连接器") >= 0 ||
             errorMsg.IndexOf("登陆") >= 0 || errorMsg.IndexOf("Token无效") >= 0 || errorMsg.IndexOf("令牌") >= 0)
         {
-            BELTETIADebug.Log(errorMsg);
+            DYQDebug.Log(errorMsg);
             ArApiProvider.deleKeyMember();
             ArService.IsLoginFail().ContinueWith(x =>
             {
@@ -243,13 +242,13 @@ public class ListAtlasDetailsPanel : BasePanel
                     }
                     else
                     {
-                        BELTETIADebug.Log(x.Exception.InnerException.Message);
+                        DYQDebug.Log(x.Exception.InnerException.Message);
                     }
                 });
             });
             return;
         }
 
-        BELTETIADebug.Log(errorMsg);
+        DYQDebug.Log(errorMsg);
     }
 }

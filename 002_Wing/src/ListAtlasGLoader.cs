@@ -58,7 +58,7 @@ public class ListAtlasGLoader: GLoader
     private void OnLoadFail(string error)
     {
         onExternalLoadFailed();
-        BELTETIADebug.Log("load " + url + " failed: " + error);
+        DYQDebug.Log("load " + url + " failed: " + error);
         PlatformUtils.IsOnLoadFail = true;
     }
 }

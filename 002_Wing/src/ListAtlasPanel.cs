@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using FairyGUI;
-using Wing.FairyGUI;
 using Wing.Tools.UWebCache;
 using Wing.Tools;
 using Potato.Ar.Api.Sdk.Models;
@@ -1342,7 +1341,7 @@ public class ListAtlasPanel : BasePanel
                                     if (x.Exception == null)
                                     {
 
-                                        if (x.Result.resource.cate == ResourceCate.Model.ToString())
+                                        if (x.Result.resource.cate == ResourceCate.AR_MODEL.ToString())
                                         {
                                             FairyGUI.GButton buttonVR = listAtlasDetailsPanel.contentPane.GetChild("ButtonVR").asButton;
 

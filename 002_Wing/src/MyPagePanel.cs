@@ -549,7 +549,7 @@ public class MyPagePanel : BasePanel
                             {
                                 if (x.Exception == null)
                                 {
-                                    if (x.Result.resource.cate == ResourceCate.Video.ToString())
+                                    if (x.Result.resource.cate == ResourceCate.VIDEO.ToString())
                                     {
                                         GButton buttonVR = listAtlasDetailsPanel.contentPane.GetChild("ButtonVR").asButton;
                                         if (buttonScanRecord.GetChild("num").visible)
@@ -636,7 +636,7 @@ public class MyPagePanel : BasePanel
                             {
                                 if (x.Exception == null)
                                 {
-                                    if (x.Result.resource.cate == ResourceCate.Video.ToString())
+                                    if (x.Result.resource.cate == ResourceCate.VIDEO.ToString())
                                     {
                                         GButton buttonVR = listAtlasDetailsPanel.contentPane.GetChild("ButtonVR").asButton;
                                         if (buttonScanRecord.GetChild("num").visible)
@@ -900,6 +900,7 @@ public class MyPagePanel : BasePanel
         GButton buttonShopping = listAtlasDetailsPanel.contentPane.GetChild("ButtonShopping").asButton;
         GButton buttonLocking = listAtlasDetailsPanel.contentPane.GetChild("ButtonLocking").asButton;
         buttonLocking.visible = false;
+        PlatformUtils.IsGetAsyncNum = item.GetChild("num").text;
         ArApiProvider.Instance.Album.GetAsync(item.GetChild("num").text).ContinueWith(x =>
         {
             Timers.inst.Add(0.001f, 1, (param) =>
@@ -974,7 +975,7 @@ public class MyPagePanel : BasePanel
                     }
                     //热度
                     listAtlasDetailsPanel.contentPane.GetChild("HeatSting").text = x.Result.viewCount.ToString() + "人观看";
-                    listAtlasDetailsPanel.contentPane.GetChild("HeatInt").text = x.Result.viewCount.ToString();
+                    listAtlasDetailsPanel.contentPane.GetChild("HeatInt").text = x.Result.detail.Count.ToString();
                     listAtlasDetailsPanel.contentPane.GetChild("HeatCollect").text = x.Result.favCount.ToString();
                     //文本详情
                     if (listAtlasDetailsPanelDetails.text != null)
@@ -1163,7 +1164,7 @@ public class MyPagePanel : BasePanel
                         {
                             if (x.Exception == null)
                             {
-                                if (x.Result.resource.cate == ResourceCate.Video.ToString())
+                                if (x.Result.resource.cate == ResourceCate.VIDEO.ToString())
                                 {
                                     GButton buttonVR = listAtlasDetailsPanel.contentPane.GetChild("ButtonVR").asButton;
                                     if (clickItem.GetChild("ARImageNum").visible)

@@ -3,7 +3,6 @@
  * Either its button or a one-shot three-second timer, started once the show tween finishes, calls
  * Dispose rather than Hide, so the window is not reused.
  */
-using DYQAdvertisement;
 using FairyGUI;
 using UnityEngine;
 

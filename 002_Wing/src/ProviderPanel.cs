@@ -5,7 +5,6 @@
  * Album.ActiveAsync. The close buttons reset the controller to the cover page and clear the code.
  * Hiding clears the image and cancels any pending image download.
  */
-using DYQAdvertisement;
 using FairyGUI;
 using System;
 using UnityEngine;

@@ -4,7 +4,6 @@
  * TDAA_CUSTOM. Continuing hides the pop-up, reports the continue event, clears ModelName and sets
  * IsProviderList.
  */
-using DYQAdvertisement;
 using FairyGUI;
 using UnityEngine;
 

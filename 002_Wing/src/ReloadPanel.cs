@@ -2,7 +2,6 @@
  * A full-screen, non-modal reload notice that hides itself when its button is pressed or four
  * seconds after it is shown, using the window's default show and hide behaviour.
  */
-using DYQAdvertisement;
 using FairyGUI;
 using UnityEngine;
 

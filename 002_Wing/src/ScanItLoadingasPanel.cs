@@ -4,7 +4,6 @@
  * InstantiateModelPrefab.LoadProgress on the tracker target. Closing instead clears that
  * component's isInfoLoadingPanel flag and closes its download.
  */
-using DYQAdvertisement;
 using FairyGUI;
 using System;
 using System.Collections.Generic;

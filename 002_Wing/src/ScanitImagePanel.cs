@@ -6,7 +6,6 @@
  * the image back. Closing destroys the spawned model objects under the tracker target, turns the
  * AR camera back on, clears the shared model fields and switches to ScanitPanel.
  */
-using DYQAdvertisement;
 using FairyGUI;
 using System;
 using UnityEngine;

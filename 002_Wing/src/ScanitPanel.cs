@@ -1,4 +1,3 @@
-using DG.Tweening;
 using easyar;
 using FairyGUI;
 using ImageTracking_CloudRecognition;
@@ -8,7 +7,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using BrileVel;
-using BrileVel.IOS;
 using BrileVel.Service;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using DG.Tweening;
 using FairyGUI;
 using ImageTracking_CloudRecognition;
 using System.Collections.Generic;

@@ -3,7 +3,6 @@ using UnityEngine.Networking;
 using FairyGUI;
 using Potato.Ar.Api.Sdk;
 using Potato.Ar.Api.Sdk.Models.Enums;
-using Potato.Ar.Api.Sdk.Envs;
 using System;
 using System.Collections.Generic;
 using ImageTracking_CloudRecognition;

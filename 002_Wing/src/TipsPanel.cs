@@ -3,7 +3,6 @@
  * confirm button only sets PlatformUtils.IsTipsPanel and leaves the window open, while the close
  * button hides it.
  */
-using DYQAdvertisement;
 using FairyGUI;
 using UnityEngine;
 

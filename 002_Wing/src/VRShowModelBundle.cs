@@ -4,7 +4,6 @@ using UnityEngine.Networking;
 using FairyGUI;
 using Potato.Ar.Api.Sdk;
 using Potato.Ar.Api.Sdk.Models.Enums;
-using Potato.Ar.Api.Sdk.Envs;
 using System;
 using System.IO;
 using System.Collections.Generic;

@@ -1,0 +1,65 @@
+/*
+ * Base of the app's full screens. Each panel loads its own FairyGUI package (UI/<packageName>) and
+ * builds the package's Main component on its first Show, then lets the subclass look up its
+ * children in OnInitPanel. Panels reach each other through the UIMananger's dictionary.
+ */
+using System.Threading;
+using FairyGUI;
+
+public abstract class BasePanel : Window
+{
+    protected UIMananger uiManager;
+    private readonly string packageName;
+    private readonly int mainThreadId;
+
+    public BasePanel(string packageName, UIPanelType uiPanelType, UIMananger uiManager)
+    {
+        this.packageName = packageName;
+        this.uiManager = uiManager;
+        mainThreadId = Thread.CurrentThread.ManagedThreadId;
+    }
+
+    protected override void OnInit()
+    {
+        // AddPackage returns the package already loaded under that path, so popups that borrow a
+        // panel's package and the panel itself share one copy.
+        UIPackage.AddPackage("UI/" + packageName);
+        contentPane = UIPackage.CreateObject(packageName, "Main").asCom;
+        OnInitPanel();
+    }
+
+    protected abstract void OnInitPanel();
+
+    /// <summary>
+    /// Switches screens: hides this panel and shows the target.
+    /// </summary>
+    protected void ToOtherPanel(UIPanelType type)
+    {
+        Hide();
+        uiManager.UIPanelDict[type].Show();
+    }
+
+    /// <summary>
+    /// Opens the target over this panel, which stays shown underneath for the way back.
+    /// </summary>
+    protected void ToBackPanel(UIPanelType type)
+    {
+        uiManager.UIPanelDict[type].Show();
+    }
+
+    /// <summary>
+    /// Shows the target as an overlay in front of everything. Callers in request continuations may
+    /// be off the main thread; the window is then shown on the next FairyGUI tick.
+    /// </summary>
+    protected void ToDownLoading(UIPanelType type)
+    {
+        if (Thread.CurrentThread.ManagedThreadId != mainThreadId)
+        {
+            Timers.inst.Add(0.001f, 1, param => ToDownLoading(type));
+            return;
+        }
+        BasePanel panel = uiManager.UIPanelDict[type];
+        panel.Show();
+        panel.BringToFront();
+    }
+}

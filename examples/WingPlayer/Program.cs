@@ -1,0 +1,167 @@
+/*
+ * WingPlayer plays Unity's part: it reads the settings, starts the AR back end's stand-in when
+ * WING_API is unset, builds the scene objects the app finds by name, runs the frame loop and
+ * takes commands from standard input.
+ */
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Threading;
+using ArServer;
+using BrileVel;
+using easyar;
+using FairyGUI;
+using ImageTracking_CloudRecognition;
+using UnityEngine;
+
+public static class WingScene
+{
+    public static ServerHost Server;
+
+    /// <summary>
+    /// Builds the scene of the app ("app"), of the web-cache demo ("cache") or of its test ("cachetest").
+    /// </summary>
+    public static void Setup(string scene = "app")
+    {
+        PlayerLoop.Reset();
+        var api = Environment.GetEnvironmentVariable("WING_API");
+        if (string.IsNullOrEmpty(api))
+        {
+            Server ??= ServerHost.Start(cardsDir: Path.Combine(Application.persistentDataPath, "cards"));
+            api = Server.BaseUrl;
+        }
+        Constants.API_BASE_URL = api.TrimEnd('/');
+        // What a new process of the app starts from: no scan state, the client of the saved member.
+        Configuration.Current = new Configuration();
+        ArApiProvider.ResetLogin(null);
+        if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("UNITY_HOSTS")))
+        {
+            var host = new Uri(Constants.API_BASE_URL).Authority;
+            Environment.SetEnvironmentVariable("UNITY_HOSTS",
+                $"unsplash.com={host},images.unsplash.com={host},assetstorev1-prd-cdn.unity3d.com={host}");
+        }
+        if (scene == "cache")
+        {
+            var feed = Panel("Main", "app", "Main").AddComponent<PullToRefreshMainuWebCache>();
+            feed.thumbnai = Panel("Thumbnail", "app", "Thumbnail").AddComponent<Thumbnail>();
+            return;
+        }
+        if (scene == "cachetest")
+        {
+            new GameObject("test").AddComponent<test>();
+            return;
+        }
+        var root = new GameObject("3D");
+        var overlay = new GameObject("OverlayPosition");
+        overlay.transform.SetParent(root.transform);
+        var easyAr = new GameObject("EasyAR");
+        easyAr.transform.SetParent(root.transform);
+        new GameObject("VideoCameraDevice").AddComponent<VideoCameraDevice>().transform.SetParent(easyAr.transform);
+        var showCamera = new GameObject("ShowCamera");
+        showCamera.transform.SetParent(root.transform);
+        showCamera.AddComponent<Camera>();
+        showCamera.AddComponent<VRShowModelBundle>();
+        root.AddComponent<FollowCameraController>().OverlayPosition = new[] { overlay };
+        root.AddComponent<IOSScreenBrightnes>();
+        root.AddComponent<ImageCloudRecognizerController>();
+        _ = Stage.inst;
+        GameObject.Find("Stage Camera").AddComponent<ScreenShotImgGloader>();
+        new GameObject("GameManager").AddComponent<GameManager>();
+    }
+
+    static GameObject Panel(string name, string package, string component)
+    {
+        var panel = new GameObject(name).AddComponent<UIPanel>();
+        panel.packageName = package;
+        panel.componentName = component;
+        return panel.gameObject;
+    }
+
+    /// <summary>
+    /// Runs one command line; false for quit.
+    /// </summary>
+    public static bool Execute(string line, TextWriter output)
+    {
+        var parts = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+        if (parts.Length == 0)
+        {
+            return true;
+        }
+        switch (parts[0])
+        {
+            case "quit":
+                return false;
+            case "click":
+                UIHost.Click(Require(parts, 2));
+                break;
+            case "type":
+                UIHost.Type(Require(parts, 3), parts[2]);
+                break;
+            case "camera":
+                VideoCameraDevice.ImageInFront = parts.Length < 2 || parts[1] == "none" ? null : Path.GetFullPath(parts[1]);
+                break;
+            case "wait":
+                PlayerLoop.Run(parts.Length > 1 ? float.Parse(parts[1]) : 1f);
+                return true;
+            case "screen":
+                output.WriteLine(UIHost.Dump());
+                return true;
+            default:
+                output.WriteLine("commands: click <path> | type <path> <text> | camera <png>|none | wait <seconds> | screen | quit");
+                return true;
+        }
+        PlayerLoop.Run(0.2f);
+        return true;
+    }
+
+    static GObject Require(string[] parts, int count)
+    {
+        var target = parts.Length >= count ? UIHost.Find(parts[1]) : null;
+        if (target == null)
+        {
+            throw new ArgumentException("not on the screen: " + (parts.Length > 1 ? parts[1] : ""));
+        }
+        return target;
+    }
+}
+
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        var scene = args.Length > 1 && args[0] == "--scene" ? args[1] : "app";
+        WingScene.Setup(scene);
+        PlayerLoop.Pace = true;
+        var lines = new BlockingCollection<string>();
+        new Thread(() =>
+        {
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                lines.Add(line);
+            }
+            lines.CompleteAdding();
+        }) { IsBackground = true }.Start();
+        while (!lines.IsCompleted)
+        {
+            if (!lines.TryTake(out var command))
+            {
+                PlayerLoop.Frame();
+                continue;
+            }
+            try
+            {
+                if (!WingScene.Execute(command, Console.Out))
+                {
+                    break;
+                }
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine(e.Message);
+            }
+        }
+        WingScene.Server?.Dispose();
+        return 0;
+    }
+}
