@@ -97,6 +97,9 @@ public static class WingScene
             case "type":
                 UIHost.Type(Require(parts, 3), parts[2]);
                 break;
+            case "pull":
+                UIHost.Pull(Require(parts, 3) as GList ?? throw new ArgumentException("not a list: " + parts[1]), parts[2] != "up");
+                break;
             case "camera":
                 VideoCameraDevice.ImageInFront = parts.Length < 2 || parts[1] == "none" ? null : Path.GetFullPath(parts[1]);
                 break;
@@ -107,7 +110,7 @@ public static class WingScene
                 output.WriteLine(UIHost.Dump());
                 return true;
             default:
-                output.WriteLine("commands: click <path> | type <path> <text> | camera <png>|none | wait <seconds> | screen | quit");
+                output.WriteLine("commands: click <path> | type <path> <text> | pull <list> down|up | camera <png>|none | wait <seconds> | screen | quit");
                 return true;
         }
         PlayerLoop.Run(0.2f);

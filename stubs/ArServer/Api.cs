@@ -130,7 +130,7 @@ namespace ArServer
                 bool update = !Version.TryParse(client, out var v) || v < Version.Parse(latest);
                 return new { info = new { shouldUpdate = update, newVersion = latest, newUpdateText = Store.Seed.updateText, newUpdateLink = Store.Seed.updateLink } };
             });
-            Map("GET", "/api/app/version/review", false, c => new { info = false });
+            Map("GET", "/api/app/version/review", false, c => new { info = Store.Review });
             Map("GET", "/api/app/res/info", false, c => new { info = Resource(media.Find(c.Q("num"), c.Q("link")) ?? throw new ApiError("资源不存在")) });
         }
 

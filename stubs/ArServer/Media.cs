@@ -134,13 +134,14 @@ namespace ArServer
         }
 
         // Placeholder asset bundle {"assets":{name: tree}}: the model root with TrackerObjectManager (children 0-4:
-        // model, CN voice, EN voice, effect audio, "five" object) and DestroyModelPrefab; "anim" adds a
+        // model, CN voice, EN voice (a clip in "anim" only), effect audio, "five" object) and DestroyModelPrefab; "anim" adds a
         // PlayAnimationController, "effects" a SpecialEffectsPlay. Reference fields name a child path under the root.
         static byte[] Bundle(string name, string kind)
         {
             var audio = new[] { Comp("AudioSource") };
             var children = new List<object> { Node("Model", kind == "anim" ? new[] { Comp("Animation") } : null),
-                Node("VoiceCN", audio), Node("VoiceEN", audio), Node("EffectAudio", audio), Node("Five") };
+                Node("VoiceCN", new[] { Comp("AudioSource", new { clip = "cn" }) }),
+                Node("VoiceEN", kind == "anim" ? new[] { Comp("AudioSource", new { clip = "en" }) } : audio), Node("EffectAudio", audio), Node("Five") };
             var comps = new List<object> { Comp("TrackerObjectManager", new { }), Comp("DestroyModelPrefab") };
             if (kind == "anim")
             {

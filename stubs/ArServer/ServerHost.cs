@@ -85,7 +85,7 @@ namespace ArServer
                 {
                     var id = key.ToString("x8") + "-" + i;
                     var (w, h) = Media.PhotoSize(id);
-                    string photo(int pw) => Url("/photo-" + id + "?fm=png&w=" + pw);
+                    string photo(int pw) => "https://images.unsplash.com/photo-" + id + "?fm=png&w=" + pw;
                     return new { id, description = (query ?? "") + " " + (i + 1), urls = new { thumb = photo(200), small = photo(400), regular = photo(1080) }, likes = key % 97 + i, width = w, height = h };
                 });
                 return Results.Text(JsonSerializer.Serialize(new { total, total_pages = (total + size - 1) / size, results }, Json), "application/json; charset=utf-8");
@@ -106,7 +106,18 @@ namespace ArServer
             if (http.Request.Headers.IfNoneMatch == etag) return Results.StatusCode(304);
             var path = http.Request.Path.Value.Split('!')[0];
             var type = path.EndsWith(".mp3") ? "audio/mpeg" : path.EndsWith(".mp4") ? "video/mp4" : path.StartsWith("/media/bundle/") ? "application/octet-stream" : "image/png";
-            return Results.Bytes(bytes, type);
+            if (type == "image/png") return Results.Bytes(bytes, type);
+            // Card content (bundles, mp3, mp4) comes in 8 parts 50 ms apart, so a download's progress can be seen.
+            http.Response.ContentLength = bytes.Length;
+            return Results.Stream(async body =>
+            {
+                for (int i = 0, n = bytes.Length; i < 8; i++)
+                {
+                    await body.WriteAsync(bytes.AsMemory(i * n / 8, (i + 1) * n / 8 - i * n / 8));
+                    await body.FlushAsync();
+                    await Task.Delay(50);
+                }
+            }, type);
         }
     }
 }

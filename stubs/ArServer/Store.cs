@@ -47,6 +47,8 @@ namespace ArServer
         public ConcurrentDictionary<string, string> ActivationCodes { get; } = new ConcurrentDictionary<string, string>();
         // phone -> last code sent
         public ConcurrentDictionary<string, string> SmsCodes { get; } = new ConcurrentDictionary<string, string>();
+        // the app-store review flag /api/app/version/review answers (the app hides its help link while true)
+        public bool Review;
         public readonly Dictionary<string, Member> Members = new Dictionary<string, Member>();
         public readonly Dictionary<string, string> Tokens = new Dictionary<string, string>();
         public readonly SeedData Seed;

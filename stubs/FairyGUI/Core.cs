@@ -375,8 +375,11 @@ namespace FairyGUI
 
         internal Transition(string name) { this.name = name; }
 
-        public void Play() { }
-        public void Stop() { }
+        // No timeline here: a transition plays from Play until Stop.
+        public bool playing { get; private set; }
+
+        public void Play() { playing = true; }
+        public void Stop() { playing = false; }
     }
 
     public class GComponent : GObject

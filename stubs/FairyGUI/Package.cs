@@ -1,6 +1,6 @@
 // Stand-in of FairyGUI (UIPackage reading the project's view files, UIObjectFactory, UIConfig), written from the project's callers.
 /* View file <Application.dataPath>/Resources/UI/<Package>.xml, added by UIPackage.AddPackage("UI/<Package>"):
-   <package name="P"> <component name="C" [extends="button|label|progress|slider"]> children </component>
+   <package name="P" [dependencies="Q,R": packages added with it]> <component name="C" [extends="button|label|progress|slider"]> children </component>
      <image name=".."/> <sound name=".."/> </package>
    Children, in display order: controller (name, pages="a,b,c", selected="b"), transition (name),
    button (title, icon, mode="check|radio", selected="true", controller="Ctrl" page="p": radio linked to a page),
@@ -40,6 +40,9 @@ namespace FairyGUI
                 foreach (var e in root.Elements())
                     pkg._items[(string)e.Attribute("name") ?? ""] = e;
                 Packages[pkgName] = pkg;
+                // Packages whose components this one's code creates are loaded with it.
+                foreach (var dep in ((string)root.Attribute("dependencies") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries))
+                    AddPackage(Path.Combine(Path.GetDirectoryName(assetPath) ?? "", dep));
                 return pkg;
             }
         }

@@ -66,6 +66,20 @@ namespace FairyGUI
             }
         }
 
+        // A finger drags the list past its top (down: the header stretches past its height) or its end, then lets go.
+        public static void Pull(GList list, bool down)
+        {
+            Tap(list);
+            var pane = list.scrollPane;
+            if (!down)
+            {
+                pane.onPullUpRelease.Call();
+                return;
+            }
+            if (pane.header != null) pane.header.height = pane.header.sourceHeight + 1;
+            pane.onPullDownRelease.Call();
+        }
+
         // Focus the input, set its text as the user typed it, then onChanged.
         public static void Type(GObject obj, string text)
         {
@@ -173,11 +187,14 @@ namespace FairyGUI
             if (!string.IsNullOrEmpty(text)) sb.Append(" \"").Append(text.Replace("\n", "\\n")).Append('"');
             if (o is GButton bt && bt.mode != "common") sb.Append(bt.selected ? " [x]" : " [ ]");
             if (o is GLoader ld && !string.IsNullOrEmpty(ld.url)) sb.Append(" url=").Append(ld.url);
+            if (o is GButton ib && !string.IsNullOrEmpty(ib.icon) && ib.GetChild("icon") == null) sb.Append(" icon=").Append(ib.icon);
             var tex = (o as GLoader)?.texture ?? (o as GImage)?.texture;
             if (tex != null) sb.Append(" texture ").Append(tex.width).Append('x').Append(tex.height);
             if (o is GProgressBar p) sb.Append(' ').Append(p.value.ToString("0.##", CultureInfo.InvariantCulture)).Append('/').Append(p.max.ToString(CultureInfo.InvariantCulture));
             if (o is GSlider s) sb.Append(' ').Append(s.value.ToString("0.##", CultureInfo.InvariantCulture)).Append('/').Append(s.max.ToString(CultureInfo.InvariantCulture));
             if (o is GList l) sb.Append(" (").Append(l.numChildren).Append(" items)");
+            if (o is GList hl && hl.scrollPane.headerLock > 0) sb.Append(" header ").Append(hl.scrollPane.header.GetController("c1")?.selectedPage);
+            if (o is GList fl && fl.scrollPane.footerLock > 0) sb.Append(" footer ").Append(fl.scrollPane.footer.GetController("c1")?.selectedPage);
             if (!o.enabled) sb.Append(" (disabled)");
         }
     }

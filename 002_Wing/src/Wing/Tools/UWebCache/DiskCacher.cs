@@ -93,7 +93,7 @@ namespace Wing.Tools.UWebCache
 					}
 				}
 
-				if (CacherSettings.MaxDiskCacheSize >= 0 && GetTotalCacheSize() > CacherSettings.MaxDiskCacheSize)
+				if (CacherSettings.MaxDiskCacheSize >= 0 && cfList.Sum(p => p.size) > CacherSettings.MaxDiskCacheSize)
 				{
 					var half = cfList.Count / 2;
 					
@@ -202,7 +202,7 @@ namespace Wing.Tools.UWebCache
 				{
 					var cacheInfoDirty = _cacheInfo._files[key];
 					cacheInfoDirty.utime = Utils.ConvertDateTimeInt(DateTime.Now);
-					cacheInfoDirty.size = data.Length;
+					if (overwrite) cacheInfoDirty.size = data.Length;
 					cacheInfoDirty.cacheinfo.expires = cacheInfo.expires;
 					if (!string.IsNullOrEmpty(cacheInfo.etag))
 					{

@@ -54,7 +54,7 @@ namespace Wing.Tools.UWebCache
 
         public void Dispatch(Request request)
         {
-            request.OnProgress(100);
+            request.OnProgress(1);
             request.ResponseRaw = null;
             request.Data = Get(request.Key);
             request.SourceType = ESourceType.Memory;

@@ -258,7 +258,7 @@ namespace Wing.Tools.UWebCache
             {
                 Debug.LogError("invild key patten:" + regexPatten);
             }
-            return (input + "_m_"+method).GetHashCode().ToString();
+            return (input + "_m_"+method).Aggregate(17, (h, c) => unchecked(h * 31 + c)).ToString();
         }
 
         public static string GetFullUrl(string url, Dictionary<string,object> query)
