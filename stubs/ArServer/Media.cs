@@ -138,24 +138,25 @@ namespace ArServer
         // PlayAnimationController, "effects" a SpecialEffectsPlay. Reference fields name a child path under the root.
         static byte[] Bundle(string name, string kind)
         {
-            var audio = new[] { Comp("AudioSource") };
             var children = new List<object> { Node("Model", kind == "anim" ? new[] { Comp("Animation") } : null),
-                Node("VoiceCN", new[] { Comp("AudioSource", new { clip = "cn" }) }),
-                Node("VoiceEN", kind == "anim" ? new[] { Comp("AudioSource", new { clip = "en" }) } : audio), Node("EffectAudio", audio), Node("Five") };
+                Node("VoiceCN", Audio("cn")), Node("VoiceEN", Audio(kind == "anim" ? "en" : null)), Node("EffectAudio", Audio()), Node("Five") };
             var comps = new List<object> { Comp("TrackerObjectManager", new { }), Comp("DestroyModelPrefab") };
             if (kind == "anim")
             {
                 comps.Add(Comp("PlayAnimationController", new { aniModel = "Model", motions = new[] { "idle", "roar" } }));
-                children.Add(Node("aniEffect", null, Node("idle", audio), Node("roar", audio)));
+                children.Add(Node("aniEffect", null, Node("idle", Audio("idle")), Node("roar", Audio("roar"))));
             }
             if (kind == "effects")
             {
                 comps.Add(Comp("SpecialEffectsPlay", new { is_SpecialEffects = "Effects", is_Gun1 = "Effects/Gun1", is_Gun2 = "Effects/Gun2" }));
-                children.Add(new { name = "Effects", active = false, components = new object[0], children = new[] { Node("Gun1", audio), Node("Gun2", audio) } });
+                children.Add(new { name = "Effects", active = false, components = new object[0], children = new[] { Node("Gun1", Audio("gun1")), Node("Gun2", Audio("gun2")) } });
             }
             var tree = new { name, components = comps, children };
             return JsonSerializer.SerializeToUtf8Bytes(new { assets = new Dictionary<string, object> { { name, tree } } });
         }
+
+        // An AudioSource holding the named clip (none: no clip, so it never plays).
+        static object[] Audio(string clip = null) => new[] { clip == null ? Comp("AudioSource") : Comp("AudioSource", new { clip }) };
 
         static object Node(string name, object[] components = null, params object[] children) => new { name, components = components ?? new object[0], children };
 

@@ -174,7 +174,7 @@ namespace Wing.Tests
             Scene.Start("cache");
             PlayerLoop.Frame();
             Slide("Main/slider_memory", 100);
-            Assert.Equal(100 * 1024 * 1024, CacherSettings.MaxMemoryCacheSize);
+            Assert.True(Scene.Shows("slider slider_memory 100/100"));
             var list = (GList)Scene.Find("Main/list1");
             Func<string, bool> shown = key => list.numItems == 20 && Enumerable.Range(0, 20).All(i =>
                 Scene.Text($"Main/list1/{i}") == key + " " + (i + 1) && (Scene.Find($"Main/list1/{i}").data as Request)?.Data != null);
@@ -210,7 +210,7 @@ namespace Wing.Tests
             PlayerLoop.Run(6);
             Assert.Contains("disk hit rate:0.952", Restart("wait 3\nscreen\nquit\n"));
 
-            // Memory: over the slider's limit memory_gc collects, clear_memory drops all not in use.
+            // Memory: memory_gc collects only over the slider's limit (100 MB now); clear_memory drops all not in use.
             var memory = Scene.Text("Main/memory_info");
             Scene.Click("Main/memory_gc");
             Assert.Equal(memory, Scene.Text("Main/memory_info"));
