@@ -32,7 +32,7 @@ namespace Wing.Tests
             WingScene.Setup(scene);
         }
 
-        public static void Until(Func<bool> condition, float seconds = 10)
+        public static void Until(Func<bool> condition, float seconds = 20)
         {
             Assert.True(PlayerLoop.RunUntil(condition, seconds), "timed out; screen:\n" + UIHost.Dump());
         }

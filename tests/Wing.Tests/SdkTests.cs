@@ -69,7 +69,7 @@ namespace Wing.Tests
         [Fact]
         public async Task AppUpdateReviewAndResourceInfo()
         {
-            var update = await Api().App.checkArAppUpdate();
+            var update = await Api(clientInfo: "{\"appVersion\":\"1.0.0\"}").App.checkArAppUpdate();
             Assert.True(update.shouldUpdate);
             Assert.Equal("1.1.0", update.newVersion);
             Assert.False((await Api(clientInfo: "{\"appVersion\":\"1.1.0\"}").App.checkArAppUpdate()).shouldUpdate);
