@@ -24,29 +24,13 @@ namespace Wing.Tests
         static bool Loaded(string list, int count) => List(list)?.numItems == count
             && Enumerable.Range(0, count).All(i => !string.IsNullOrEmpty(Scene.Text($"{list}/{i}/name")));
 
-        // The sign-in panel is showing: phone, SMS code from the server's console, consent, log in.
-        static void LogIn(string phone)
-        {
-            Store.SmsCodes.TryRemove(phone, out _);
-            Scene.Type("LoginPanel/PhoneNumber", phone);
-            Scene.Click("LoginPanel/BtnCaptcha");
-            Scene.Until(() => Store.SmsCodes.ContainsKey(phone));
-            Scene.Type("LoginPanel/Captcha", Store.SmsCodes[phone]);
-            if (!((GButton)Scene.Find("LoginPanel/ButtonCheck")).selected)
-            {
-                Scene.Click("LoginPanel/ButtonCheck");
-            }
-            Scene.Click("LoginPanel/BtnLogin");
-            Scene.Until(() => Scene.Find("LoginPanel") == null);
-        }
-
         // From the catalogue: My page, the avatar, the prompt, then sign in; ends on My page.
         static void SignInFromMyPage(string phone)
         {
             Scene.Click("ListAtlasPanel/ButtonMy");
             Scene.Click("MyPagePanel/ButtonAvatar");
             Scene.Click("LoginTips/ButtonYes");
-            LogIn(phone);
+            Scene.LogIn(phone);
             Scene.Until(() => Scene.Text("MyPagePanel/PhoneNumber") == phone);
         }
 
@@ -160,7 +144,7 @@ namespace Wing.Tests
             Scene.Until(() => Application.OpenedUrls.Contains("https://links.example/shop/A001"));
             Scene.Click("ListAtlasDetailsPanel/ButtonFavorites");
             Scene.Click("LoginTips/ButtonYes");
-            LogIn(phone);
+            Scene.LogIn(phone);
 
             Scene.Click("ListAtlasDetailsPanel/ButtonFavorites");
             Scene.Until(() => Visible("ListAtlasDetailsPanel/ButtonYiFavorites"));
@@ -226,7 +210,7 @@ namespace Wing.Tests
             Scene.Until(() => Scene.Find("LoginTips") == null);
             Scene.Click("ListAtlasDetailsPanel/ButtonLocking");
             Scene.Click("LoginTips/ButtonYes");
-            LogIn(phone);
+            Scene.LogIn(phone);
 
             Scene.Click("ListAtlasDetailsPanel/ButtonLocking");
             Scene.Until(() => Scene.Text("ProviderPanel/BigImageName") == "故宫珍宝");

@@ -63,21 +63,6 @@ namespace Wing.Tests
             return seen;
         }
 
-        // The sign-in panel is showing: phone, the SMS code the server sent, consent, log in.
-        static void LogIn(string phone)
-        {
-            Scene.Type("LoginPanel/PhoneNumber", phone);
-            Scene.Click("LoginPanel/BtnCaptcha");
-            Scene.Until(() => Store.SmsCodes.ContainsKey(phone));
-            Scene.Type("LoginPanel/Captcha", Store.SmsCodes[phone]);
-            if (!((GButton)Scene.Find("LoginPanel/ButtonCheck")).selected)
-            {
-                Scene.Click("LoginPanel/ButtonCheck");
-            }
-            Scene.Click("LoginPanel/BtnLogin");
-            Scene.Until(() => Scene.Find("LoginPanel") == null);
-        }
-
         // Signs in through the app's client as LoginPanel does, then activates the album with a code the test adds.
         static void SignInAndActivate(string phone, string album)
         {
@@ -185,7 +170,7 @@ namespace Wing.Tests
                 if (signedIn == 0)
                 {
                     Scene.Click("LoginTips/ButtonYes");
-                    LogIn("13900000804");
+                    Scene.LogIn("13900000804");
                 }
             }
             Scene.Until(() => Scene.Text("ListAtlasPanel/providerList/0/num") == "故宫珍宝");

@@ -52,6 +52,23 @@ namespace Wing.Tests
             WingScene.Execute("type " + path + " " + text, TextWriter.Null);
         }
 
+        // The sign-in panel is showing: phone, the SMS code the server sent, consent, log in.
+        public static void LogIn(string phone)
+        {
+            var codes = WingScene.Server.Store.SmsCodes;
+            codes.TryRemove(phone, out _);
+            Type("LoginPanel/PhoneNumber", phone);
+            Click("LoginPanel/BtnCaptcha");
+            Until(() => codes.ContainsKey(phone));
+            Type("LoginPanel/Captcha", codes[phone]);
+            if (!((GButton)Find("LoginPanel/ButtonCheck")).selected)
+            {
+                Click("LoginPanel/ButtonCheck");
+            }
+            Click("LoginPanel/BtnLogin");
+            Until(() => Find("LoginPanel") == null);
+        }
+
         public static GObject Find(string path) => UIHost.Find(path);
 
         public static string Text(string path) => UIHost.Find(path)?.text;
