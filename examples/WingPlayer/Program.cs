@@ -7,6 +7,7 @@ using System;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Threading;
+using AClockworkBerry;
 using ArServer;
 using BrileVel;
 using easyar;
@@ -24,6 +25,7 @@ public static class WingScene
     public static void Setup(string scene = "app")
     {
         PlayerLoop.Reset();
+        UIHost.ExtraLines = () => { lock (ScreenLogger.Lines) return ScreenLogger.Lines.ToArray(); };
         var api = Environment.GetEnvironmentVariable("WING_API");
         if (string.IsNullOrEmpty(api))
         {
