@@ -20,6 +20,11 @@ public static class WingScene
     public static ServerHost Server;
 
     /// <summary>
+    /// Where the in-process back end wrote each card's recognition image.
+    /// </summary>
+    public static string CardsDir;
+
+    /// <summary>
     /// Builds the scene of the app ("app"), of the web-cache demo ("cache") or of its test ("cachetest").
     /// </summary>
     public static void Setup(string scene = "app")
@@ -29,12 +34,13 @@ public static class WingScene
         var api = Environment.GetEnvironmentVariable("WING_API");
         if (string.IsNullOrEmpty(api))
         {
-            Server ??= ServerHost.Start(cardsDir: Path.Combine(Application.persistentDataPath, "cards"));
+            Server ??= ServerHost.Start(cardsDir: CardsDir = Path.Combine(Application.persistentDataPath, "cards"));
             api = Server.BaseUrl;
         }
         Constants.API_BASE_URL = api.TrimEnd('/');
         // What a new process of the app starts from: no scan state, the client of the saved member.
         Configuration.Current = new Configuration();
+        PlatformUtils.ModelName = string.Empty;
         ArApiProvider.ResetLogin(null);
         if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("UNITY_HOSTS")))
         {

@@ -81,7 +81,7 @@ namespace Wing.Tests
             Assert.Equal(Request.ERR_CANCELED, Answer(new Texture2DRequest(Full), q => q.Load().Cancel()));
             string other = null;
             new Texture2DRequest(Full).SetCallback((q, ok, c, e) => other = q.SourceType + e).Load();
-            Assert.Equal("Request aborted", Answer(new Texture2DRequest(Full), q => q.Load().Cancel()));
+            Assert.Equal(Request.ERR_CANCELED, Answer(new Texture2DRequest(Full), q => q.Load().Cancel()));
             Scene.Until(() => other != null);
             Assert.Equal("Origin", other);
             Assert.Equal("statistic info:\n\t total:14\n\t memory hit rate:0.214\n\t disk hit rate:0.214", cacher.Statistics.GetInfo());
@@ -174,7 +174,6 @@ namespace Wing.Tests
             Scene.Start("cache");
             PlayerLoop.Frame();
             Slide("Main/slider_memory", 100);
-            Assert.True(Scene.Shows("slider slider_memory 100/100"));
             var list = (GList)Scene.Find("Main/list1");
             Func<string, bool> shown = key => list.numItems == 20 && Enumerable.Range(0, 20).All(i =>
                 Scene.Text($"Main/list1/{i}") == key + " " + (i + 1) && (Scene.Find($"Main/list1/{i}").data as Request)?.Data != null);

@@ -2,7 +2,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using BrileVel;
 using FairyGUI;
 using ImageTrackingVideo;
@@ -15,7 +14,6 @@ namespace Wing.Tests
     public class ScanTests
     {
         const string NoUpdate = "UNITY_APP_VERSION=9.9.9";
-        static readonly HttpClient Http = new HttpClient();
 
         static ArServer.Store Store => WingScene.Server.Store;
 
@@ -27,17 +25,8 @@ namespace Wing.Tests
 
         static string Data(params string[] path) => Path.Combine(new[] { Application.persistentDataPath }.Concat(path).ToArray());
 
-        // Holds the card's recognition image, as the back end hands it out, in front of the camera.
-        static void Show(string num)
-        {
-            var png = Data("cards", num + ".png");
-            if (!File.Exists(png))
-            {
-                Directory.CreateDirectory(Data("cards"));
-                File.WriteAllBytes(png, Http.GetByteArrayAsync(WingScene.Server.BaseUrl + "/media/rec/" + num + ".png").Result);
-            }
-            WingScene.Execute("camera " + png, TextWriter.Null);
-        }
+        // Holds the card's recognition image, as the back end wrote it, in front of the camera.
+        static void Show(string num) => WingScene.Execute("camera " + Path.Combine(WingScene.CardsDir, num + ".png"), TextWriter.Null);
 
         static void TakeAway() => WingScene.Execute("camera none", TextWriter.Null);
 

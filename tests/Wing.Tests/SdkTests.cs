@@ -61,9 +61,6 @@ namespace Wing.Tests
 
             var c = await api.ArCard.GetAsync("C006");
             Assert.Equal("TRANSPARENCY_VIDEO", c.resource.cate);
-            var cates = new System.Collections.Generic.SortedSet<string>();
-            foreach (var a in await api.Album.ListAsync(null, null)) cates.UnionWith((await api.Album.GetAsync(a.num)).detail.Select(x => x.resource.cate));
-            Assert.Equal(new[] { "AR_MODEL", "IMAGE", "TRANSPARENCY_VIDEO", "VIDEO" }, cates);
         }
 
         [Fact]

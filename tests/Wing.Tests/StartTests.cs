@@ -9,8 +9,8 @@ namespace Wing.Tests
         public void StartShowsCatalogueAndUpdateDialog()
         {
             Scene.Start();
-            Scene.Until(() => Scene.Text("ListAtlasPanel/ListVertical/1/name") == "青铜时代");
-            Assert.Equal("故宫珍宝", Scene.Text("ListAtlasPanel/ListVertical/0/name"));
+            Scene.Until(() => Scene.Text("ListAtlasPanel/ListVertical/0/name") == "故宫珍宝"
+                && Scene.Text("ListAtlasPanel/ListVertical/1/name") == "青铜时代");
             Scene.Until(() => Scene.Text("Panel_UpdateTips/Tips") == "发现新版本1.1.0");
         }
     }

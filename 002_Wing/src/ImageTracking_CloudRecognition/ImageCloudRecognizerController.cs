@@ -18,7 +18,6 @@ namespace ImageTracking_CloudRecognition
         private const float ResolveInterval = 1f;
 
         private CloudRecognizer cloudRecognizer;
-        private string cloudRecognizerAddress;
         private Task<string> pending;
         private bool autoResolve;
         private float nextResolveTime;
@@ -83,23 +82,19 @@ namespace ImageTracking_CloudRecognition
                 OnResolved(null);
                 return;
             }
-            if (cloudRecognizer == null || cloudRecognizerAddress != Constants.API_BASE_URL)
-            {
-                cloudRecognizerAddress = Constants.API_BASE_URL;
-                cloudRecognizer = new CloudRecognizer(cloudRecognizerAddress);
-            }
+            cloudRecognizer ??= new CloudRecognizer(Constants.API_BASE_URL);
             pending = cloudRecognizer.Resolve(frame);
         }
 
         private void OnResolved(string card)
         {
             // The app may drop the target (clears TrackerObjectTarget) or destroy it.
-            if (target != null && Configuration.Current.TrackerObjectTarget != target)
-            {
-                Destroy(target);
-            }
             if (target == null || Configuration.Current.TrackerObjectTarget != target)
             {
+                if (target != null)
+                {
+                    Destroy(target);
+                }
                 target = null;
                 targetTracked = false;
             }

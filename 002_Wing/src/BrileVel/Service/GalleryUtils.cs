@@ -4,7 +4,6 @@
  */
 using System;
 using System.IO;
-using UnityEngine;
 
 namespace BrileVel.Service
 {
@@ -12,7 +11,7 @@ namespace BrileVel.Service
     {
         private static string PhotoDir
         {
-            get { return Application.persistentDataPath + "/MagicCard/"; }
+            get { return PlatformUtils.GetPath("MagicCard/"); }
         }
 
         private static string[] Photos()
