@@ -10,12 +10,6 @@ namespace Wing.Tests
 {
     public class AppJobTests
     {
-        const string NoUpdate = "UNITY_APP_VERSION=9.9.9";
-
-        static ArServer.Store Store => WingScene.Server.Store;
-
-        static bool Visible(string path) => Scene.Find(path)?.visible == true;
-
         static Controller Ctrl(GComponent com, string name) => com.GetController(name);
 
         static GList List(string path) => (GList)Scene.Find(path);
@@ -61,7 +55,7 @@ namespace Wing.Tests
         [Fact]
         public void CatalogueTabsAndPulls()
         {
-            Scene.Start("app", NoUpdate);
+            Scene.Start("app", Scene.NoUpdate);
             Scene.Until(() => Scene.Find("ListAtlasPanel/ListVertical/1/icon") is GLoader { texture: not null });
             Assert.Equal(new[] { "A001 故宫珍宝", "A002 青铜时代" }, new[] { 0, 1 }.Select(i =>
                 Scene.Text($"ListAtlasPanel/ListVertical/{i}/title") + " " + Scene.Text($"ListAtlasPanel/ListVertical/{i}/name")));
@@ -87,7 +81,7 @@ namespace Wing.Tests
         [Fact]
         public void SearchFindsAlbumsOfBothTabs()
         {
-            Scene.Start("app", NoUpdate);
+            Scene.Start("app", Scene.NoUpdate);
             Scene.Until(() => List("ListAtlasPanel/ListVertical").numItems == 2);
             Scene.Click("ListAtlasPanel/ButtonFind");
             Scene.Until(() => List("ListAtlasPanel/ListHorizontal").numItems == 2);
@@ -104,32 +98,32 @@ namespace Wing.Tests
         [Fact]
         public void AlbumDetailShowsCardsTextAndCardDetail()
         {
-            Scene.Start("app", NoUpdate);
+            Scene.Start("app", Scene.NoUpdate);
             OpenAlbum(0, "A001", 3);
-            Assert.True(Visible("ListAtlasDetailsPanel/ButtonFavorites"));
-            Assert.False(Visible("ListAtlasDetailsPanel/ButtonYiFavorites"));
+            Assert.True(Scene.Visible("ListAtlasDetailsPanel/ButtonFavorites"));
+            Assert.False(Scene.Visible("ListAtlasDetailsPanel/ButtonYiFavorites"));
             Assert.Equal("3", Scene.Text("ListAtlasDetailsPanel/HeatInt"));
-            Assert.True(Visible("ListAtlasDetailsPanel/LishMap/0/ARImageNum"));
+            Assert.True(Scene.Visible("ListAtlasDetailsPanel/LishMap/0/ARImageNum"));
             Assert.Equal("C001", Scene.Text("ListAtlasDetailsPanel/LishMap/0/ARImageNum"));
-            Assert.False(Visible("ListAtlasDetailsPanel/LishMap/0/locking"));
-            Assert.False(Visible("ListAtlasDetailsPanel/LishMap/1/ARImageNum"));
-            Assert.True(Visible("ListAtlasDetailsPanel/LishMap/1/locking"));
-            Assert.False(Visible("ListAtlasDetailsPanel/LishMap/1/isDownTips"));
-            Assert.True(Visible("ListAtlasDetailsPanel/LishMap/2/isDownTips"));
+            Assert.False(Scene.Visible("ListAtlasDetailsPanel/LishMap/0/locking"));
+            Assert.False(Scene.Visible("ListAtlasDetailsPanel/LishMap/1/ARImageNum"));
+            Assert.True(Scene.Visible("ListAtlasDetailsPanel/LishMap/1/locking"));
+            Assert.False(Scene.Visible("ListAtlasDetailsPanel/LishMap/1/isDownTips"));
+            Assert.True(Scene.Visible("ListAtlasDetailsPanel/LishMap/2/isDownTips"));
 
             Scene.Click("ListAtlasDetailsPanel/ButtonMore");
-            Assert.True(Visible("ListAtlasDetailsPanel/GroupTextDetail"));
+            Assert.True(Scene.Visible("ListAtlasDetailsPanel/GroupTextDetail"));
             Assert.Equal("故宫珍宝", Scene.Text("ListAtlasDetailsPanel/DetailName"));
             Assert.Equal(Scene.Text("ListAtlasDetailsPanel/Details"), Scene.Text("ListAtlasDetailsPanel/ListTextDetail/0/title"));
             Scene.Click("ListAtlasDetailsPanel/ButtonHideTextDetail");
 
             Scene.Click("ListAtlasDetailsPanel/LishMap/0");
-            Scene.Until(() => Visible("ListAtlasDetailsPanel/ButtonVR"));
+            Scene.Until(() => Scene.Visible("ListAtlasDetailsPanel/ButtonVR"));
             var icon = (GLoader)Scene.Find("ListAtlasDetailsPanel/ARCadrDetail/0/icon");
             Assert.Equal("铜鎏金龙", Scene.Text("ListAtlasDetailsPanel/ARCadrDetail/0/title"));
             var res = ArApiProvider.Instance.App.ResourceByLinkAsync(icon.url.Replace("!w800", "")).GetAwaiter().GetResult();
             Assert.Equal(icon.width / (float)res.width * res.height, icon.height, 0.01);
-            Assert.True(Visible("ListAtlasDetailsPanel/ButtonImageDown"));
+            Assert.True(Scene.Visible("ListAtlasDetailsPanel/ButtonImageDown"));
             Scene.Click("ListAtlasDetailsPanel/ButtonVR");
             Scene.Until(() => Scene.Find("ShwoModelPanel") != null);
         }
@@ -138,7 +132,7 @@ namespace Wing.Tests
         public void FavouriteNeedsSignInAndBuyOpensLink()
         {
             const string phone = "13800071001";
-            Scene.Start("app", NoUpdate);
+            Scene.Start("app", Scene.NoUpdate);
             OpenAlbum(0, "A001", 3);
             Scene.Click("ListAtlasDetailsPanel/ButtonShopping");
             Scene.Until(() => Application.OpenedUrls.Contains("https://links.example/shop/A001"));
@@ -147,19 +141,19 @@ namespace Wing.Tests
             Scene.LogIn(phone);
 
             Scene.Click("ListAtlasDetailsPanel/ButtonFavorites");
-            Scene.Until(() => Visible("ListAtlasDetailsPanel/ButtonYiFavorites"));
-            Assert.False(Visible("ListAtlasDetailsPanel/ButtonFavorites"));
-            Assert.Contains("A001", Store.Members[phone].Favourites);
+            Scene.Until(() => Scene.Visible("ListAtlasDetailsPanel/ButtonYiFavorites"));
+            Assert.False(Scene.Visible("ListAtlasDetailsPanel/ButtonFavorites"));
+            Assert.Contains("A001", Scene.Store.Members[phone].Favourites);
             Scene.Click("ListAtlasDetailsPanel/ButtonYiFavorites");
-            Scene.Until(() => Visible("ListAtlasDetailsPanel/ButtonFavorites"));
-            Assert.DoesNotContain("A001", Store.Members[phone].Favourites);
+            Scene.Until(() => Scene.Visible("ListAtlasDetailsPanel/ButtonFavorites"));
+            Assert.DoesNotContain("A001", Scene.Store.Members[phone].Favourites);
         }
 
         [Fact]
         public void SignInCodeCountdownChecksAndLogin()
         {
             const string phone = "13800071002";
-            Scene.Start("app", NoUpdate);
+            Scene.Start("app", Scene.NoUpdate);
             Scene.Click("ListAtlasPanel/ButtonMy");
             Scene.Click("MyPagePanel/ButtonAvatar");
             Scene.Click("LoginTips/ButtonYes");
@@ -170,7 +164,7 @@ namespace Wing.Tests
             Scene.Click("LoginPanel/BtnCaptcha");
             Scene.Until(() => Scene.Text("LoginPanel/LoginTips") == "发送成功");
             Assert.Equal("60秒", ((GButton)Scene.Find("LoginPanel/BtnCaptcha")).title);
-            var code = Store.SmsCodes[phone];
+            var code = Scene.Store.SmsCodes[phone];
 
             Scene.Click("LoginPanel/BtnLogin");
             Assert.Equal("请输入手机号！获取验证码", Scene.Text("LoginPanel/LoginTips"));
@@ -184,7 +178,7 @@ namespace Wing.Tests
             Scene.Click("LoginPanel/BtnLogin");
             Assert.True(((GComponent)Scene.Find("LoginPanel")).GetTransition("CheckAnimation").playing);
             PlayerLoop.Run(1);
-            Assert.False(Store.Members.ContainsKey(phone));
+            Assert.False(Scene.Store.Members.ContainsKey(phone));
 
             Scene.Click("LoginPanel/ButtonCheck");
             Scene.Type("LoginPanel/Captcha", code == "123456" ? "654321" : "123456");
@@ -203,7 +197,7 @@ namespace Wing.Tests
         public void ActivationOfALockedAlbum()
         {
             const string phone = "13800071003";
-            Scene.Start("app", NoUpdate);
+            Scene.Start("app", Scene.NoUpdate);
             OpenAlbum(0, "A001", 3);
             Scene.Click("ListAtlasDetailsPanel/LishMap/1");
             Scene.Click("LoginTips/ButtonClose");
@@ -226,10 +220,10 @@ namespace Wing.Tests
             Scene.Click("ProviderPanel/ButtonYes");
             Scene.Click("ProviderPanel/ButtonYesTips");
             Scene.Until(() => Scene.Text("ProviderPanel/MessageTips") == "激活码无效");
-            Assert.Empty(Store.Members[phone].Activated);
+            Assert.Empty(Scene.Store.Members[phone].Activated);
 
             var code = "H7-" + Guid.NewGuid().ToString("N");
-            Store.ActivationCodes[code] = "A001";
+            Scene.Store.ActivationCodes[code] = "A001";
             try
             {
                 Scene.Type("ProviderPanel/ProviderNums", code);
@@ -237,27 +231,27 @@ namespace Wing.Tests
                 Scene.Click("ProviderPanel/ButtonYesTips");
                 Scene.Until(() => Ctrl((GComponent)Scene.Find("ProviderPanel"), "CtrProvider").selectedPage == "GroupProviderOK");
                 Assert.Contains("成功激活", Scene.Text("ProviderPanel/TipsOK"));
-                Assert.Contains("A001", Store.Members[phone].Activated);
+                Assert.Contains("A001", Scene.Store.Members[phone].Activated);
                 Scene.Click("ProviderPanel/ButtonAtlasOK");
             }
             finally
             {
-                Store.ActivationCodes.TryRemove(code, out _);
+                Scene.Store.ActivationCodes.TryRemove(code, out _);
             }
             Scene.Until(() => List("ListAtlasDetailsPanel/LishMap").numItems == 3
-                && !Visible("ListAtlasDetailsPanel/LishMap/1/locking") && !Visible("ListAtlasDetailsPanel/LishMap/2/locking"));
-            Assert.False(Visible("ListAtlasDetailsPanel/ButtonLocking"));
-            Assert.False(Visible("ListAtlasDetailsPanel/ButtonShopping"));
+                && !Scene.Visible("ListAtlasDetailsPanel/LishMap/1/locking") && !Scene.Visible("ListAtlasDetailsPanel/LishMap/2/locking"));
+            Assert.False(Scene.Visible("ListAtlasDetailsPanel/ButtonLocking"));
+            Assert.False(Scene.Visible("ListAtlasDetailsPanel/ButtonShopping"));
         }
 
         [Fact]
         public void MyPageCarouselsOpenAlbumsAndReviewFlag()
         {
             const string phone = "13800071004";
-            Scene.Start("app", NoUpdate);
+            Scene.Start("app", Scene.NoUpdate);
             SignInFromMyPage(phone);
-            Assert.True(Visible("MyPagePanel/NoContent"));
-            var m = Store.Members[phone];
+            Assert.True(Scene.Visible("MyPagePanel/NoContent"));
+            var m = Scene.Store.Members[phone];
             m.History.AddRange(new[] { "C004", "C001" });
             m.Favourites.AddRange(new[] { "A001", "A003" });
             m.Activated.Add("A002");
@@ -281,13 +275,13 @@ namespace Wing.Tests
             Assert.Equal("1/2", Scene.Text("MyPagePanel/ListConut"));
             Assert.Equal("故宫珍宝", Scene.Text("MyPagePanel/Name"));
             Scene.Click("MyPagePanel/ListFavorite/1");
-            Scene.Until(() => Scene.Text("ListAtlasDetailsPanel/Name") == "恐龙世界" && Visible("ListAtlasDetailsPanel/ButtonYiFavorites"));
+            Scene.Until(() => Scene.Text("ListAtlasDetailsPanel/Name") == "恐龙世界" && Scene.Visible("ListAtlasDetailsPanel/ButtonYiFavorites"));
             Assert.Equal("A003", Scene.Text("ListAtlasDetailsPanel/NumBering"));
             Assert.Equal("2", Scene.Text("ListAtlasDetailsPanel/HeatInt"));
             Scene.Click("ListAtlasDetailsPanel/ButtonBack");
 
             Assert.True(Scene.Find("MyPagePanel/ButtonHelp").visible);
-            Store.Review = true;
+            Scene.Store.Review = true;
             try
             {
                 Scene.Click("MyPagePanel/ButtonCatalogue");
@@ -296,14 +290,14 @@ namespace Wing.Tests
             }
             finally
             {
-                Store.Review = false;
+                Scene.Store.Review = false;
             }
         }
 
         [Fact]
         public void SettingsSoundCacheVersionAndLinks()
         {
-            Scene.Start("app", NoUpdate);
+            Scene.Start("app", Scene.NoUpdate);
             Scene.Click("ListAtlasPanel/ButtonMy");
             Scene.Click("MyPagePanel/ButtonSetUp");
             Assert.Equal("版本9.9.9", Scene.Text("MyPagePanel/ButtonVersion"));
@@ -321,7 +315,7 @@ namespace Wing.Tests
             Scene.Click("MyPagePanel/ButtonClearBuffer");
             Assert.False(Directory.Exists(bundles));
             Assert.NotNull(Scene.Find("DownloadingPanel"));
-            Scene.Until(() => Visible("MyPagePanel/CleraBufferTips") && Scene.Find("DownloadingPanel") == null);
+            Scene.Until(() => Scene.Visible("MyPagePanel/CleraBufferTips") && Scene.Find("DownloadingPanel") == null);
 
             Scene.Click("MyPagePanel/ButtonPrivacyTips");
             Scene.Click("MyPagePanel/ButtonHelp");
@@ -334,13 +328,13 @@ namespace Wing.Tests
         public void SignOutEndsSignedOut()
         {
             const string phone = "13800071005";
-            Scene.Start("app", NoUpdate);
+            Scene.Start("app", Scene.NoUpdate);
             SignInFromMyPage(phone);
             Scene.Click("MyPagePanel/ButtonSetUp");
             Scene.Click("MyPagePanel/ButtonSignOut");
             Scene.Click("TipsPanel/yesButton");
             Scene.Until(() => Scene.Text("MyPagePanel/PhoneNumber") == "未登录" && Scene.Find("LoginPanel") != null);
-            Assert.False(Visible("MyPagePanel/ButtonSignOut"));
+            Assert.False(Scene.Visible("MyPagePanel/ButtonSignOut"));
             var e = Assert.ThrowsAny<Exception>(() => ArApiProvider.Instance.Account.ProfileAsync().GetAwaiter().GetResult());
             Assert.Equal("请登录后操作", e.Message);
             Scene.Click("LoginPanel/ButtonSkip");
@@ -351,7 +345,7 @@ namespace Wing.Tests
         [Fact]
         public void NoNetworkNoticeClosesItself()
         {
-            Scene.Start("app", NoUpdate, "UNITY_OFFLINE=1");
+            Scene.Start("app", Scene.NoUpdate, "UNITY_OFFLINE=1");
             Scene.Click("ListAtlasPanel/ButtonMy");
             Scene.Until(() => Scene.Find("NoNetworkPanel") != null);
             var shown = Time.time;

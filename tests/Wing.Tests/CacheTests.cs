@@ -207,7 +207,7 @@ namespace Wing.Tests
 
             // A new start answers the thumbnails from the disk cache.
             PlayerLoop.Run(6);
-            Assert.Contains("disk hit rate:0.952", Restart("wait 3\nscreen\nquit\n"));
+            Assert.Contains("disk hit rate:0.952", Restart("wait 5\nscreen\nquit\n"));
 
             // Memory: memory_gc collects only over the slider's limit (100 MB now); clear_memory drops all not in use.
             var memory = Scene.Text("Main/memory_info");

@@ -13,13 +13,7 @@ namespace Wing.Tests
 {
     public class ScanTests
     {
-        const string NoUpdate = "UNITY_APP_VERSION=9.9.9";
-
-        static ArServer.Store Store => WingScene.Server.Store;
-
         static Configuration Config => Configuration.Current;
-
-        static bool Visible(string path) => Scene.Find(path)?.visible == true;
 
         static string Page(string window, string controller) => ((GComponent)Scene.Find(window))?.GetController(controller).selectedPage;
 
@@ -32,7 +26,7 @@ namespace Wing.Tests
 
         static void StartScan(string num, params string[] settings)
         {
-            Scene.Start("app", settings.Append(NoUpdate).ToArray());
+            Scene.Start("app", settings.Append(Scene.NoUpdate).ToArray());
             Scene.Click("ListAtlasPanel/ButtonScanIt");
             Show(num);
         }
@@ -56,8 +50,8 @@ namespace Wing.Tests
         static void SignInAndActivate(string phone, string album)
         {
             ArApiProvider.Instance.App.SendLoginSmsAsync(phone).Wait();
-            ArApiProvider.Reset(ArApiProvider.Instance.Account.LoginAsync(phone, Store.SmsCodes[phone]).Result);
-            Store.ActivationCodes["SCAN-" + phone] = album;
+            ArApiProvider.Reset(ArApiProvider.Instance.Account.LoginAsync(phone, Scene.Store.SmsCodes[phone]).Result);
+            Scene.Store.ActivationCodes["SCAN-" + phone] = album;
             Assert.True(ArApiProvider.Instance.Album.ActiveAsync(album, "SCAN-" + phone).Result);
         }
 
@@ -65,7 +59,7 @@ namespace Wing.Tests
         {
             Scene.Until(() => Scene.Text("ListAtlasPanel/ListVertical/0/title") == "A001");
             Scene.Click("ListAtlasPanel/ListVertical/0");
-            Scene.Until(() => Scene.Text("ListAtlasDetailsPanel/LishMap/0/name") == Store.Card("C001").name);
+            Scene.Until(() => Scene.Text("ListAtlasDetailsPanel/LishMap/0/name") == Scene.Store.Card("C001").name);
             Scene.Click("ListAtlasDetailsPanel/LishMap/0");
         }
 
@@ -73,7 +67,7 @@ namespace Wing.Tests
         public void FreeModelCardLoadsWithProgressThenFromItsFile()
         {
             StartScan("C001");
-            Scene.Until(() => Scene.Text("ScanItLoadingasPanel/TextLoadingName") == Store.Card("C001").name);
+            Scene.Until(() => Scene.Text("ScanItLoadingasPanel/TextLoadingName") == Scene.Store.Card("C001").name);
             var seen = Progress("ScanItLoadingasPanel/ProgressBarLoading", () => Scene.Find("ScanitPanel") != null && Config.TrackerObject != null);
             Assert.Contains(seen, v => v > 0 && v < 100);
             Assert.Equal(1f, Config.TrackerObjectTarget.GetComponent<InstantiateModelPrefab>().LoadProgress);
@@ -81,7 +75,7 @@ namespace Wing.Tests
             Assert.Equal("C001", model.name);
             Assert.Equal("C001", model.transform.parent.name);
             Assert.Same(GameObject.Find("3D").transform, model.transform.parent.parent);
-            Scene.Until(() => Page("ScanitPanel", "PopUpBack") == "PopUp" && Visible("ScanitPanel/ButtonAnim"));
+            Scene.Until(() => Page("ScanitPanel", "PopUpBack") == "PopUp" && Scene.Visible("ScanitPanel/ButtonAnim"));
 
             // Reset: the model goes; the card still in view is recognised again and loads from the downloaded file.
             var bundle = Data("AssetBundle", "model_c001");
@@ -97,17 +91,17 @@ namespace Wing.Tests
         [Fact]
         public void PictureCardOpensViewerAfterItsNarrationOrAtOnce()
         {
-            Scene.Start("app", NoUpdate);
+            Scene.Start("app", Scene.NoUpdate);
             SignInAndActivate("13900000802", "A001");
             Scene.Click("ListAtlasPanel/ButtonScanIt");
             Show("C002");
-            Scene.Until(() => Scene.Text("ScanitImagePanel/Name") == Store.Card("C002").name);
+            Scene.Until(() => Scene.Text("ScanitImagePanel/Name") == Scene.Store.Card("C002").name);
             Assert.True(File.Exists(Data("AssetBundle", "C002.mp3")));
             Assert.True(Config.TrackerObject.transform.GetChild(1).GetComponent<AudioSource>().isPlaying);
             Assert.EndsWith("/media/image/C002.png", ((GLoader)Scene.Find("ScanitImagePanel/Image/icon")).url);
             Scene.Click("ScanitImagePanel/ButtonDetails");
-            Assert.Equal(Store.Card("C002").name, Scene.Text("ScanitImagePanel/DetailName"));
-            Assert.Equal(Store.Card("C002").intro, Scene.Text("ScanitImagePanel/ListTextDetail/0"));
+            Assert.Equal(Scene.Store.Card("C002").name, Scene.Text("ScanitImagePanel/DetailName"));
+            Assert.Equal(Scene.Store.Card("C002").intro, Scene.Text("ScanitImagePanel/ListTextDetail/0"));
             Scene.Click("ScanitImagePanel/ButtonHideTextDetail");
             TakeAway();
             Scene.Click("ScanitImagePanel/ButtonCloseSelf");
@@ -117,7 +111,7 @@ namespace Wing.Tests
             // No narration: the viewer opens with nothing to download.
             Show("C004");
             bool loadingShown = false;
-            Scene.Until(() => (loadingShown |= Scene.Find("ScanItLoadingasPanel") != null) | Scene.Text("ScanitImagePanel/Name") == Store.Card("C004").name);
+            Scene.Until(() => (loadingShown |= Scene.Find("ScanItLoadingasPanel") != null) | Scene.Text("ScanitImagePanel/Name") == Scene.Store.Card("C004").name);
             Assert.False(loadingShown);
             Assert.False(File.Exists(Data("AssetBundle", "C004.mp3")));
         }
@@ -163,7 +157,7 @@ namespace Wing.Tests
                 }
             }
             Scene.Until(() => Scene.Text("ListAtlasPanel/providerList/0/num") == "故宫珍宝");
-            Assert.True(Visible("ListAtlasPanel/GroupProvider"));
+            Assert.True(Scene.Visible("ListAtlasPanel/GroupProvider"));
             Assert.Equal("A001", Scene.Text("ListAtlasPanel/providerList/0/title"));
             Assert.Equal(1, ((GList)Scene.Find("ListAtlasPanel/providerList")).numItems);
         }
@@ -179,16 +173,16 @@ namespace Wing.Tests
             Assert.Equal("ui://Panel_ScanitPage/FlashOff", Scene.Find("ScanitPanel/BtnFlash").icon);
             Scene.Click("ScanitPanel/ButtonFlashTips");
             Assert.False(camera.Device.FlashTorchMode);
-            Assert.True(Visible("ScanitPanel/ScanItTipsFlashOff") && !Visible("ScanitPanel/ScanItTipsFlashOn"));
+            Assert.True(Scene.Visible("ScanitPanel/ScanItTipsFlashOff") && !Scene.Visible("ScanitPanel/ScanItTipsFlashOn"));
             Scene.Click("ScanitPanel/ButtonFrontCamera");
             Assert.Equal(1, camera.Device.index());
 
             Scene.Click("ScanitPanel/ButtonDetails");
-            Scene.Until(() => Visible("ScanitPanel/GroupTextDetail"));
-            Assert.Equal(Store.Card("C001").name, Scene.Text("ScanitPanel/DetailName"));
-            Assert.Equal(Store.Card("C001").intro, Scene.Text("ScanitPanel/ListTextDetail/0"));
+            Scene.Until(() => Scene.Visible("ScanitPanel/GroupTextDetail"));
+            Assert.Equal(Scene.Store.Card("C001").name, Scene.Text("ScanitPanel/DetailName"));
+            Assert.Equal(Scene.Store.Card("C001").intro, Scene.Text("ScanitPanel/ListTextDetail/0"));
             Scene.Click("ScanitPanel/ButtonHideTextDetail");
-            Assert.False(Visible("ScanitPanel/GroupTextDetail"));
+            Assert.False(Scene.Visible("ScanitPanel/GroupTextDetail"));
 
             var model = Config.TrackerObject.transform;
             Assert.Equal("ui://Panel_ScanitPage/Rotation", Scene.Find("ScanitPanel/ButtonAutoRotation").icon);
@@ -203,12 +197,12 @@ namespace Wing.Tests
             var voices = model.GetComponent<TrackerObjectManager>();
             Scene.Click("ScanitPanel/ButtonAudiosPause");
             Assert.False(voices.goModelVoiceSourceCN.isPlaying);
-            Assert.True(Visible("ScanitPanel/ButtonAudiosPlay") && !Visible("ScanitPanel/ButtonAudiosPause"));
+            Assert.True(Scene.Visible("ScanitPanel/ButtonAudiosPlay") && !Scene.Visible("ScanitPanel/ButtonAudiosPause"));
             Scene.Click("ScanitPanel/ButtonAudiosPlay");
-            Assert.True(voices.goModelVoiceSourceCN.isPlaying && Visible("ScanitPanel/ButtonAudioCn"));
+            Assert.True(voices.goModelVoiceSourceCN.isPlaying && Scene.Visible("ScanitPanel/ButtonAudioCn"));
             Scene.Click("ScanitPanel/ButtonAudioCn");
             Assert.True(voices.goModelVoiceSourceEN.isPlaying && !voices.goModelVoiceSourceCN.isPlaying);
-            Assert.True(Visible("ScanitPanel/ButtonAudioEn") && !Visible("ScanitPanel/ButtonAudioCn"));
+            Assert.True(Scene.Visible("ScanitPanel/ButtonAudioEn") && !Scene.Visible("ScanitPanel/ButtonAudioCn"));
             Scene.Click("ScanitPanel/ButtonAudioEn");
             Assert.True(voices.goModelVoiceSourceCN.isPlaying && Config.Language == "cn");
 
@@ -218,12 +212,12 @@ namespace Wing.Tests
 
             Scene.Click("ScanitPanel/ButtonHelp");
             Assert.Equal("HelpButton", Page("ScanitPanel", "Help"));
-            Assert.False(Visible("ScanitPanel/BtnPopUp"));
+            Assert.False(Scene.Visible("ScanitPanel/BtnPopUp"));
             Scene.Click("ScanitPanel/ButtonCloseHelp");
             Assert.Equal("HelpModel", Page("ScanitPanel", "Help"));
             Scene.Click("ScanitPanel/ButtonCloseHelp");
             Assert.Equal("Default", Page("ScanitPanel", "Help"));
-            Assert.True(Visible("ScanitPanel/BtnPopUp"));
+            Assert.True(Scene.Visible("ScanitPanel/BtnPopUp"));
 
             Scene.Click("ScanitPanel/ButtonPopUp");
             Assert.Equal("TakeBack", Page("ScanitPanel", "PopUpBack"));
@@ -233,7 +227,7 @@ namespace Wing.Tests
             // The effect button of a model with special effects (paid card C005, its album activated).
             SignInAndActivate("13900000805", "A002");
             Show("C005");
-            Scene.Until(() => Config.TrackerObject != null && Config.TrackerObject.name == "C005" && Visible("ScanitPanel/ButtonAnim"));
+            Scene.Until(() => Config.TrackerObject != null && Config.TrackerObject.name == "C005" && Scene.Visible("ScanitPanel/ButtonAnim"));
             var effects = Config.TrackerObject.transform.Find("Effects");
             Scene.Click("ScanitPanel/ButtonAnim");
             Assert.True(effects.gameObject.activeSelf && effects.Find("Gun1").GetComponent<AudioSource>().isPlaying);
@@ -261,19 +255,19 @@ namespace Wing.Tests
             Scene.Until(() => Config.TrackerObject != null);
             var album = Data("MagicCard");
             Scene.Click("ScanitPanel/BtnTakePicture");
-            Scene.Until(() => Visible("ScreenShotImgPanel/PhtotTips"));
-            Assert.True(Visible("ScreenShotImgPanel/ScreenShotImgTexture"));
+            Scene.Until(() => Scene.Visible("ScreenShotImgPanel/PhtotTips"));
+            Assert.True(Scene.Visible("ScreenShotImgPanel/ScreenShotImgTexture"));
             Assert.NotNull(((GImage)Scene.Find("ScreenShotImgPanel/ScreenShotImgTexture")).texture);
             var first = Assert.Single(Directory.GetFiles(album));
             Scene.Click("ScreenShotImgPanel/ButtonBack");
             Scene.Click("ScanitPanel/BtnTakePicture");
-            Scene.Until(() => Directory.GetFiles(album).Length == 2 && Visible("ScreenShotImgPanel/ButtonBack"));
+            Scene.Until(() => Directory.GetFiles(album).Length == 2 && Scene.Visible("ScreenShotImgPanel/ButtonBack"));
             Scene.Click("ScreenShotImgPanel/ButtonBack");
             TakeAway();
 
             Scene.Click("ScanitPanel/ButtonPhotoAlbum");
             Scene.Until(() => ((GList)Scene.Find("ListAtlasMyPanel/ListAtlas"))?.numItems == 2);
-            Assert.False(Visible("ListAtlasMyPanel/NoContent"));
+            Assert.False(Scene.Visible("ListAtlasMyPanel/NoContent"));
             Assert.EndsWith(Path.GetFileName(first), ((GLoader)Scene.Find("ListAtlasMyPanel/ListAtlas/0/icon")).url);
             Scene.Click("ListAtlasMyPanel/ListAtlas/1");
             Assert.Equal("FullScreen", Page("ListAtlasMyPanel", "CtrListAtlas"));
@@ -285,7 +279,7 @@ namespace Wing.Tests
             Assert.Equal(new[] { first }, Directory.GetFiles(album));
             Scene.Click("ListAtlasMyPanel/ButtonDelete");
             Scene.Click("TipsPanel/yesButton");
-            Scene.Until(() => Visible("ListAtlasMyPanel/NoContent") && Page("ListAtlasMyPanel", "CtrListAtlas") == "Default");
+            Scene.Until(() => Scene.Visible("ListAtlasMyPanel/NoContent") && Page("ListAtlasMyPanel", "CtrListAtlas") == "Default");
             Assert.Empty(Directory.GetFiles(album));
             Assert.Equal(0, ((GList)Scene.Find("ListAtlasMyPanel/ListAtlas")).numItems);
         }
@@ -293,36 +287,36 @@ namespace Wing.Tests
         [Fact]
         public void CardImageSavedFromCardDetail()
         {
-            Scene.Start("app", NoUpdate);
+            Scene.Start("app", Scene.NoUpdate);
             OpenCardDetail();
-            Scene.Until(() => Visible("ListAtlasDetailsPanel/ButtonImageDown"));
+            Scene.Until(() => Scene.Visible("ListAtlasDetailsPanel/ButtonImageDown"));
             Scene.Click("ListAtlasDetailsPanel/ButtonImageDown");
             Scene.Click("ImageDownTips/ButtonYes");
-            Scene.Until(() => Visible("ListAtlasDetailsPanel/PhtotTips"));
+            Scene.Until(() => Scene.Visible("ListAtlasDetailsPanel/PhtotTips"));
             var saved = Assert.Single(Directory.GetFiles(Data("数字昆仑")));
-            Assert.StartsWith(Store.Card("C001").name + "_", Path.GetFileName(saved));
+            Assert.StartsWith(Scene.Store.Card("C001").name + "_", Path.GetFileName(saved));
             Assert.Null(Scene.Find("ImageDownTips"));
-            Scene.Until(() => !Visible("ListAtlasDetailsPanel/PhtotTips"));
+            Scene.Until(() => !Scene.Visible("ListAtlasDetailsPanel/PhtotTips"));
         }
 
         [Fact]
         public void ModelPreviewFromCardDetail()
         {
-            Scene.Start("app", NoUpdate);
+            Scene.Start("app", Scene.NoUpdate);
             OpenCardDetail();
-            Scene.Until(() => Visible("ListAtlasDetailsPanel/ButtonVR"));
+            Scene.Until(() => Scene.Visible("ListAtlasDetailsPanel/ButtonVR"));
             Scene.Click("ListAtlasDetailsPanel/ButtonVR");
-            Scene.Until(() => Scene.Text("ShwoModelPanel/TextLoadingName") == Store.Card("C001").name);
-            var seen = Progress("ShwoModelPanel/ProgressBarLoading", () => !Visible("ShwoModelPanel/GroupDownImage") && Config.TrackerObject != null);
+            Scene.Until(() => Scene.Text("ShwoModelPanel/TextLoadingName") == Scene.Store.Card("C001").name);
+            var seen = Progress("ShwoModelPanel/ProgressBarLoading", () => !Scene.Visible("ShwoModelPanel/GroupDownImage") && Config.TrackerObject != null);
             Assert.Contains(seen, v => v > 0 && v < 100);
             var model = Config.TrackerObject;
             Assert.Equal("ShowCamera", model.transform.parent.name);
-            Assert.Equal("ui://Panel_ShowModel/" + Store.Card("C001").vrBackground, ((GLoader)Scene.Find("ShwoModelPanel/VRBackground")).url);
+            Assert.Equal("ui://Panel_ShowModel/" + Scene.Store.Card("C001").vrBackground, ((GLoader)Scene.Find("ShwoModelPanel/VRBackground")).url);
 
             Scene.Click("ShwoModelPanel/ButtonDetails");
-            Scene.Until(() => Visible("ShwoModelPanel/GroupTextDetail"));
-            Assert.Equal(Store.Card("C001").name, Scene.Text("ShwoModelPanel/DetailName"));
-            Assert.Equal(Store.Card("C001").intro, Scene.Text("ShwoModelPanel/ListTextDetail/0"));
+            Scene.Until(() => Scene.Visible("ShwoModelPanel/GroupTextDetail"));
+            Assert.Equal(Scene.Store.Card("C001").name, Scene.Text("ShwoModelPanel/DetailName"));
+            Assert.Equal(Scene.Store.Card("C001").intro, Scene.Text("ShwoModelPanel/ListTextDetail/0"));
             Scene.Click("ShwoModelPanel/ButtonHideTextDetail");
             Scene.Click("ShwoModelPanel/ButtonAutoRotation");
             Assert.False(model.GetComponent<TrackerObjectManager>().AutoRotate);
@@ -337,7 +331,7 @@ namespace Wing.Tests
         public void FailedSearchShowsReloadOrNoNetworkNotice()
         {
             // The recognised card is gone from the catalogue, so the search for it fails.
-            var card = Store.Card("C004");
+            var card = Scene.Store.Card("C004");
             try
             {
                 card.num = "C004-withdrawn";

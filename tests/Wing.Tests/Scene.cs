@@ -11,6 +11,11 @@ namespace Wing.Tests
 {
     public static class Scene
     {
+        // No update dialog: the app is newer than the back end's latest version.
+        public const string NoUpdate = "UNITY_APP_VERSION=9.9.9";
+
+        public static ArServer.Store Store => WingScene.Server.Store;
+
         /// <summary>
         /// A new start of the app (or of a demo scene) with an empty data folder; settings are the
         /// environment variables of DESIGN 2, given as "NAME=value".
@@ -55,7 +60,7 @@ namespace Wing.Tests
         // The sign-in panel is showing: phone, the SMS code the server sent, consent, log in.
         public static void LogIn(string phone)
         {
-            var codes = WingScene.Server.Store.SmsCodes;
+            var codes = Store.SmsCodes;
             codes.TryRemove(phone, out _);
             Type("LoginPanel/PhoneNumber", phone);
             Click("LoginPanel/BtnCaptcha");
@@ -72,6 +77,8 @@ namespace Wing.Tests
         public static GObject Find(string path) => UIHost.Find(path);
 
         public static string Text(string path) => UIHost.Find(path)?.text;
+
+        public static bool Visible(string path) => Find(path)?.visible == true;
 
         public static bool Shows(string text) => UIHost.Dump().Contains(text);
     }
