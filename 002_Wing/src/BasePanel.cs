@@ -3,20 +3,17 @@
  * builds the package's Main component on its first Show, then lets the subclass look up its
  * children in OnInitPanel. Panels reach each other through the UIMananger's dictionary.
  */
-using System.Threading;
 using FairyGUI;
 
 public abstract class BasePanel : Window
 {
     protected UIMananger uiManager;
     private readonly string packageName;
-    private readonly int mainThreadId;
 
     public BasePanel(string packageName, UIPanelType uiPanelType, UIMananger uiManager)
     {
         this.packageName = packageName;
         this.uiManager = uiManager;
-        mainThreadId = Thread.CurrentThread.ManagedThreadId;
     }
 
     protected override void OnInit()
@@ -48,16 +45,10 @@ public abstract class BasePanel : Window
     }
 
     /// <summary>
-    /// Shows the target as an overlay in front of everything. Callers in request continuations may
-    /// be off the main thread; the window is then shown on the next FairyGUI tick.
+    /// Shows the target as an overlay in front of everything.
     /// </summary>
     protected void ToDownLoading(UIPanelType type)
     {
-        if (Thread.CurrentThread.ManagedThreadId != mainThreadId)
-        {
-            Timers.inst.Add(0.001f, 1, param => ToDownLoading(type));
-            return;
-        }
         BasePanel panel = uiManager.UIPanelDict[type];
         panel.Show();
         panel.BringToFront();

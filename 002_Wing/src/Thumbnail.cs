@@ -75,6 +75,12 @@ public class Thumbnail : MonoBehaviour
         // a stale or failed request.
         _btnRefresh.enabled = false;
         _loader.texture = null;
+        // The full image shown so far is released; the success callback references the new one.
+        Request oldRequest = _loader.data as Request;
+        if (oldRequest != null && oldRequest.Data != null)
+        {
+            oldRequest.Data.UnRef();
+        }
         Texture2DRequest req = new Texture2DRequest(url);
         _loader.data = req;
         req.LoadThumbnail(thumburl, (request, tex) =>
@@ -97,6 +103,7 @@ public class Thumbnail : MonoBehaviour
             {
                 if (success)
                 {
+                    request.Data.Ref();
                     _loader.texture = new NTexture(request.Data.Data as Texture2D);
                     _mainView.GetControllerAt(0).selectedIndex = 0;
                     adaptSize();

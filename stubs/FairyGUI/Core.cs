@@ -22,7 +22,6 @@ namespace FairyGUI
     public class EventContext
     {
         public object sender;
-        public object initiator;
         public object data;
         public InputEvent inputEvent = new InputEvent();
     }

@@ -61,8 +61,8 @@ namespace FairyGUI
             }
             for (var o = obj; o != null; o = o.parent)
             {
-                o.clickIfAny?.Call(new EventContext { initiator = obj, inputEvent = ev });
-                if (o.parent is GList list) list.clickItemIfAny?.Call(new EventContext { initiator = obj, data = o, inputEvent = ev });
+                o.clickIfAny?.Call(new EventContext { inputEvent = ev });
+                if (o.parent is GList list) list.clickItemIfAny?.Call(new EventContext { data = o, inputEvent = ev });
             }
         }
 
@@ -102,7 +102,7 @@ namespace FairyGUI
                     throw new InvalidOperationException(PathOf(obj) + " is behind the modal window " + w.name);
             if (!Enabled(obj)) return;
             for (var o = obj; o != null; o = o.parent)
-                o.touchIfAny?.Call(new EventContext { initiator = obj });
+                o.touchIfAny?.Call(new EventContext());
             if (obj is GTextInput) obj.focusIfAny?.Call(new EventContext());
         }
 

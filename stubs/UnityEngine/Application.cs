@@ -123,10 +123,8 @@ namespace UnityEngine
         }
 
         public static void SetString(string key, string value) { Change(d => d[key] = value ?? ""); }
-        public static bool HasKey(string key) { lock (Gate) return Values().ContainsKey(key); }
         public static void DeleteKey(string key) { Change(d => d.Remove(key)); }
         public static void DeleteAll() { Change(d => d.Clear()); }
-        public static void Save() { }
 
         private static string FilePath => Path.Combine(Application.persistentDataPath, "playerprefs.json");
 

@@ -176,7 +176,6 @@ namespace UnityEngine
     [Serializable]
     public struct Bounds
     {
-        public Vector3 center { get; set; }
         public Vector3 size { get; set; }
 
     }

@@ -51,8 +51,6 @@ namespace UnityEngine.Networking
 
         public string GetResponseHeader(string name) => responseHeaders != null && responseHeaders.TryGetValue(name, out var v) ? v : null;
 
-        public Dictionary<string, string> GetResponseHeaders() => responseHeaders;
-
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             var op = new UnityWebRequestAsyncOperation { Request = this };
@@ -119,10 +117,7 @@ namespace UnityEngine.Networking
             var uri = MapHost(new Uri(url));
             using var message = new HttpRequestMessage(new HttpMethod(method), uri);
             if (uploadHandler != null)
-            {
                 message.Content = new ByteArrayContent(uploadHandler.data ?? new byte[0]);
-                if (uploadHandler.contentType != null) message.Content.Headers.TryAddWithoutValidation("Content-Type", uploadHandler.contentType);
-            }
             foreach (var h in requestHeaders)
                 if (!message.Headers.TryAddWithoutValidation(h.Key, h.Value)) message.Content?.Headers.TryAddWithoutValidation(h.Key, h.Value);
             using var response = await Http.SendAsync(message, HttpCompletionOption.ResponseHeadersRead, token);
@@ -172,7 +167,6 @@ namespace UnityEngine.Networking
     public class UploadHandler : IDisposable
     {
         public byte[] data { get; protected set; }
-        public string contentType { get; set; }
         public void Dispose() { }
     }
 
@@ -186,7 +180,6 @@ namespace UnityEngine.Networking
         private byte[] bytes;
 
         public byte[] data => bytes;
-        public string text => bytes == null ? null : Encoding.UTF8.GetString(bytes);
 
         internal virtual void Receive(byte[] received) { bytes = received; }
 

@@ -73,7 +73,6 @@ namespace UnityEngine
         internal readonly bool inScene;
 
         public Transform transform { get; }
-        public bool activeSelf => active;
         public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
         internal List<Component> GetComponents() => components;

@@ -63,7 +63,6 @@ namespace UnityEngine
 
         public static void Post(Action action) => posts.Enqueue(action);
         public static void AddUpdate(Action cb) => Updates.Add(cb);
-        public static void RemoveUpdate(Action cb) => Updates.Remove(cb);
 
         public static void Frame()
         {

@@ -62,6 +62,9 @@ namespace Wing.Tests
             Scene.Click("ListAtlasPanel/ButtonNatural");
             Scene.Until(() => Scene.Text("ListAtlasPanel/ListHorizontal/1/name") == "太阳系");
             Assert.Equal("A003", Scene.Text("ListAtlasPanel/ListHorizontal/0/title"));
+            Assert.DoesNotContain("list ListVertical", UIHost.Dump());
+            Scene.Click("ListAtlasPanel/ButtonWenBo");
+            Assert.DoesNotContain("list ListHorizontal", UIHost.Dump());
 
             var list = List("ListAtlasPanel/ListVertical");
             var header = Ctrl(list.scrollPane.header, "c1");

@@ -230,9 +230,9 @@ namespace Wing.Tests
             Scene.Until(() => Config.TrackerObject != null && Config.TrackerObject.name == "C005" && Scene.Visible("ScanitPanel/ButtonAnim"));
             var effects = Config.TrackerObject.transform.Find("Effects");
             Scene.Click("ScanitPanel/ButtonAnim");
-            Assert.True(effects.gameObject.activeSelf && effects.Find("Gun1").GetComponent<AudioSource>().isPlaying);
+            Assert.True(effects.gameObject.activeInHierarchy && effects.Find("Gun1").GetComponent<AudioSource>().isPlaying);
             Scene.Click("ScanitPanel/ButtonAnim");
-            Assert.False(effects.gameObject.activeSelf);
+            Assert.False(effects.gameObject.activeInHierarchy);
         }
 
         [Fact]
@@ -331,6 +331,7 @@ namespace Wing.Tests
         public void FailedSearchShowsReloadOrNoNetworkNotice()
         {
             // The recognised card is gone from the catalogue, so the search for it fails.
+            Scene.Start("app", Scene.NoUpdate);
             var card = Scene.Store.Card("C004");
             try
             {

@@ -82,7 +82,10 @@ namespace ImageTracking_CloudRecognition
                 OnResolved(null);
                 return;
             }
-            cloudRecognizer ??= new CloudRecognizer(Constants.API_BASE_URL);
+            if (cloudRecognizer == null)
+            {
+                cloudRecognizer = new CloudRecognizer(Constants.API_BASE_URL);
+            }
             pending = cloudRecognizer.Resolve(frame);
         }
 
