@@ -13,6 +13,7 @@ using BrileVel;
 using easyar;
 using FairyGUI;
 using ImageTracking_CloudRecognition;
+using ImageTrackingVideo;
 using UnityEngine;
 
 public static class WingScene
@@ -64,6 +65,9 @@ public static class WingScene
         overlay.transform.SetParent(root.transform);
         var easyAr = new GameObject("EasyAR");
         easyAr.transform.SetParent(root.transform);
+        // The AR camera, 2 units back from the card it looks at.
+        easyAr.AddComponent<Camera>();
+        easyAr.transform.localPosition = new Vector3(0, 0, -2);
         new GameObject("VideoCameraDevice").AddComponent<VideoCameraDevice>().transform.SetParent(easyAr.transform);
         var showCamera = new GameObject("ShowCamera");
         showCamera.transform.SetParent(root.transform);
@@ -108,6 +112,26 @@ public static class WingScene
             case "pull":
                 UIHost.Pull(Require(parts, 3) as GList ?? throw new ArgumentException("not a list: " + parts[1]), parts[2] != "up");
                 break;
+            case "press":
+                UIHost.Press(Require(parts, 3), float.Parse(parts[2]));
+                break;
+            case "slider":
+                var slider = Require(parts, 3) as GSlider ?? throw new ArgumentException("not a slider: " + parts[1]);
+                slider.value = double.Parse(parts[2]);
+                slider.onChanged.Call();
+                break;
+            case "drag":
+                Drag(float.Parse(parts[1]), float.Parse(parts[2]));
+                break;
+            case "pinch":
+                Pinch(float.Parse(parts[1]), float.Parse(parts[2]));
+                break;
+            case "doubletap":
+                DoubleTap();
+                break;
+            case "scene":
+                PrintScene(GameObject.Find("3D")?.transform, output, "");
+                return true;
             case "camera":
                 VideoCameraDevice.ImageInFront = parts.Length < 2 || parts[1] == "none" ? null : Path.GetFullPath(parts[1]);
                 break;
@@ -118,11 +142,89 @@ public static class WingScene
                 output.WriteLine(UIHost.Dump());
                 return true;
             default:
-                output.WriteLine("commands: click <path> | type <path> <text> | pull <list> down|up | camera <png>|none | wait <seconds> | screen | quit");
+                output.WriteLine("commands: click <path> | type <path> <text> | pull <list> down|up | press <path> <seconds> | slider <path> <value> | " +
+                    "drag <dx> <dy> | pinch <from> <to> | doubletap | camera <png>|none | wait <seconds> | screen | scene | quit");
                 return true;
         }
         PlayerLoop.Run(0.2f);
         return true;
+    }
+
+    // One finger on the 3-D view. On this host that is the mouse path: button 0 held, the Mouse X/Y axes giving each
+    // frame's move, which varies from frame to frame as a finger's does.
+    static void Drag(float dx, float dy)
+    {
+        int frames = Math.Max(2, (int)(Math.Max(Math.Abs(dx), Math.Abs(dy)) / 10));
+        Input.MouseButtons[0] = true;
+        for (int i = 0; i < frames; i++)
+        {
+            float wobble = i % 2 == 0 ? 1.2f : 0.8f;
+            Input.Axes["Mouse X"] = dx / frames * wobble;
+            Input.Axes["Mouse Y"] = dy / frames * wobble;
+            PlayerLoop.Frame();
+        }
+        Input.MouseButtons[0] = false;
+        Input.Axes.Clear();
+    }
+
+    // Two fingers: the first rests at the screen's centre, the second lands <from> pixels to its right (Began), moves
+    // a few pixels a frame until it is <to> pixels away, then both lift.
+    static void Pinch(float from, float to)
+    {
+        var centre = new Vector2(Screen.width / 2f, Screen.height / 2f);
+        var first = new Touch { position = centre, phase = TouchPhase.Stationary };
+        var second = new Touch { position = new Vector2(centre.x + from, centre.y), phase = TouchPhase.Began };
+        int frames = Math.Max(1, (int)Math.Ceiling(Math.Abs(to - from) / 5));
+        Input.touches = new[] { first, second };
+        PlayerLoop.Frame();
+        for (int i = 1; i <= frames; i++)
+        {
+            var at = new Vector2(centre.x + from + (to - from) * i / frames, centre.y);
+            second = new Touch { position = at, deltaPosition = at - second.position, phase = TouchPhase.Moved };
+            Input.touches = new[] { first, second };
+            PlayerLoop.Frame();
+        }
+        first.phase = TouchPhase.Ended;
+        Input.touches = new[] { first, new Touch { position = second.position, phase = TouchPhase.Ended } };
+        PlayerLoop.Frame();
+        Input.touches = new Touch[0];
+    }
+
+    // Two taps on the 3-D view: each a frame with button 0 pressed, then a frame with it up.
+    static void DoubleTap()
+    {
+        for (int tap = 0; tap < 2; tap++)
+        {
+            Input.MouseButtonsDown[0] = Input.MouseButtons[0] = true;
+            PlayerLoop.Frame();
+            Input.MouseButtonsDown[0] = Input.MouseButtons[0] = false;
+            PlayerLoop.Frame();
+        }
+    }
+
+    // The objects under 3D top-down: name, active, local position, rotation (Euler) and scale, and what plays.
+    static void PrintScene(Transform t, TextWriter output, string indent)
+    {
+        if (t == null)
+        {
+            return;
+        }
+        var line = $"{indent}{t.name} {(t.gameObject.activeInHierarchy ? "active" : "inactive")} position {t.localPosition} rotation {t.localEulerAngles} scale {t.localScale}";
+        var audio = t.GetComponent<AudioSource>();
+        if (audio != null && audio.isPlaying)
+        {
+            line += " audio " + audio.clip.name;
+        }
+        var video = t.GetComponent<VideoPlayerAgent>();
+        if (video != null && video.isActiveAndEnabled && Configuration.Current.VideoPlayerAgentFound)
+        {
+            line += " video " + video.VideoInPath;
+        }
+        output.WriteLine(line);
+        foreach (Transform child in t)
+        {
+            PrintScene(child, output, indent + "  ");
+        }
     }
 
     static GObject Require(string[] parts, int count)

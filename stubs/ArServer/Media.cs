@@ -135,7 +135,9 @@ namespace ArServer
 
         // Placeholder asset bundle {"assets":{name: tree}}: the model root with TrackerObjectManager (children 0-4:
         // model, CN voice, EN voice (a clip in "anim" only), effect audio, "five" object) and DestroyModelPrefab; "anim" adds a
-        // PlayAnimationController, "effects" a SpecialEffectsPlay. Reference fields name a child path under the root.
+        // PlayAnimationController, "effects" a SpecialEffectsPlay, "path" a MovdlOffCardMode with the craft FeiJi_CKH flying
+        // a looped MoveByPath and its music, and rings under an OffTargetCardHiding. Reference fields name a child path
+        // under the root.
         static byte[] Bundle(string name, string kind)
         {
             var children = new List<object> { Node("Model", kind == "anim" ? new[] { Comp("Animation") } : null),
@@ -150,6 +152,15 @@ namespace ArServer
             {
                 comps.Add(Comp("SpecialEffectsPlay", new { is_SpecialEffects = "Effects", is_Gun1 = "Effects/Gun1", is_Gun2 = "Effects/Gun2" }));
                 children.Add(new { name = "Effects", active = false, components = new object[0], children = new[] { Node("Gun1", Audio("gun1")), Node("Gun2", Audio("gun2")) } });
+            }
+            if (kind == "path")
+            {
+                var points = new[] { (0, 0), (2, 0), (2, 2), (0, 2) }.Select((p, i) => new { name = "P" + i, position = new { x = p.Item1, y = 1, z = p.Item2 } });
+                comps.Add(Comp("MovdlOffCardMode", new { is_PlaneMuisc = "PlaneMusic" }));
+                children.Add(Node("FeiJi_CKH", new[] { Comp("MoveByPath", new { paths = points.Select(p => "Path/" + p.name), speed = 2 }) }));
+                children.Add(Node("PlaneMusic", Audio("plane")));
+                children.Add(new { name = "Path", children = points });
+                children.Add(Node("Rings", new[] { Comp("OffTargetCardHiding") }, Node("Ring")));
             }
             var tree = new { name, components = comps, children };
             return JsonSerializer.SerializeToUtf8Bytes(new { assets = new Dictionary<string, object> { { name, tree } } });

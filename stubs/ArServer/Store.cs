@@ -26,7 +26,7 @@ namespace ArServer
 
     public sealed class SeedCard
     {
-        // cate: AR_MODEL, IMAGE, VIDEO or TRANSPARENCY_VIDEO; model (AR_MODEL): plain, anim or effects
+        // cate: AR_MODEL, IMAGE, VIDEO or TRANSPARENCY_VIDEO; model (AR_MODEL): plain, anim, effects or path
         public string num, name, intro, cate, model, vrBackground;
         public bool free, download, isVr, outOfCard, audio;
     }

@@ -247,6 +247,7 @@ namespace FairyGUI
         internal string pkg, kind = "object", gearCtrl;
         internal string[] gearPages;
         internal bool disposed;
+        internal LongPressGesture longPress;
         protected float _x, _y, _z, _width, _height;
         string _text, _icon;
         EventListener _onClick, _onTouchBegin, _onFocusIn;

@@ -80,6 +80,22 @@ namespace FairyGUI
             pane.onPullDownRelease.Call();
         }
 
+        // A finger held on the control for the given game seconds; a long-press gesture on it fires once the hold
+        // passes its trigger.
+        public static void Press(GObject obj, float seconds)
+        {
+            Tap(obj);
+            var gesture = obj.longPress;
+            if (gesture == null || seconds < gesture.trigger || !Enabled(obj))
+            {
+                PlayerLoop.Run(seconds);
+                return;
+            }
+            PlayerLoop.Run(gesture.trigger);
+            gesture.onAction.Call();
+            PlayerLoop.Run(seconds - gesture.trigger);
+        }
+
         // Focus the input, set its text as the user typed it, then onChanged.
         public static void Type(GObject obj, string text)
         {
@@ -195,6 +211,7 @@ namespace FairyGUI
             if (o is GList l) sb.Append(" (").Append(l.numChildren).Append(" items)");
             if (o is GList hl && hl.scrollPane.headerLock > 0) sb.Append(" header ").Append(hl.scrollPane.header.GetController("c1")?.selectedPage);
             if (o is GList fl && fl.scrollPane.footerLock > 0) sb.Append(" footer ").Append(fl.scrollPane.footer.GetController("c1")?.selectedPage);
+            if (o.scale.x != 1 || o.scale.y != 1) sb.Append(" scale ").Append(o.scale);
             if (!o.enabled) sb.Append(" (disabled)");
         }
     }

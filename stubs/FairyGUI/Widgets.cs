@@ -237,6 +237,7 @@ namespace FairyGUI
         public LongPressGesture(GObject host)
         {
             this.host = host;
+            host.longPress = this;
             onAction = new EventListener(this);
         }
     }

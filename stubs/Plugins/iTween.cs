@@ -12,22 +12,17 @@ public class iTween : MonoBehaviour
     private bool orientToPath;
     private string loopType;
     private int next;
-    private int step = 1;
 
-    // Keys as MoveByPath passes them: path (Transform[]), speed (units per second), movetopath, orienttopath,
-    // looptype ("loop" restarts at the first point, "pingPong" turns back, anything else stops at the end).
+    // Keys as MoveByPath passes them: path (Transform[]), speed (units per second), movetopath (true: the object first
+    // moves from where it is to the first point), orienttopath, looptype ("loop" restarts at the first point, anything
+    // else stops at the end).
     public static void MoveTo(GameObject target, Hashtable args)
     {
         var tween = target.AddComponent<iTween>();
         tween.path = args["path"] as Transform[];
-        tween.speed = args["speed"] != null ? Convert.ToSingle(args["speed"]) : 10f;
+        tween.speed = Convert.ToSingle(args["speed"]);
         tween.orientToPath = args["orienttopath"] is bool orient && orient;
         tween.loopType = args["looptype"]?.ToString();
-        if (tween.path != null && tween.path.Length > 0 && !(args["movetopath"] is bool toPath && toPath))
-        {
-            target.transform.position = tween.path[0].position;
-            tween.next = 1;
-        }
     }
 
     public static void DrawLine(Transform[] line, Color color) { }
@@ -44,23 +39,15 @@ public class iTween : MonoBehaviour
         float left = speed * Time.deltaTime;
         for (int guard = 0; left > 0f && guard <= 2 * path.Length; guard++)
         {
-            if (next >= path.Length || next < 0)
+            if (next >= path.Length)
             {
-                if (loopType == "loop")
-                {
-                    transform.position = path[0].position;
-                    next = Math.Min(1, path.Length - 1);
-                }
-                else if (loopType == "pingPong" && path.Length > 1)
-                {
-                    step = -step;
-                    next = step < 0 ? path.Length - 2 : 1;
-                }
-                else
+                if (loopType != "loop")
                 {
                     Destroy(this);
                     return;
                 }
+                transform.position = path[0].position;
+                next = Math.Min(1, path.Length - 1);
             }
             Vector3 offset = path[next].position - transform.position;
             float distance = offset.magnitude;
@@ -72,7 +59,7 @@ public class iTween : MonoBehaviour
             {
                 transform.position = path[next].position;
                 left -= distance;
-                next += step;
+                next++;
             }
             else
             {

@@ -302,7 +302,10 @@ namespace Wing.Tests
         {
             Scene.Start("app", Scene.NoUpdate);
             Scene.Click("ListAtlasPanel/ButtonMy");
+            // A long press on the settings button turns the on-screen log on.
+            WingScene.Execute("press MyPagePanel/ButtonSetUp 11", TextWriter.Null);
             Scene.Click("MyPagePanel/ButtonSetUp");
+            Assert.Contains("[TalkingData]", UIHost.Dump());
             Assert.Equal("版本9.9.9", Scene.Text("MyPagePanel/ButtonVersion"));
             Assert.Equal("静音", ((GButton)Scene.Find("MyPagePanel/ButtonTurnOnSound")).title);
             Scene.Click("MyPagePanel/ButtonTurnOnSound");

@@ -155,19 +155,12 @@ namespace Wing.Tests
 
         static float Real(string info) => float.Parse(Regex.Match(info, @"real memory:([\d.]+)M").Groups[1].Value, CultureInfo.InvariantCulture);
 
-        static void Slide(string path, float value)
-        {
-            var slider = (GSlider)Scene.Find(path);
-            slider.value = value;
-            slider.onChanged.Call();
-        }
-
         [Fact]
         public void FeedPagesCategoriesViewerAndCacheControls()
         {
             Scene.Start("cache");
             PlayerLoop.Frame();
-            Slide("Main/slider_memory", 100);
+            WingScene.Execute("slider Main/slider_memory 100", TextWriter.Null);
             var list = (GList)Scene.Find("Main/list1");
             Func<string, bool> shown = key => list.numItems == 20 && Enumerable.Range(0, 20).All(i =>
                 Scene.Text($"Main/list1/{i}") == key + " " + (i + 1) && (Scene.Find($"Main/list1/{i}").data as Request)?.Data != null);
@@ -222,11 +215,11 @@ namespace Wing.Tests
             var disk = Scene.Text("Main/disk_info");
             Scene.Click("Main/disk_gc");
             Assert.Equal(disk, Scene.Text("Main/disk_info"));
-            Slide("Main/slider_disk", 0);
+            WingScene.Execute("slider Main/slider_disk 0", TextWriter.Null);
             Scene.Click("Main/disk_gc");
             Assert.Equal("disk:0.00M", Scene.Text("Main/disk_info"));
-            Slide("Main/slider_disk", 50);
-            Slide("Main/slider_memory", 15);
+            WingScene.Execute("slider Main/slider_disk 50", TextWriter.Null);
+            WingScene.Execute("slider Main/slider_memory 15", TextWriter.Null);
             Scene.Click("Main/categories/1");
             Scene.Until(() => shown("nature"));
             Assert.NotEqual("disk:0.00M", Scene.Text("Main/disk_info"));

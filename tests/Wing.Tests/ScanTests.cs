@@ -24,6 +24,8 @@ namespace Wing.Tests
 
         static void TakeAway() => WingScene.Execute("camera none", TextWriter.Null);
 
+        static void Touch(string gesture) => WingScene.Execute(gesture, TextWriter.Null);
+
         static void StartScan(string num, params string[] settings)
         {
             Scene.Start("app", settings.Append(Scene.NoUpdate).ToArray());
@@ -246,6 +248,64 @@ namespace Wing.Tests
             Show("C009");
             Scene.Until(() => Config.TrackerType == Tracking.AtTarget && Page("ScanitPanel", "PopUpBack") == "PopUp");
             Assert.True(Config.VideoPlayerAgentFound);
+        }
+
+        [Fact]
+        public void TouchTurnsScalesMovesAndResetsTheModelAndZoomsThePicture()
+        {
+            StartScan("C001");
+            Scene.Until(() => Config.TrackerObject != null && Page("ScanitPanel", "PopUpBack") == "PopUp");
+            var model = Config.TrackerObject.transform;
+            // The auto-rotation off, as the panel's next frame knows the model.
+            PlayerLoop.Frame();
+            Scene.Click("ScanitPanel/ButtonAutoRotation");
+            float turn = model.localEulerAngles.z;
+            Touch("drag 200 0");
+            Assert.Equal((turn + 30) % 360, model.localEulerAngles.z, 1);
+            Touch("pinch 200 300");
+            Assert.Equal(2f, model.localScale.x, 2);
+
+            // Off the card fingers farther apart than a third of the screen scale, closer ones move the model.
+            TakeAway();
+            Scene.Until(() => Config.TrackerType == Tracking.OffTarget);
+            Touch("pinch 300 400");
+            Assert.Equal(3f, model.localScale.x, 2);
+            Touch("pinch 100 140");
+            Assert.True(model.localPosition.x > 0.05f);
+            Touch("doubletap");
+            Scene.Until(() => model.localScale == Vector3.one && model.localPosition == Vector3.zero);
+
+            Show("C004");
+            Scene.Until(() => Scene.Find("ScanitImagePanel/Image/icon") is GLoader { texture: not null });
+            PlayerLoop.Run(0.5f); // the viewer's zoom-in is over
+            Touch("pinch 200 300");
+            Assert.Equal(2f, Scene.Find("ScanitImagePanel/Image/icon").scale.x, 2);
+        }
+
+        [Fact]
+        public void ModelBehavioursFlyThePathAndHideOffTheCard()
+        {
+            StartScan("C008");
+            Scene.Until(() => Config.TrackerObject != null && Config.TrackerType == Tracking.AtTarget);
+            var model = Config.TrackerObject.transform;
+            var craft = model.Find("FeiJi_CKH");
+            var music = model.Find("PlaneMusic").GetComponent<AudioSource>();
+            var ring = model.Find("Rings").GetChild(0).gameObject;
+            // Past a whole lap of the looped path the craft still flies.
+            PlayerLoop.Run(6);
+            var at = craft.position;
+            PlayerLoop.Frame();
+            Assert.NotEqual(at, craft.position);
+            Assert.True(music.isPlaying && ring.activeInHierarchy);
+
+            TakeAway();
+            Scene.Until(() => Config.TrackerType == Tracking.OffTarget);
+            PlayerLoop.Frame();
+            Assert.False(craft.gameObject.activeInHierarchy || music.isPlaying || ring.activeInHierarchy);
+            Show("C008");
+            Scene.Until(() => Config.TrackerType == Tracking.AtTarget);
+            PlayerLoop.Frame();
+            Assert.True(craft.gameObject.activeInHierarchy && music.isPlaying && ring.activeInHierarchy);
         }
 
         [Fact]
