@@ -65,10 +65,10 @@ public static class WingScene
         overlay.transform.SetParent(root.transform);
         var easyAr = new GameObject("EasyAR");
         easyAr.transform.SetParent(root.transform);
+        new GameObject("VideoCameraDevice").AddComponent<VideoCameraDevice>().transform.SetParent(easyAr.transform);
         // The AR camera, 2 units back from the card it looks at.
         easyAr.AddComponent<Camera>();
         easyAr.transform.localPosition = new Vector3(0, 0, -2);
-        new GameObject("VideoCameraDevice").AddComponent<VideoCameraDevice>().transform.SetParent(easyAr.transform);
         var showCamera = new GameObject("ShowCamera");
         showCamera.transform.SetParent(root.transform);
         showCamera.AddComponent<Camera>();
