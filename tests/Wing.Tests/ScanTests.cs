@@ -256,7 +256,7 @@ namespace Wing.Tests
             StartScan("C001");
             Scene.Until(() => Config.TrackerObject != null && Page("ScanitPanel", "PopUpBack") == "PopUp");
             var model = Config.TrackerObject.transform;
-            // The auto-rotation off, as the panel's next frame knows the model.
+            // The panel knows the model from its next frame on; then the auto-rotation is turned off.
             PlayerLoop.Frame();
             Scene.Click("ScanitPanel/ButtonAutoRotation");
             float turn = model.localEulerAngles.z;
