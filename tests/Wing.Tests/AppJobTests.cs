@@ -56,11 +56,12 @@ namespace Wing.Tests
         public void CatalogueTabsAndPulls()
         {
             Scene.Start("app", Scene.NoUpdate);
-            Scene.Until(() => Scene.Find("ListAtlasPanel/ListVertical/1/icon") is GLoader { texture: not null });
+            Scene.Until(() => Loaded("ListAtlasPanel/ListVertical", 2));
             Assert.Equal(new[] { "A001 故宫珍宝", "A002 青铜时代" }, new[] { 0, 1 }.Select(i =>
                 Scene.Text($"ListAtlasPanel/ListVertical/{i}/title") + " " + Scene.Text($"ListAtlasPanel/ListVertical/{i}/name")));
             Scene.Click("ListAtlasPanel/ButtonNatural");
-            Scene.Until(() => Scene.Text("ListAtlasPanel/ListHorizontal/1/name") == "太阳系");
+            Scene.Until(() => Loaded("ListAtlasPanel/ListHorizontal", 2));
+            Assert.Equal("太阳系", Scene.Text("ListAtlasPanel/ListHorizontal/1/name"));
             Assert.Equal("A003", Scene.Text("ListAtlasPanel/ListHorizontal/0/title"));
             Assert.DoesNotContain("list ListVertical", UIHost.Dump());
             Scene.Click("ListAtlasPanel/ButtonWenBo");
