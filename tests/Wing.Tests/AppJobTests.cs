@@ -163,6 +163,8 @@ namespace Wing.Tests
             Scene.Click("LoginTips/ButtonYes");
             Scene.Click("LoginPanel/BtnCaptcha");
             Assert.Equal("请输入手机号", Scene.Text("LoginPanel/LoginTips"));
+            // Each tip's own timer clears the tips three seconds later, whatever shows by then.
+            Scene.Until(() => Scene.Text("LoginPanel/LoginTips") == "");
 
             Scene.Type("LoginPanel/PhoneNumber", phone);
             Scene.Click("LoginPanel/BtnCaptcha");
@@ -181,7 +183,7 @@ namespace Wing.Tests
             Scene.Type("LoginPanel/Captcha", code);
             Scene.Click("LoginPanel/BtnLogin");
             Assert.True(((GComponent)Scene.Find("LoginPanel")).GetTransition("CheckAnimation").playing);
-            PlayerLoop.Run(1);
+            PlayerLoop.Run(3);
             Assert.False(Scene.Store.Members.ContainsKey(phone));
 
             Scene.Click("LoginPanel/ButtonCheck");
