@@ -7,6 +7,7 @@
  */
 using System;
 using System.Runtime.CompilerServices;
+using System.Threading;
 using System.Threading.Tasks;
 using easyar;
 using Potato.Ar.Api.Sdk.Models;
@@ -106,7 +107,7 @@ public class ArService
             Debug.Log(errInfo);
             return;
 
-        }, TaskContinuationOptions.OnlyOnFaulted);
+        }, CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, TaskScheduler.FromCurrentSynchronizationContext());
 
         // A cancelled task matches neither continuation, so the callback is not called then.
         task.ContinueWith((rlt) =>
@@ -115,7 +116,7 @@ public class ArService
             callback(rlt.Result);
             return;
 
-        }, TaskContinuationOptions.OnlyOnRanToCompletion);
+        }, CancellationToken.None, TaskContinuationOptions.OnlyOnRanToCompletion, TaskScheduler.FromCurrentSynchronizationContext());
 
     }
 

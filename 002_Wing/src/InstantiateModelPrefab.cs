@@ -9,6 +9,7 @@ using Potato.Ar.Api.Sdk.Models;
 using Potato.Ar.Api.Sdk.Models.Enums;
 using UnityEngine;
 using UnityEngine.Networking;
+using System.Threading.Tasks;
 using AppConfig = BrileVel.Configuration;
 using DeviceModelSystem = Potato.Ar.Api.Sdk.Models.Enums.DeviceModelSystem;
 using ResourceCate = Potato.Ar.Api.Sdk.Models.Enums.ResourceCate;
@@ -334,7 +335,7 @@ public class InstantiateModelPrefab : MonoBehaviour
                     DYQDebug.Log(rlt.Exception.InnerException.Message);
                 }
             });
-        });
+        }, TaskScheduler.FromCurrentSynchronizationContext());
     }
 
     void GetModel()

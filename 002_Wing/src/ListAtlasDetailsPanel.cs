@@ -3,6 +3,7 @@ using FairyGUI;
 using Potato.Ar.Api.Sdk;
 using Potato.Ar.Api.Sdk.Models;
 using UnityEngine;
+using System.Threading.Tasks;
 
 public class ListAtlasDetailsPanel : BasePanel
 {
@@ -84,7 +85,7 @@ public class ListAtlasDetailsPanel : BasePanel
 
                             GetFail(x.Exception.GetBaseException().Message);
                         }
-                    });
+                    }, TaskScheduler.FromCurrentSynchronizationContext());
             });
         });
         contentPane.GetChild("ButtonScanit").onClick.Add(() =>
@@ -124,7 +125,7 @@ public class ListAtlasDetailsPanel : BasePanel
                             GetFail(x.Exception.GetBaseException().Message);
                         }
                     });
-                });
+                }, TaskScheduler.FromCurrentSynchronizationContext());
             });
         });
         buttonYiFavorites.onClick.Add(() =>
@@ -156,7 +157,7 @@ public class ListAtlasDetailsPanel : BasePanel
                             GetFail(x.Exception.GetBaseException().Message);
                         }
                     });
-                });
+                }, TaskScheduler.FromCurrentSynchronizationContext());
             });
         });
         buttonHideARCadeDetail.onClick.Add(() =>
@@ -245,7 +246,7 @@ public class ListAtlasDetailsPanel : BasePanel
                         DYQDebug.Log(x.Exception.InnerException.Message);
                     }
                 });
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
             return;
         }
 

@@ -10,6 +10,7 @@ using HttpTexture;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.Networking;
+using System.Threading.Tasks;
 
 /// <summary>
 /// 图录列表界面
@@ -583,7 +584,7 @@ public class ListAtlasPanel : BasePanel
 
 
 
-        });
+        }, TaskScheduler.FromCurrentSynchronizationContext());
     }
 
     void RenderListItemH(int index, GObject obj)
@@ -739,7 +740,7 @@ public class ListAtlasPanel : BasePanel
             });
 
 
-        });
+        }, TaskScheduler.FromCurrentSynchronizationContext());
     }
 
 
@@ -890,7 +891,7 @@ public class ListAtlasPanel : BasePanel
             });
 
 
-        });
+        }, TaskScheduler.FromCurrentSynchronizationContext());
 
 
         listAtlasDetailsPanel.contentPane.GetChild("NumBering").text = item.GetChild("title").text;
@@ -1079,7 +1080,7 @@ public class ListAtlasPanel : BasePanel
          });
 
 
-     });
+     }, TaskScheduler.FromCurrentSynchronizationContext());
 
 
     }
@@ -1380,7 +1381,7 @@ public class ListAtlasPanel : BasePanel
 
                                 });
 
-                            });
+                            }, TaskScheduler.FromCurrentSynchronizationContext());
 
                         }
                         else
@@ -1390,7 +1391,7 @@ public class ListAtlasPanel : BasePanel
                         }
 
                     });
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
 
     }
 
@@ -1530,7 +1531,7 @@ public class ListAtlasPanel : BasePanel
 
 
 
-        });
+        }, TaskScheduler.FromCurrentSynchronizationContext());
 
         DYQDebug.Log("激活提示跳转到选择列表");
 
@@ -1694,7 +1695,7 @@ public class ListAtlasPanel : BasePanel
                     DYQDebug.Log(x.Exception.GetBaseException().Message);
                 }
 
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         }
     }
     void OnPullDownToRefreshH()
@@ -1772,7 +1773,7 @@ public class ListAtlasPanel : BasePanel
                     }
                 }
 
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         }
     }
 
@@ -1842,7 +1843,7 @@ public class ListAtlasPanel : BasePanel
                 {
                     DYQDebug.Log(x.Exception.GetBaseException().Message);
                 }
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         }
     }
 
@@ -1891,7 +1892,7 @@ public class ListAtlasPanel : BasePanel
 
                 });
 
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
 
         }
         else

@@ -11,6 +11,7 @@
 using FairyGUI;
 using System;
 using UnityEngine;
+using System.Threading.Tasks;
 
 public class LoginPanel : BasePanel
 {
@@ -90,9 +91,8 @@ public class LoginPanel : BasePanel
             // Disabled at once so repeated taps cannot send several requests while the first is
             // pending; every failure path below re-enables it.
             btnCapthca.enabled = false;
-            // The ContinueWith continuation may run on a pool thread, so the result is handed to a
-            // one-shot FairyGUI timer and processed in the main-thread frame update before any
-            // widget is touched.
+            // The continuation runs on the main thread's synchronization context; the result is
+            // then handed to a one-shot FairyGUI timer and processed in a frame update.
             ArApiProvider.Instance.App.SendLoginSmsAsync(iphoneNumber.text).ContinueWith(x => Timers.inst.Add(0.001f, 1, param =>
             {
                 if (x.Exception == null)
@@ -147,7 +147,7 @@ public class LoginPanel : BasePanel
                     });
                     btnCapthca.enabled = true;
                 }
-            }));
+            }), TaskScheduler.FromCurrentSynchronizationContext());
         });
 
         //登陆
@@ -217,7 +217,7 @@ public class LoginPanel : BasePanel
                                 loginTips.text = "";
                             });
                         }
-                    }));
+                    }), TaskScheduler.FromCurrentSynchronizationContext());
 
                 }
 

@@ -5,6 +5,7 @@ using UnityEngine;
 using Potato.Ar.Api.Sdk.Models.Enums;
 using Potato.Ar.Api.Sdk.Models;
 using Wing.Tools.UWebCache;
+using System.Threading.Tasks;
 
 public class MyPagePanel : BasePanel
 {
@@ -164,7 +165,7 @@ public class MyPagePanel : BasePanel
                         DYQDebug.Log(x.Exception.InnerException.Message);
                     }
                 });
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         });
 
         contentPane.GetChild("ButtonPrivacyTips").onClick.Add(() =>
@@ -308,7 +309,7 @@ public class MyPagePanel : BasePanel
             });
 
 
-        });
+        }, TaskScheduler.FromCurrentSynchronizationContext());
 
 
     }
@@ -403,7 +404,7 @@ public class MyPagePanel : BasePanel
 
             });
 
-        });
+        }, TaskScheduler.FromCurrentSynchronizationContext());
 
     }
 
@@ -578,10 +579,10 @@ public class MyPagePanel : BasePanel
                                 }
                             });
 
-                        });
+                        }, TaskScheduler.FromCurrentSynchronizationContext());
                     }
                 });
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
 
 
         }
@@ -665,11 +666,11 @@ public class MyPagePanel : BasePanel
                                 }
                             });
 
-                        });
+                        }, TaskScheduler.FromCurrentSynchronizationContext());
 
                     }
                 });
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
     }
@@ -771,7 +772,7 @@ public class MyPagePanel : BasePanel
                     GetFail(x.Exception.GetBaseException().Message);
                 }
             });
-        });
+        }, TaskScheduler.FromCurrentSynchronizationContext());
     }
     private void RenderFavoriteListItem(int index, GObject obj)
     {
@@ -890,7 +891,7 @@ public class MyPagePanel : BasePanel
                     ToOtherPanel(UIPanelType.LoginPanel);
                 }
             });
-        });
+        }, TaskScheduler.FromCurrentSynchronizationContext());
 
         listMap = listAtlasDetailsPanel.contentPane.GetChild("LishMap").asList;
         GList textDetailList = listAtlasDetailsPanel.contentPane.GetChild("ListTextDetail").asList;
@@ -1000,7 +1001,7 @@ public class MyPagePanel : BasePanel
                 }
 
             });
-        });
+        }, TaskScheduler.FromCurrentSynchronizationContext());
     }
     private void RenderDetailListItem(int index, GObject obj)
     {
@@ -1192,11 +1193,11 @@ public class MyPagePanel : BasePanel
                                 DYQDebug.Log(x.Exception.InnerException.Message);
                             }
                         });
-                    });
+                    }, TaskScheduler.FromCurrentSynchronizationContext());
 
                 }
             });
-        });
+        }, TaskScheduler.FromCurrentSynchronizationContext());
     }
     #endregion
 
@@ -1265,7 +1266,7 @@ public class MyPagePanel : BasePanel
                 }
 
             });
-        });
+        }, TaskScheduler.FromCurrentSynchronizationContext());
     }
     private void RenderMyAtlasListItem(int index, GObject obj)
     {
@@ -1390,7 +1391,7 @@ public class MyPagePanel : BasePanel
                     }
                 });
 
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         }
     }
     void IsProviderSuccess(object param)
@@ -1429,7 +1430,7 @@ public class MyPagePanel : BasePanel
                     phoneNumber.text = ArService.IsLogin() ? "当前已登陆" : "未登陆";
                     DYQDebug.Log(x.Exception.InnerException.Message);
                 }
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         }
     }
 
@@ -1522,7 +1523,7 @@ public class MyPagePanel : BasePanel
                     }
                 });
 
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         }
         else
         {

@@ -9,6 +9,7 @@ using FairyGUI;
 using System;
 using UnityEngine;
 using Wing.Tools.UWebCache;
+using System.Threading.Tasks;
 
 public class ProviderPanel : BasePanel
 {
@@ -103,8 +104,8 @@ public class ProviderPanel : BasePanel
         });
 
         contentPane.GetChild("ButtonYesTips").onClick.Add(()=>{
-            // ContinueWith can run its callback off Unity's main thread, so the result handling is
-            // queued on a near-zero one-shot FairyGUI timer before it touches any UI.
+            // The callback runs on the main thread's synchronization context and queues the result
+            // handling on a near-zero one-shot FairyGUI timer.
             ArApiProvider.Instance.Album.ActiveAsync(PlatformUtils.IsGetAsyncNum, providerNum.text).ContinueWith(rlt => {
                 Timers.inst.Add(0.001f,1, (param)=> {
                     if (rlt.Exception == null)
@@ -154,7 +155,7 @@ public class ProviderPanel : BasePanel
                     
                 });
                 
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         });
         contentPane.GetChild("ButtonBackAtlas").onClick.Add(()=>{
             PlatformUtils.TDAA_CUSTOM("激活_错了","进入");

@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using BrileVel;
 using BrileVel.Service;
 using UnityEngine;
+using System.Threading.Tasks;
 
 public class ScanitPanel : BasePanel
 {
@@ -216,7 +217,7 @@ public class ScanitPanel : BasePanel
                     }
                     groupTextDetail.visible = true;
                 });
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         });
         contentPane.GetChild("ButtonHideTextDetail").onClick.Add(() =>
         {

@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using ImageTracking_CloudRecognition;
 using BrileVel;
+using System.Threading.Tasks;
 
 /// <summary>
 /// vr自动控制
@@ -135,7 +136,7 @@ public class ShwoModelPanel : BasePanel
                        }
                        groupTextDetail.visible = true;
                    });
-               });
+               }, TaskScheduler.FromCurrentSynchronizationContext());
         });
         //隐藏模型介绍
         contentPane.GetChild("ButtonHideTextDetail").onClick.Add(() =>

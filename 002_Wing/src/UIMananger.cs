@@ -9,6 +9,7 @@ using FairyGUI;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using System.Threading.Tasks;
 using Debug = UnityEngine.Debug;
 
 public class UIMananger
@@ -90,6 +91,6 @@ public class UIMananger
                 // Failures are only logged; no dialog or retry follows.
                 DYQDebug.Log(x.Exception.GetBaseException().Message);
             }
-        }));
+        }), TaskScheduler.FromCurrentSynchronizationContext());
     }
 }

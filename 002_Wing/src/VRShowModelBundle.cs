@@ -7,6 +7,7 @@ using Potato.Ar.Api.Sdk.Models.Enums;
 using System;
 using System.IO;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 
 public class VRShowModelBundle : MonoBehaviour
 {
@@ -89,7 +90,7 @@ public class VRShowModelBundle : MonoBehaviour
                            DYQDebug.Log(rlt.Exception.InnerException.Message);
                        }
                    });
-               });
+               }, TaskScheduler.FromCurrentSynchronizationContext());
     }
     void GetModel()
     {

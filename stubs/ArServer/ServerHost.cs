@@ -41,7 +41,8 @@ namespace ArServer
             h.app = b.Build();
             h.MapApi();
             h.MapMedia();
-            h.app.StartAsync().GetAwaiter().GetResult();
+            // On the pool: the caller may be the engine's main thread, whose posts wait for its next frame.
+            Task.Run(() => h.app.StartAsync()).GetAwaiter().GetResult();
             var url = h.app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
             h.BaseUrl = url.Replace("://0.0.0.0", "://127.0.0.1").Replace("://[::]", "://localhost").Replace("://+", "://localhost").Replace("://*", "://localhost").TrimEnd('/');
             if (cardsDir != null)
@@ -54,8 +55,8 @@ namespace ArServer
 
         public void Dispose()
         {
-            app.StopAsync().GetAwaiter().GetResult();
-            app.DisposeAsync().AsTask().GetAwaiter().GetResult();
+            Task.Run(() => app.StopAsync()).GetAwaiter().GetResult();
+            Task.Run(() => app.DisposeAsync().AsTask()).GetAwaiter().GetResult();
         }
 
         // Leaves Ctrl+C and SIGTERM to the process that hosts the server.

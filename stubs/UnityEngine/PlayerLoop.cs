@@ -61,6 +61,30 @@ namespace UnityEngine
         public static bool Pace { get; set; }
         public static event Action OnReset;
 
+        // Unity's synchronization context of the main thread: what is posted to it runs in the next frame.
+        private sealed class MainThreadContext : SynchronizationContext
+        {
+            public override void Post(SendOrPostCallback d, object state) => PlayerLoop.Post(() => d(state));
+
+            public override void Send(SendOrPostCallback d, object state)
+            {
+                if (Current == this) { d(state); return; }
+                using var done = new ManualResetEventSlim();
+                PlayerLoop.Post(() => { try { d(state); } finally { done.Set(); } });
+                done.Wait();
+            }
+
+            public override SynchronizationContext CreateCopy() => this;
+        }
+
+        private static readonly MainThreadContext Context = new MainThreadContext();
+
+        // The thread that runs the frames is the main thread and gets its synchronization context.
+        private static void OnMainThread()
+        {
+            if (SynchronizationContext.Current != Context) SynchronizationContext.SetSynchronizationContext(Context);
+        }
+
         public static void Post(Action action) => posts.Enqueue(action);
         public static void AddUpdate(Action cb) => Updates.Add(cb);
 
@@ -72,6 +96,7 @@ namespace UnityEngine
                 if (wait > 0) Thread.Sleep(TimeSpan.FromSeconds(wait));
                 nextFrameAt = Math.Max(nextFrameAt + DeltaTime, Clock.Elapsed.TotalSeconds - DeltaTime);
             }
+            OnMainThread();
             inFrame = true;
             try
             {
@@ -147,6 +172,7 @@ namespace UnityEngine
             Input.Axes.Clear();
             Time.time = fixedTime = 0f;
             Time.frameCount = 0;
+            OnMainThread();
             OnReset?.Invoke();
         }
 

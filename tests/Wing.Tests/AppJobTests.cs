@@ -2,6 +2,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using FairyGUI;
 using UnityEngine;
 using Xunit;
@@ -125,7 +126,7 @@ namespace Wing.Tests
             Scene.Until(() => Scene.Visible("ListAtlasDetailsPanel/ButtonVR"));
             var icon = (GLoader)Scene.Find("ListAtlasDetailsPanel/ARCadrDetail/0/icon");
             Assert.Equal("铜鎏金龙", Scene.Text("ListAtlasDetailsPanel/ARCadrDetail/0/title"));
-            var res = ArApiProvider.Instance.App.ResourceByLinkAsync(icon.url.Replace("!w800", "")).GetAwaiter().GetResult();
+            var res = Task.Run(() => ArApiProvider.Instance.App.ResourceByLinkAsync(icon.url.Replace("!w800", ""))).GetAwaiter().GetResult();
             Assert.Equal(icon.width / (float)res.width * res.height, icon.height, 0.01);
             Assert.True(Scene.Visible("ListAtlasDetailsPanel/ButtonImageDown"));
             Scene.Click("ListAtlasDetailsPanel/ButtonVR");
@@ -344,7 +345,7 @@ namespace Wing.Tests
             Scene.Click("TipsPanel/yesButton");
             Scene.Until(() => Scene.Text("MyPagePanel/PhoneNumber") == "未登录" && Scene.Find("LoginPanel") != null);
             Assert.False(Scene.Visible("MyPagePanel/ButtonSignOut"));
-            var e = Assert.ThrowsAny<Exception>(() => ArApiProvider.Instance.Account.ProfileAsync().GetAwaiter().GetResult());
+            var e = Assert.ThrowsAny<Exception>(() => Task.Run(() => ArApiProvider.Instance.Account.ProfileAsync()).GetAwaiter().GetResult());
             Assert.Equal("请登录后操作", e.Message);
             Scene.Click("LoginPanel/ButtonSkip");
             Scene.Click("MyPagePanel/ButtonAvatar");

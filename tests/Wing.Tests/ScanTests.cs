@@ -2,6 +2,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using BrileVel;
 using FairyGUI;
 using ImageTrackingVideo;
@@ -51,10 +52,11 @@ namespace Wing.Tests
         // Signs in through the app's client as LoginPanel does, then activates the album with a code the test adds.
         static void SignInAndActivate(string phone, string album)
         {
-            ArApiProvider.Instance.App.SendLoginSmsAsync(phone).Wait();
-            ArApiProvider.Reset(ArApiProvider.Instance.Account.LoginAsync(phone, Scene.Store.SmsCodes[phone]).Result);
+            // Off the main thread, whose posts (the client's awaits) wait for its next frame.
+            Task.Run(() => ArApiProvider.Instance.App.SendLoginSmsAsync(phone)).Wait();
+            ArApiProvider.Reset(Task.Run(() => ArApiProvider.Instance.Account.LoginAsync(phone, Scene.Store.SmsCodes[phone])).Result);
             Scene.Store.ActivationCodes["SCAN-" + phone] = album;
-            Assert.True(ArApiProvider.Instance.Album.ActiveAsync(album, "SCAN-" + phone).Result);
+            Assert.True(Task.Run(() => ArApiProvider.Instance.Album.ActiveAsync(album, "SCAN-" + phone)).Result);
         }
 
         static void OpenCardDetail()
