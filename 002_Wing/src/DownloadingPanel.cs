@@ -26,6 +26,7 @@ public class DownloadingPanel : BasePanel
     {
         base.OnHide();
         PlatformUtils.TDAA_PAGE_TrackPageEnd("关闭下载资源页面");
+        Timers.inst.Remove(ProgressBar);
     }
     #region 进度条
     private void ProgressBar(object param)

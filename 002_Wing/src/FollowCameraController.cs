@@ -39,27 +39,29 @@ public class FollowCameraController : MonoBehaviour, IPointerClickHandler
     /// window holds while paused.
     /// </summary>
     private float t2;
+    // The previous pointer click, kept apart from t1 so one tap's press and click are not two presses.
+    private float tClick;
     private bool isDoubleClick = false;
     [HideInInspector]
     public bool isOffTarget = false;
 
     /// <summary>
-    /// Presses at 3.00 and 3.15 give 0.15, under 0.2, so a reset begins; t1 then moves on so the
-    /// next press is compared with this one.
+    /// Clicks at 3.00 and 3.15 give 0.15, under 0.2, so a reset begins; tClick then moves on so the
+    /// next click is compared with this one.
     /// </summary>
     public void OnPointerClick(PointerEventData eventData)
     {
         t2 = Time.realtimeSinceStartup;
-        if ((t2 - t1) < 0.2f)   //如果间隔时间小于0.2秒则为双击事件
+        if ((t2 - tClick) < 0.2f)   //如果间隔时间小于0.2秒则为双击事件
         {
             isDoubleClick = true;
         }
-        t1 = t2;
+        tClick = t2;
     }
 
     void Update()
     {
-        // Same test for the primary mouse button, sharing t1 and t2 with OnPointerClick.
+        // Same test for the primary mouse button, against its own previous press in t1.
         if (Input.GetMouseButtonDown(0))
         {
             t2 = Time.realtimeSinceStartup;

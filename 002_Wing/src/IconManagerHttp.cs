@@ -188,6 +188,7 @@ public class IconManagerHttp : MonoBehaviour
                     _pool.Remove(url);
             }
         }
+        StartCoroutine(FreeIdleIcons());
     }
     private Texture2D LoadImageByte(string path)
     {

@@ -40,7 +40,7 @@ public class InstantiateModelPrefab : MonoBehaviour
     private Vector3 resourcesScale;
     private Vector3 resourcesRotion;
     private string imageAudio;
-    private readonly DeviceModelSystem GetPlatform;
+    private readonly DeviceModelSystem GetPlatform = PlatformUtils.GetPlatformPath(Application.platform) == "iOS" ? DeviceModelSystem.IOS : DeviceModelSystem.ANDROID;
 
     private void Start()
     {
@@ -97,7 +97,7 @@ public class InstantiateModelPrefab : MonoBehaviour
                         resourcesScale = new Vector3(rlt.Result.arConfig.arScaleX,rlt.Result.arConfig.arScaleY,rlt.Result.arConfig.arScaleZ);
                         PlatformUtils.TDAA_CUSTOM("扫描_成功",rlt.Result.name);
                         var file = new FileInfo(getPath+assetBunldeName);
-                        if (file.Exists && rlt.Result.resource.size == file.Length && rlt.Result.resource.addTime <DateTimeToLong(file.CreationTime))
+                        if (file.Exists && rlt.Result.resource.size == file.Length && rlt.Result.resource.addTime <= DateTimeToLong(file.CreationTime))
                         {
                             DYQDebug.Log("本地加载 服务器上传时间："+rlt.Result.resource.addTime+"本地新建时间："+DateTimeToLong(file.CreationTime));
                             StartCoroutine(GetModelBundle(getPath + assetBunldeName));
@@ -149,7 +149,7 @@ public class InstantiateModelPrefab : MonoBehaviour
                             rlt.Result.arConfig.arScaleZ);
                         PlatformUtils.TDAA_CUSTOM("扫描_成功",rlt.Result.name);
                         var file = new FileInfo(getPath+gameObject.name+".mp3");
-                        if (file.Exists && rlt.Result.resource.size == file.Length && rlt.Result.resource.addTime < DateTimeToLong(file.CreationTime))
+                        if (file.Exists && rlt.Result.resource.size == file.Length && rlt.Result.resource.addTime <= DateTimeToLong(file.CreationTime))
                         {
                             DYQDebug.Log("本地加载");
                             StartCoroutine(GetAudio(getPath+name));
@@ -213,7 +213,7 @@ public class InstantiateModelPrefab : MonoBehaviour
                             rlt.Result.arConfig.arScaleZ);
                         PlatformUtils.TDAA_CUSTOM("扫描_成功",rlt.Result.name);
                         var file = new FileInfo(getPath+gameObject.name+".mp4");
-                        if (file.Exists && rlt.Result.resource.size == file.Length && rlt.Result.resource.addTime < DateTimeToLong(file.CreationTime))
+                        if (file.Exists && rlt.Result.resource.size == file.Length && rlt.Result.resource.addTime <= DateTimeToLong(file.CreationTime))
                         {
                             DYQDebug.Log("本地加载");
                             StartCoroutine(GetTransparencyVideo(getPath+name));   
@@ -276,7 +276,7 @@ public class InstantiateModelPrefab : MonoBehaviour
                             rlt.Result.arConfig.arScaleZ);
                         PlatformUtils.TDAA_CUSTOM("扫描_成功", rlt.Result.name);
                         var file = new FileInfo(getPath+gameObject.name+".mp4");
-                        if (file.Exists && rlt.Result.resource.size == file.Length && rlt.Result.resource.addTime < DateTimeToLong(file.CreationTime))
+                        if (file.Exists && rlt.Result.resource.size == file.Length && rlt.Result.resource.addTime <= DateTimeToLong(file.CreationTime))
                         {
                             DYQDebug.Log("本地加载");
                             StartCoroutine(GetVideo());
@@ -479,7 +479,7 @@ public class InstantiateModelPrefab : MonoBehaviour
         if (new FileInfo(url+".mp3").Exists)
         {
             var audioSource = instImage.transform.GetChild(1).GetComponent<AudioSource>();
-            UnityWebRequest webRequests =UnityWebRequestMultimedia.GetAudioClip("file:///"+ url + ".mp3", AudioType.MPEG);
+            using UnityWebRequest webRequests =UnityWebRequestMultimedia.GetAudioClip("file:///"+ url + ".mp3", AudioType.MPEG);
             yield return webRequests.SendWebRequest();
             if (webRequests.isHttpError|| webRequests.isNetworkError)
             {
@@ -519,7 +519,7 @@ public class InstantiateModelPrefab : MonoBehaviour
         if (new FileInfo(url+".mp3").Exists)
         {
             var audioSource = instTransparencyVideo.transform.GetChild(1).GetComponent<AudioSource>();
-            UnityWebRequest webRequests =UnityWebRequestMultimedia.GetAudioClip("file:///"+ url + ".mp3", AudioType.MPEG);
+            using UnityWebRequest webRequests =UnityWebRequestMultimedia.GetAudioClip("file:///"+ url + ".mp3", AudioType.MPEG);
             yield return webRequests.SendWebRequest();
             if (webRequests.isHttpError|| webRequests.isNetworkError)
             {

@@ -75,7 +75,7 @@ public class ListAtlasMyPanel : BasePanel
     {
         GButton button = (GButton) context.data;
         controller.SetSelectedPage("FullScreen");
-        listAtlasFullScreen.ScrollToView(listAtlas.GetChildIndex(button), false);
+        listAtlasFullScreen.ScrollToView(listAtlas.ChildIndexToItemIndex(listAtlas.GetChildIndex(button)), false);
         contentPane.GetChild("WhichOne").text =
             (listAtlasFullScreen.GetFirstChildInView() + 1) + "/" + listAtlasFullScreen.numItems;
     }

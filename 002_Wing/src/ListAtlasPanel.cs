@@ -194,7 +194,7 @@ public class ListAtlasPanel : BasePanel
     /// <summary>
     /// 获取Andrew值
     /// </summary>
-    private readonly DeviceModelSystem GetPlatform;
+    private readonly DeviceModelSystem GetPlatform = PlatformUtils.GetPlatformPath(Application.platform) == "iOS" ? DeviceModelSystem.IOS : DeviceModelSystem.ANDROID;
 
     /// <summary>
     /// 激活图录的图片连接
@@ -1338,6 +1338,8 @@ public class ListAtlasPanel : BasePanel
 
                                 Timers.inst.Add(0.001f, 1, parsams =>
                                 {
+                                    listAtlasDetailsPanel.contentPane.GetChild("ButtonVR").visible = false;
+                                    PlatformUtils.IsArImageNum = string.Empty;
 
                                     if (x.Exception == null)
                                     {
@@ -1415,10 +1417,10 @@ public class ListAtlasPanel : BasePanel
 
           var texc = new Texture2D(0, 0);
 
-          texc.LoadImage(imageData);
+          bool loaded = texc.LoadImage(imageData);
           texc.Apply();
 
-          if (texc != null)
+          if (loaded)
           {
               ScreenshotManager.ImageFinishedSaving += ImageSaved;
               GameObject.Find("Stage Camera").GetComponent<ScreenShotImgGloader>().ImageDownTip(texc, aRCardName[listMap.GetChildIndex(clickItem)], "数字昆仑");
@@ -1443,6 +1445,7 @@ public class ListAtlasPanel : BasePanel
 
     private void ImageSaved()
     {
+        ScreenshotManager.ImageFinishedSaving -= ImageSaved;
         string imageCallbackMsg = GameObject.Find("3D").GetComponent<IOSScreenBrightnes>().imageCallbackMsg;
 
         //保存失败的时候弹出提示提示是否是未获得相册权限导致的
@@ -1693,6 +1696,8 @@ public class ListAtlasPanel : BasePanel
                 else
                 {
                     DYQDebug.Log(x.Exception.GetBaseException().Message);
+                    header.SetRefreshStatus(0);
+                    listVertical.scrollPane.LockHeader(0);
                 }
 
             }, TaskScheduler.FromCurrentSynchronizationContext());
@@ -1755,6 +1760,8 @@ public class ListAtlasPanel : BasePanel
                 }
                 else
                 {
+                    header.SetRefreshStatus(0);
+                    listHorizontal.scrollPane.LockHeader(0);
 
                     if (!PlatformUtils.GetNetworkState())
                     {

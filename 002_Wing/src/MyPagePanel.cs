@@ -33,17 +33,20 @@ public class MyPagePanel : BasePanel
     List<string> scanRecordImageUrlAll;//扫描记录获取图片
     List<string> scanRecordName;//扫描记录名称
     List<string> scanRecordDetails;//扫描记录详情
+    List<string> scanRecordDownLoadLink;//扫描记录识别图片
+    List<bool> scanRecordIsDownload;//扫描记录识别图片是否支持下载
+    List<bool> scanRecordIsShowModel;//扫描记录是否显示ARCardNum
     List<string> numberingAll;//扫描记录、收藏图册ARCardNum
-    List<string> downLoadLink;//扫描记录获取图片
+    List<string> downLoadLink;//收藏图册识别图片
     List<string> downImageLink;//扫描记录、收藏图册识别图片详情图
     List<string> aRCardName;//扫描记录、收藏图册识别图片名称
     List<string> aRcardDetail;//扫描记录、收藏图册识别图片详情
     List<string> aRcardNum;//扫描记录、收藏图册识别图片号
     List<bool> isLocking;//扫描记录、收藏图册识别图片锁定
     List<bool> isPurchased;//扫描记录、收藏图册识别图片购买
-    List<bool> isdownload;//扫描记录、收藏图册识别图片是否支持下载
+    List<bool> isdownload;//收藏图册识别图片是否支持下载
     bool isDownload;//是否支持下载
-    List<bool> isShowModel;//扫描记录、收藏图册是否显示ARCardNum
+    List<bool> isShowModel;//收藏图册是否显示ARCardNum
     string imagBytesDownLink = string.Empty;//获取保存的图片
     string imagScreenName = string.Empty;//保存的图片名称
     bool isOnSound;//打开关闭音效
@@ -75,7 +78,7 @@ public class MyPagePanel : BasePanel
     GTextField listAtlasDetailsPanelDetails;//打开图册详情文本
     GTextField listAtlasDetailsPanelDetailName;//打开图册详情文本
 
-    private readonly DeviceModelSystem GetPlatform;
+    private readonly DeviceModelSystem GetPlatform = PlatformUtils.GetPlatformPath(Application.platform) == "iOS" ? DeviceModelSystem.IOS : DeviceModelSystem.ANDROID;
     public MyPagePanel(string packageName, UIPanelType uiPanelType, UIMananger uiManager) : base(packageName, uiPanelType, uiManager)
     {
 
@@ -357,20 +360,20 @@ public class MyPagePanel : BasePanel
                         scanRecordName = new List<string>();
                         scanRecordDetails = new List<string>();
                         numberingAll = new List<string>();
-                        downLoadLink = new List<string>();
-                        isdownload = new List<bool>();
-                        isShowModel = new List<bool>();
+                        scanRecordDownLoadLink = new List<string>();
+                        scanRecordIsDownload = new List<bool>();
+                        scanRecordIsShowModel = new List<bool>();
 
                         DYQDebug.Log("扫描记录数量：" + x.Result.Count);
                         for (int i = 0; i < x.Result.Count; i++)
                         {
                             scanRecordImageUrlAll.Add(x.Result[i].cover);
-                            downLoadLink.Add(x.Result[i].downloadLink+PlatformUtils.Thumb);
+                            scanRecordDownLoadLink.Add(x.Result[i].downloadLink+PlatformUtils.Thumb);
                             scanRecordName.Add(x.Result[i].name);
                             scanRecordDetails.Add(x.Result[i].intro);
                             numberingAll.Add(x.Result[i].num);
-                            isdownload.Add(x.Result[i].download);
-                            isShowModel.Add(x.Result[i].isVr);
+                            scanRecordIsDownload.Add(x.Result[i].download);
+                            scanRecordIsShowModel.Add(x.Result[i].isVr);
                         }
 
                         listScanRecord.itemRenderer = RenderProvideristItem;
@@ -437,7 +440,7 @@ public class MyPagePanel : BasePanel
             {
                 buttonScanRecord = PrButtonAtlas.sender as GButton;
                 DYQDebug.Log("扫描记录识别图的Num:" + buttonScanRecord.GetChild("num").text);
-                if (isShowModel[index])
+                if (scanRecordIsShowModel[index])
                 {
                     buttonScanRecord.GetChild("num").visible = true;
                 }
@@ -516,10 +519,10 @@ public class MyPagePanel : BasePanel
                         item.title = scanRecordName[0];
                         item.GetChild("details").text = scanRecordDetails[0];
                         item.icon = scanRecordImageUrlAll[0] + PlatformUtils.ThumbWYE;
-                        item.GetChild("arCardIcon").icon = downLoadLink[0];
-                        imagBytesDownLink = downLoadLink[0];
+                        item.GetChild("arCardIcon").icon = scanRecordDownLoadLink[0];
+                        imagBytesDownLink = scanRecordDownLoadLink[0];
                         imagScreenName = scanRecordName[0];
-                        if (isdownload[0])
+                        if (scanRecordIsDownload[0])
                         {
                             listAtlasDetailsPanel.contentPane.GetChild("ButtonImageDown").visible = true;
                             listAtlasDetailsPanel.contentPane.GetChild("ButtonImageDown").onClick.Add(ButtonImageDownPria);
@@ -602,10 +605,10 @@ public class MyPagePanel : BasePanel
                         item.title = scanRecordName[(listScanRecord.GetFirstChildInView() + 1)];
                         item.GetChild("details").text = scanRecordDetails[(listScanRecord.GetFirstChildInView() + 1)];
                         item.icon = item.icon = scanRecordImageUrlAll[(listScanRecord.GetFirstChildInView() + 1)] + PlatformUtils.ThumbWYE;
-                        item.GetChild("arCardIcon").icon = downLoadLink[(listScanRecord.GetFirstChildInView() + 1)];
-                        imagBytesDownLink = downLoadLink[(listScanRecord.GetFirstChildInView() + 1)];
+                        item.GetChild("arCardIcon").icon = scanRecordDownLoadLink[(listScanRecord.GetFirstChildInView() + 1)];
+                        imagBytesDownLink = scanRecordDownLoadLink[(listScanRecord.GetFirstChildInView() + 1)];
                         imagScreenName = scanRecordName[(listScanRecord.GetFirstChildInView() + 1)];
-                        if (isdownload[(listScanRecord.GetFirstChildInView() + 1)])
+                        if (scanRecordIsDownload[(listScanRecord.GetFirstChildInView() + 1)])
                         {
                             listAtlasDetailsPanel.contentPane.GetChild("ButtonImageDown").visible = true;
                             listAtlasDetailsPanel.contentPane.GetChild("ButtonImageDown").onClick.Add(ButtonImageDownPria);
@@ -683,9 +686,9 @@ public class MyPagePanel : BasePanel
             HttpTexture.HttpTexture httpTexture = new HttpTexture.HttpTexture();
             byte[] bytes = httpTexture.GetBytes(imagBytesDownLink);
             Texture2D texture2D = new Texture2D(0, 0);
-            texture2D.LoadImage(bytes);
+            bool loaded = texture2D.LoadImage(bytes);
             texture2D.Apply();
-            if (texture2D != null)
+            if (loaded)
             {
                 ScreenshotManager.ImageFinishedSaving += ImageSaved;
                 GameObject.Find("Stage Camera").GetComponent<ScreenShotImgGloader>().ImageDownTip(texture2D, imagScreenName, "示例图库");
@@ -842,7 +845,7 @@ public class MyPagePanel : BasePanel
     {
         buttonTextDetail = (GButton)obj;
         obj.height = 0;
-        buttonTextDetail.title = detaisText.text;
+        buttonTextDetail.title = obj.parent == textDetailList ? detaisText.text : listAtlasDetailsPanelDetails.text;
         float textHeight = buttonTextDetail.GetChild("title").height;
         float maxHeight = 730;
         if (obj.height < textHeight)
@@ -887,8 +890,12 @@ public class MyPagePanel : BasePanel
                 else
                 {
                     DYQDebug.Log(x.Exception.InnerException.Message);
-                    ArApiProvider.deleKeyMember();
-                    ToOtherPanel(UIPanelType.LoginPanel);
+                    // Only the server's refusal signs out; a failed connection keeps the member.
+                    if (x.Exception.GetBaseException() is Potato.Ar.Api.Sdk.Common.PotatoException)
+                    {
+                        ArApiProvider.deleKeyMember();
+                        ToOtherPanel(UIPanelType.LoginPanel);
+                    }
                 }
             });
         }, TaskScheduler.FromCurrentSynchronizationContext());
@@ -1478,6 +1485,7 @@ public class MyPagePanel : BasePanel
     }
     private void ImageSaved()
     {
+        ScreenshotManager.ImageFinishedSaving -= ImageSaved;
         string textResult = GameObject.Find("3D").GetComponent<IOSScreenBrightnes>().imageCallbackMsg;
         if (textResult == "图片保存到相册失败!")//保存失败
         {

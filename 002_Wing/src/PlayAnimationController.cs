@@ -86,6 +86,6 @@ public class PlayAnimationController : MonoBehaviour
     //如果动作后面播放音乐  使用这个方法 动画 音频同名播放  否则使用上面的方法
     public void EffectTwo()
     {
-        Effect(curMotion++);
+        Effect(++curMotion);
     }
 }

@@ -76,9 +76,9 @@ public class ProviderPanel : BasePanel
         });
 
         contentPane.GetChild("ButtonYes").onClick.Add(()=>{
-            // A null text or the placeholder prompt counts as no code: a prompt appears for two
+            // An empty text or the placeholder prompt counts as no code: a prompt appears for two
             // seconds and the entry page stays.
-            if(providerNum.text == null || providerNum.text == "输入授权码"){
+            if(string.IsNullOrEmpty(providerNum.text) || providerNum.text == "输入授权码"){
                 messageTips.text = "请输入授权码！";
                 Timers.inst.Add(2f,1, (para)=> {
                     messageTips.text = "";

@@ -73,6 +73,10 @@ public class PullToRefreshMainuWebCache : MonoBehaviour
                 // visible rows.
                 _list1.numItems = NormalSingleton<DataProvider>.Instance.Images.Count;
             }
+            else if (append)
+            {
+                _pageNo--;
+            }
 
             if (done != null)
             {

@@ -27,8 +27,12 @@ public class ReloadPanel : Window
     protected override void OnShown()
     {
         base.OnShown();
-        Timers.inst.Add(4f,1, (param)=> {
-            Hide();
-        });
+        Timers.inst.Add(4f,1, HideLater);
+    }
+
+    // One timer under one callback: showing again restarts the four seconds.
+    private void HideLater(object param)
+    {
+        Hide();
     }
 }

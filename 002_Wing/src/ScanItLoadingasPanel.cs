@@ -41,6 +41,7 @@ public class ScanItLoadingasPanel : BasePanel
     protected override void OnHide(){
         base.OnHide();
         PlatformUtils.TDAA_PAGE_TrackPageEnd("关掉模型下载页面");
+        Timers.inst.Remove(ProgressBar);
     }
 
     /// <summary>

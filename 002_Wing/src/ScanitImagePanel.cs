@@ -168,7 +168,7 @@ public class ScanitImagePanel : BasePanel
 
     protected override void OnHide(){
         base.OnHide();
-        PlatformUtils.TDAA_PAGE_TrackPageBegin("关闭AR扫描图片资源");
+        PlatformUtils.TDAA_PAGE_TrackPageEnd("关闭AR扫描图片资源");
     }
 
     protected override void OnUpdate()

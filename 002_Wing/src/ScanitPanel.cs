@@ -28,7 +28,7 @@ public class ScanitPanel : BasePanel
     private TrackerObjectManager trackerObjectManager;
 
     private bool flashON = true;
-    private readonly DeviceModelSystem GetPlatform;
+    private readonly DeviceModelSystem GetPlatform = PlatformUtils.GetPlatformPath(Application.platform) == "iOS" ? DeviceModelSystem.IOS : DeviceModelSystem.ANDROID;
 
     public ScanitPanel(string packageName, UIPanelType uiPanelType, UIMananger uiManager) : base(packageName, uiPanelType, uiManager)
     {
@@ -214,6 +214,7 @@ public class ScanitPanel : BasePanel
                     else
                     {
                         DYQDebug.Log(x.Exception.InnerException.Message);
+                        return;
                     }
                     groupTextDetail.visible = true;
                 });
@@ -312,7 +313,7 @@ public class ScanitPanel : BasePanel
             {
                 return;
             }
-            PlatformUtils.TDAA_CUSTOM("VR_讲解音频", "中文");
+            PlatformUtils.TDAA_CUSTOM("VR_讲解音频", "英文");
 
             AudioSource sourceCN = Configuration.Current.TrackerObject.GetComponent<TrackerObjectManager>().goModelVoiceSourceCN;
             AudioSource sourceEN = Configuration.Current.TrackerObject.GetComponent<TrackerObjectManager>().goModelVoiceSourceEN;
@@ -468,6 +469,9 @@ public class ScanitPanel : BasePanel
     {
         base.OnHide();
         PlatformUtils.TDAA_PAGE_TrackPageEnd("AR扫描");
+        Timers.inst.Remove(InfoLoadingPanel);
+        Timers.inst.Remove(ControllerModelManager);
+        Timers.inst.Remove(ShowAudioCnEn);
         contentPane.GetChild("ButtonAudioCn").visible = contentPane.GetChild("ButtonAudioEn").visible = false;
     }
 

@@ -52,7 +52,8 @@ public class ScreenShotImgPanel : BasePanel
     protected override void OnHide()
     {
         base.OnHide();
-        PlatformUtils.TDAA_PAGE_TrackPageBegin("已关拍照");
+        PlatformUtils.TDAA_PAGE_TrackPageEnd("已关拍照");
+        Timers.inst.Remove(InfoScanitPanel);
         contentPane.GetChild("ButtonPhtotTips").visible = false;
 
         ScreenshotManager.ImageFinishedSaving -= ImageSaved;

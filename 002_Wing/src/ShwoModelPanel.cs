@@ -23,7 +23,7 @@ public class ShwoModelPanel : BasePanel
     Controller ctrPopUpBack,ctrHelp;
     GButton buttonAnim;
 
-    private readonly DeviceModelSystem GetPlatform;
+    private readonly DeviceModelSystem GetPlatform = PlatformUtils.GetPlatformPath(Application.platform) == "iOS" ? DeviceModelSystem.IOS : DeviceModelSystem.ANDROID;
 
     GList textDetailList;
     GTextField textName;
@@ -133,6 +133,7 @@ public class ShwoModelPanel : BasePanel
                        else
                        {
                            DYQDebug.Log(x.Exception.InnerException.Message);
+                           return;
                        }
                        groupTextDetail.visible = true;
                    });
@@ -214,7 +215,7 @@ public class ShwoModelPanel : BasePanel
                 return;
             }
             //模型解说切换语言统计事件
-            PlatformUtils.TDAA_CUSTOM("VR_讲解音频", "中文");
+            PlatformUtils.TDAA_CUSTOM("VR_讲解音频", "英文");
             var audioSourceCn = Configuration.Current.TrackerObject.GetComponent<TrackerObjectManager>().goModelVoiceSourceCN;
             var audioSourceEn = Configuration.Current.TrackerObject.GetComponent<TrackerObjectManager>().goModelVoiceSourceEN;
             if (audioSourceCn != null && audioSourceCn.isPlaying)
@@ -267,6 +268,8 @@ public class ShwoModelPanel : BasePanel
         BrileVel.Configuration.Current.TrackerType = BrileVel.Configuration.TargetTrackerType.Nothing;
         PlatformUtils.IsShwoModelPanel = false;
         Timers.inst.Remove(VRBackgrounds);
+        Timers.inst.Remove(ProgressBars);
+        Timers.inst.Remove(ShowAudioCnEn);
         contentPane.GetChild("ButtonAudioCn").visible = contentPane.GetChild("ButtonAudioEn").visible = false;
     }
     void ProgressBars(object param)

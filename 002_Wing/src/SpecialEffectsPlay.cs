@@ -19,7 +19,7 @@ public class SpecialEffectsPlay : MonoBehaviour
             is_Gun2.Play();
             is_SpecialEffectsPlay = false;
         }
-        else
+        else if (is_SpecialEffects != null)
         {
             is_SpecialEffects.SetActive(false);
             is_Gun1.Stop();

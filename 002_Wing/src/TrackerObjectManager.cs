@@ -297,6 +297,8 @@ public class TrackerObjectManager : MonoBehaviour
                 }
                 else //平行移动MOVE
                 {
+                    oldTouch1 = tempTouch1;
+                    oldTouch2 = tempTouch2;
 
                     UnityEngine.Vector2 position1 = Input.GetTouch(0).position;
                     UnityEngine.Vector2 position2 = Input.GetTouch(1).position;

@@ -32,7 +32,7 @@ public class VRShowModelBundle : MonoBehaviour
     [HideInInspector]
     public HttpDownLoad downLoad;
     
-    private readonly DeviceModelSystem GetPlatform;
+    private readonly DeviceModelSystem GetPlatform = PlatformUtils.GetPlatformPath(Application.platform) == "iOS" ? DeviceModelSystem.IOS : DeviceModelSystem.ANDROID;
     /// <summary>
     /// 异步获取bundl包
     /// </summary>
@@ -54,7 +54,7 @@ public class VRShowModelBundle : MonoBehaviour
                            assetBunldeName = rlt.Result.resource.name;
                            resourcesRotion = new Vector3(rlt.Result.arConfig.vrRotateX, rlt.Result.arConfig.vrRotateY, rlt.Result.arConfig.vrRotateZ);
                            FileInfo fileInfo = new FileInfo(getPath + assetBunldeName);
-                           if (fileInfo.Exists && rlt.Result.resource.size== fileInfo.Length && rlt.Result.resource.addTime < PlatformUtils.DateTimeToLong(fileInfo.CreationTime))
+                           if (fileInfo.Exists && rlt.Result.resource.size== fileInfo.Length && rlt.Result.resource.addTime <= PlatformUtils.DateTimeToLong(fileInfo.CreationTime))
                            {
                                DYQDebug.Log("本地加载 服务器上传时间："+ rlt.Result.resource.addTime + "本地新建时间：" +
                                    PlatformUtils.DateTimeToLong(fileInfo.CreationTime));

@@ -170,7 +170,7 @@ public class test : MonoBehaviour
         Debug.Log("testLoadErrorRes...");
         // Logs progress and the result and checks that the source is Origin; the scenario always
         // ends after the 3-second wait.
-        new Texture2DRequest("https://assetstorev1-prd-cdn.unity3d.com/package-screenshot/60a0a1fa-3e7f-46be-b25d-98d25a0c6a87_scaled.jpg").SetProgress((req, progress) =>
+        new Texture2DRequest("https://assetstorev1-prd-cdn.unity3d.com/package-screenshot/missing/60a0a1fa-3e7f-46be-b25d-98d25a0c6a87_scaled.jpg").SetProgress((req, progress) =>
         {
             Debug.Log("progress:" + progress);
         }).SetCallback((req, success, code, error) =>

@@ -26,6 +26,9 @@ namespace FairyGUI
         public void SetVirtual() { _virtual = true; }
         public void SetVirtualAndLoop() { _virtual = _loop = true; }
 
+        // Every item has its own child here (no recycling), so a child's index is its item's index.
+        public int ChildIndexToItemIndex(int index) => index;
+
         public int numItems
         {
             get => numChildren;

@@ -81,6 +81,24 @@ namespace Wing.Tests
             Assert.Contains("footer loading", UIHost.Dump());
             Scene.Until(() => footer.selectedIndex == 0);
             Assert.DoesNotContain("footer", UIHost.Dump());
+
+            // A refresh the server refuses lets go of the header of either list.
+            Scene.Store.AppSecret = "OTHER_SECRET";
+            try
+            {
+                UIHost.Pull(list, true);
+                Scene.Until(() => header.selectedIndex == 0);
+                Scene.Click("ListAtlasPanel/ButtonNatural");
+                var listH = List("ListAtlasPanel/ListHorizontal");
+                var headerH = Ctrl(listH.scrollPane.header, "c1");
+                UIHost.Pull(listH, true);
+                Assert.Equal(2, headerH.selectedIndex);
+                Scene.Until(() => headerH.selectedIndex == 0);
+            }
+            finally
+            {
+                Scene.Store.AppSecret = "YOUR_APP_SECRET";
+            }
         }
 
         [Fact]
@@ -285,6 +303,7 @@ namespace Wing.Tests
             Scene.Until(() => Scene.Text("ListAtlasDetailsPanel/Name") == "恐龙世界" && Scene.Visible("ListAtlasDetailsPanel/ButtonYiFavorites"));
             Assert.Equal("A003", Scene.Text("ListAtlasDetailsPanel/NumBering"));
             Assert.Equal("2", Scene.Text("ListAtlasDetailsPanel/HeatInt"));
+            Assert.Equal(Scene.Text("ListAtlasDetailsPanel/Details"), Scene.Text("ListAtlasDetailsPanel/ListTextDetail/0/title"));
             Scene.Click("ListAtlasDetailsPanel/ButtonBack");
 
             Assert.True(Scene.Find("MyPagePanel/ButtonHelp").visible);

@@ -83,6 +83,10 @@ namespace Wing.Tests
             Assert.Equal("Origin", other);
             Assert.Equal("statistic info:\n\t total:11\n\t memory hit rate:0.091\n\t disk hit rate:0.182", cacher.Statistics.GetInfo());
 
+            // Keys without the query: a URL that has none keeps its own key.
+            Answer(new Texture2DRequest(Shot).SetKeyGeneratePatten(Request.KEY_PATTEN_WITHOUT_QUERY));
+            Assert.Equal("Origin", Answer(new Texture2DRequest(Shot.Replace("_scaled", "_other")).SetKeyGeneratePatten(Request.KEY_PATTEN_WITHOUT_QUERY)));
+
             // A restart reads the disk index back.
             PlayerLoop.Run(6);
             PlayerLoop.Reset();
@@ -249,12 +253,12 @@ namespace Wing.Tests
                 Application.logMessageReceived -= capture;
             }
             var sources = logs.Where(l => l.StartsWith("done:")).Select(l => l.Split(',')[1] + "," + l.Split(',')[2]);
-            Assert.Equal(new[] { "Origin", "Origin", "Memory", "Disk", "Disk", "Memory", "Memory", "Origin", "Origin" }.Select(s => "from-" + s + ",status-True"), sources);
+            Assert.Equal(new[] { "Origin", "Origin", "Memory", "Disk", "Disk", "Memory", "Origin", "Origin" }.Select(s => "from-" + s + ",status-True"), sources);
             Assert.Contains("testLoadLocalFile...", logs);
             Assert.Contains("thumbnail loaded", logs);
-            // test.cs's error scenario loads the image of the first scenario (left as written), so it comes from memory.
-            Assert.Equal(new[] { "data should be download from server" }, errors);
-            Assert.Equal("statistic info:\n\t total:11\n\t memory hit rate:0.273\n\t disk hit rate:0.182", logs.Last(l => l.StartsWith("statistic")));
+            // The error scenario's image is missing on the server: it fails from the origin, and its check holds.
+            Assert.Contains(",from-Origin,status-False,code-404,", Assert.Single(errors));
+            Assert.Equal("statistic info:\n\t total:11\n\t memory hit rate:0.182\n\t disk hit rate:0.182", logs.Last(l => l.StartsWith("statistic")));
         }
     }
 }

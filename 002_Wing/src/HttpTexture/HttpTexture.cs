@@ -18,7 +18,8 @@ namespace HttpTexture
         //获取字节流
         public byte[] GetBytes(string url)
         {
-            return Get(url).Content.ReadAsByteArrayAsync().Result;
+            using HttpResponseMessage response = Get(url);
+            return response.Content.ReadAsByteArrayAsync().Result;
         }
 
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using UnityEngine.Networking;
 using UnityEngine;
 /// <summary>
 /// 这里面是AR换肤得数据
@@ -51,7 +52,7 @@ namespace Wing.Tools.UWebCache {
         }
         public static Dictionary<string,object> Headers;
         public string GetUrl(string key, int pageNo,int pageSize = 20) {
-            return string.Format(QueryUrl,key,pageNo,pageSize);
+            return string.Format(QueryUrl,UnityWebRequest.EscapeURL(key),pageNo,pageSize);
         }
 
         public string GetReferUrl(string key)

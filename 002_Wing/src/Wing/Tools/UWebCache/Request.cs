@@ -243,7 +243,7 @@ namespace Wing.Tools.UWebCache
         {
             Regex regex = new Regex(regexPatten);
             var match = regex.Match(input);
-            if (match != null && match.Groups.Count>0)
+            if (match.Success && match.Groups.Count>0)
             {
                 if (match.Groups.Count == 1)
                 {
@@ -279,7 +279,7 @@ namespace Wing.Tools.UWebCache
                     urlBuilder.Append("&");
                 }
                 o++;
-                urlBuilder.Append($"{kv.Key}={kv.Value}");
+                urlBuilder.Append($"{UnityWebRequest.EscapeURL(kv.Key)}={UnityWebRequest.EscapeURL(kv.Value.ToString())}");
             }
             return urlBuilder.ToString();
         }
@@ -377,7 +377,7 @@ namespace Wing.Tools.UWebCache
         {
             if (_thumbRequest != null && !WebCacher.Instance.MemoryCacher.HasKey(this.Key))
             {
-                _thumbRequest.Load(memoryCache, diskCache,timeout,diskCache);
+                _thumbRequest.Load(memoryCache, diskCache,timeout,diskCacheAsResp);
             }
 
             return base.Load(memoryCache, diskCache,timeout, diskCacheAsResp);
