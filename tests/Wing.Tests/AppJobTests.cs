@@ -306,6 +306,17 @@ namespace Wing.Tests
             Assert.Equal(Scene.Text("ListAtlasDetailsPanel/Details"), Scene.Text("ListAtlasDetailsPanel/ListTextDetail/0/title"));
             Scene.Click("ListAtlasDetailsPanel/ButtonBack");
 
+            // A favourite's status that cannot be fetched (no server there) keeps the member signed in.
+            Constants.API_BASE_URL = "http://127.0.0.1:9";
+            ArApiProvider.ResetLogin(null);
+            Scene.Click("MyPagePanel/ListFavorite/1");
+            PlayerLoop.RunUntil(() => false, 2);
+            Assert.Null(Scene.Find("LoginPanel"));
+            Assert.Equal(phone, ArApiProvider.memberByCache().member.phone);
+            Constants.API_BASE_URL = WingScene.Server.BaseUrl;
+            ArApiProvider.ResetLogin(null);
+            Scene.Click("ListAtlasDetailsPanel/ButtonBack");
+
             Assert.True(Scene.Find("MyPagePanel/ButtonHelp").visible);
             Scene.Store.Review = true;
             try
