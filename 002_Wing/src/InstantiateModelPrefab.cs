@@ -40,7 +40,7 @@ public class InstantiateModelPrefab : MonoBehaviour
     private Vector3 resourcesScale;
     private Vector3 resourcesRotion;
     private string imageAudio;
-    private readonly DeviceModelSystem GetPlatform = PlatformUtils.GetPlatformPath(Application.platform) == "iOS" ? DeviceModelSystem.IOS : DeviceModelSystem.ANDROID;
+    private readonly DeviceModelSystem GetPlatform = PlatformUtils.DeviceSystem;
 
     private void Start()
     {

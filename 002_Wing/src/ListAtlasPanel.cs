@@ -194,7 +194,7 @@ public class ListAtlasPanel : BasePanel
     /// <summary>
     /// 获取Andrew值
     /// </summary>
-    private readonly DeviceModelSystem GetPlatform = PlatformUtils.GetPlatformPath(Application.platform) == "iOS" ? DeviceModelSystem.IOS : DeviceModelSystem.ANDROID;
+    private readonly DeviceModelSystem GetPlatform = PlatformUtils.DeviceSystem;
 
     /// <summary>
     /// 激活图录的图片连接

@@ -78,7 +78,7 @@ public class MyPagePanel : BasePanel
     GTextField listAtlasDetailsPanelDetails;//打开图册详情文本
     GTextField listAtlasDetailsPanelDetailName;//打开图册详情文本
 
-    private readonly DeviceModelSystem GetPlatform = PlatformUtils.GetPlatformPath(Application.platform) == "iOS" ? DeviceModelSystem.IOS : DeviceModelSystem.ANDROID;
+    private readonly DeviceModelSystem GetPlatform = PlatformUtils.DeviceSystem;
     public MyPagePanel(string packageName, UIPanelType uiPanelType, UIMananger uiManager) : base(packageName, uiPanelType, uiManager)
     {
 

@@ -12,6 +12,7 @@ using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Text.RegularExpressions;
+using Potato.Ar.Api.Sdk.Models.Enums;
 
 /*
  * 属性说明
@@ -55,6 +56,9 @@ public static class PlatformUtils
         // Any other platform, such as WebGL, gets an empty string.
         return "";
     }
+
+    // The system sent with image searches: iOS where the assets are iOS's, else Android.
+    public static readonly DeviceModelSystem DeviceSystem = GetPlatformPath(Application.platform) == "iOS" ? DeviceModelSystem.IOS : DeviceModelSystem.ANDROID;
 
 
 

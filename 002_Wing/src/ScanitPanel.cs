@@ -28,7 +28,7 @@ public class ScanitPanel : BasePanel
     private TrackerObjectManager trackerObjectManager;
 
     private bool flashON = true;
-    private readonly DeviceModelSystem GetPlatform = PlatformUtils.GetPlatformPath(Application.platform) == "iOS" ? DeviceModelSystem.IOS : DeviceModelSystem.ANDROID;
+    private readonly DeviceModelSystem GetPlatform = PlatformUtils.DeviceSystem;
 
     public ScanitPanel(string packageName, UIPanelType uiPanelType, UIMananger uiManager) : base(packageName, uiPanelType, uiManager)
     {

@@ -23,7 +23,7 @@ public class ShwoModelPanel : BasePanel
     Controller ctrPopUpBack,ctrHelp;
     GButton buttonAnim;
 
-    private readonly DeviceModelSystem GetPlatform = PlatformUtils.GetPlatformPath(Application.platform) == "iOS" ? DeviceModelSystem.IOS : DeviceModelSystem.ANDROID;
+    private readonly DeviceModelSystem GetPlatform = PlatformUtils.DeviceSystem;
 
     GList textDetailList;
     GTextField textName;

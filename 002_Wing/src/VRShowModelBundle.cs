@@ -32,7 +32,7 @@ public class VRShowModelBundle : MonoBehaviour
     [HideInInspector]
     public HttpDownLoad downLoad;
     
-    private readonly DeviceModelSystem GetPlatform = PlatformUtils.GetPlatformPath(Application.platform) == "iOS" ? DeviceModelSystem.IOS : DeviceModelSystem.ANDROID;
+    private readonly DeviceModelSystem GetPlatform = PlatformUtils.DeviceSystem;
     /// <summary>
     /// 异步获取bundl包
     /// </summary>
