@@ -66,14 +66,6 @@ namespace UnityEngine
         {
             public override void Post(SendOrPostCallback d, object state) => PlayerLoop.Post(() => d(state));
 
-            public override void Send(SendOrPostCallback d, object state)
-            {
-                if (Current == this) { d(state); return; }
-                using var done = new ManualResetEventSlim();
-                PlayerLoop.Post(() => { try { d(state); } finally { done.Set(); } });
-                done.Wait();
-            }
-
             public override SynchronizationContext CreateCopy() => this;
         }
 
