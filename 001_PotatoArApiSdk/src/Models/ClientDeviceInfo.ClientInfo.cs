@@ -1,5 +1,3 @@
-using System;
-
 namespace Potato.Ar.Api.Sdk.Models
 {
     /// <summary>
