@@ -1,16 +1,16 @@
 /*
  * Base of the app's full screens. Each panel loads its own FairyGUI package (UI/<packageName>) and
  * builds the package's Main component on its first Show, then lets the subclass look up its
- * children in OnInitPanel. Panels reach each other through the UIMananger's dictionary.
+ * children in OnInitPanel. Panels reach each other through the UIManager's dictionary.
  */
 using FairyGUI;
 
 public abstract class BasePanel : Window
 {
-    protected UIMananger uiManager;
+    protected UIManager uiManager;
     private readonly string packageName;
 
-    public BasePanel(string packageName, UIPanelType uiPanelType, UIMananger uiManager)
+    public BasePanel(string packageName, UIPanelType uiPanelType, UIManager uiManager)
     {
         this.packageName = packageName;
         this.uiManager = uiManager;

@@ -5,7 +5,7 @@ public class DownloadingPanel : BasePanel
 {
     private Transition controller;
 
-    public DownloadingPanel(string packageName, UIPanelType uiPanelType, UIMananger uiManager)
+    public DownloadingPanel(string packageName, UIPanelType uiPanelType, UIManager uiManager)
         : base(packageName, uiPanelType, uiManager)
     {
     }

@@ -76,7 +76,7 @@ public class FollowCameraController : MonoBehaviour, IPointerClickHandler
             //复位3D模型，恢复到初始状态
             if (Configuration.Current.TrackerObject)
             {
-                if (!PlatformUtils.IsShwoModelPanel)//云导航模型底盘隐藏状态，3D模型重置调整
+                if (!PlatformUtils.IsShowModelPanel)//云导航模型底盘隐藏状态，3D模型重置调整
                 {
                     Configuration.Current.TrackerObject.GetComponent<TrackerObjectManager>().AutoRotate = false;
                     cameraFollowObjectIndex = Configuration.Current.TrackerObject.GetComponent<TrackerObjectManager>().cameraFollowObjectIndex;
@@ -100,7 +100,7 @@ public class FollowCameraController : MonoBehaviour, IPointerClickHandler
             if (Configuration.Current.TrackerObject)
             {
                 //资源库模型重置
-                if (PlatformUtils.IsShwoModelPanel)
+                if (PlatformUtils.IsShowModelPanel)
                 {
                     DYQDebug.Log("复位模型");
                     {

@@ -1,7 +1,7 @@
 /*
  * Starts the app once. The persistent object registers itself as the static Instance, turns off
  * logging and the camera, loads the shared FairyGUI packages and extensions, and then builds every
- * screen through UIMananger.
+ * screen through UIManager.
  */
 using Potato.Ar.Api.Sdk.Models;
 using UnityEngine;
@@ -24,7 +24,7 @@ public class GameManager : MonoBehaviour
         ArService.CameraDevice().enabled = false;
         if (currentUIManager == null)
         {
-            currentUIManager = new UIMananger();
+            currentUIManager = new UIManager();
             // Packages and extensions are registered before MainUIManager builds the panels and
             // before the click sound is looked up by its URL.
             UIPackage.AddPackage("UI/PublicPackage");
@@ -42,7 +42,7 @@ public class GameManager : MonoBehaviour
             PlayerPrefs.DeleteAll();
         }
     }
-    private UIMananger currentUIManager;
+    private UIManager currentUIManager;
 
     private void Start()
     {

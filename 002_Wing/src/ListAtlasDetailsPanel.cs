@@ -18,7 +18,7 @@ public class ListAtlasDetailsPanel : BasePanel
     GButton buttonShowModel;
     GButton buttonHideARCadeDetail;
 
-    public ListAtlasDetailsPanel(string packageName, UIPanelType uiPanelType, UIMananger uiManager) : base(packageName,
+    public ListAtlasDetailsPanel(string packageName, UIPanelType uiPanelType, UIManager uiManager) : base(packageName,
         uiPanelType, uiManager)
     {
     }

@@ -9,7 +9,7 @@ public class ListAtlasMyPanel : BasePanel
     GImage noContent;
     private TipsPanel deletTipsPanel;
     
-    public ListAtlasMyPanel(string packageName, UIPanelType uiPanelType, UIMananger uiManager) : base(packageName,
+    public ListAtlasMyPanel(string packageName, UIPanelType uiPanelType, UIManager uiManager) : base(packageName,
         uiPanelType, uiManager)
     {
     }

@@ -231,7 +231,7 @@ public class ListAtlasPanel : BasePanel
     /// </summary>
     string defaultProviderUrl = "";
 
-    public ListAtlasPanel(string packageName, UIPanelType uiPanelType, UIMananger uiManager)
+    public ListAtlasPanel(string packageName, UIPanelType uiPanelType, UIManager uiManager)
         : base(packageName, uiPanelType, uiManager)
     {
 

@@ -26,7 +26,7 @@ public class LoginPanel : BasePanel
 
     GButton btnLogin;
 
-    public LoginPanel(string packageName, UIPanelType uiPanelType, UIMananger uiManager) : base(packageName, uiPanelType, uiManager)
+    public LoginPanel(string packageName, UIPanelType uiPanelType, UIManager uiManager) : base(packageName, uiPanelType, uiManager)
     {
 
     }
@@ -193,7 +193,7 @@ public class LoginPanel : BasePanel
                                 captcha.text = "";
                                 loginTips.text = "";
                                 // Hides through the shared dictionary entry, which is the
-                                // LoginPanel instance that UIMananger registered.
+                                // LoginPanel instance that UIManager registered.
                                 uiManager.UIPanelDict[UIPanelType.LoginPanel].Hide();
                             }
 

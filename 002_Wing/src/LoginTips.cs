@@ -10,7 +10,7 @@ using FairyGUI;
 public class LoginTips : BasePanel
 {
 
-    public LoginTips(string packageName, UIPanelType uiPanelType, UIMananger uiManager) : base(packageName, uiPanelType, uiManager)
+    public LoginTips(string packageName, UIPanelType uiPanelType, UIManager uiManager) : base(packageName, uiPanelType, uiManager)
     {
 
     }

@@ -79,7 +79,7 @@ public class MyPagePanel : BasePanel
     GTextField listAtlasDetailsPanelDetailName;//打开图册详情文本
 
     private readonly DeviceModelSystem GetPlatform = PlatformUtils.DeviceSystem;
-    public MyPagePanel(string packageName, UIPanelType uiPanelType, UIMananger uiManager) : base(packageName, uiPanelType, uiManager)
+    public MyPagePanel(string packageName, UIPanelType uiPanelType, UIManager uiManager) : base(packageName, uiPanelType, uiManager)
     {
 
     }

@@ -21,7 +21,7 @@ using Potato.Ar.Api.Sdk.Models.Enums;
  * PlatformUtils.ModelInfo         模型描述
  * PlatformUtils.ModelUrl          模型下载地址
  * PlatformUtils.Downloading       正在下载模型属性
- * PlatformUtils.IsShwoModelPanel  正在展示模型列表属性
+ * PlatformUtils.IsShowModelPanel  正在展示模型列表属性
  * PlatformUtils.IsTipsMyPagePanel 正在展示我的模型提示面板属性
  * PlatformUtils.ModelTipsName     模型提示名称
  * PlatformUtils.IsLogin           处于登陆状态属性
@@ -35,7 +35,7 @@ public static class PlatformUtils
     public const string ModelSuffix = ".a3d";
 
     //模型面板显示属性
-    public static bool IsShwoModelPanel = false;
+    public static bool IsShowModelPanel = false;
     // 登陆属性值
     public static bool IsLogin = false; //是否为已经登陆状态，用于导师登陆是否需要动状态
 

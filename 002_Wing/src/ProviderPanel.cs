@@ -28,7 +28,7 @@ public class ProviderPanel : BasePanel
 
     private GTextField tipsOK;
 
-    public ProviderPanel(String packageName, UIPanelType uiPanelType, UIMananger uiManager) : base(packageName, uiPanelType, uiManager)
+    public ProviderPanel(String packageName, UIPanelType uiPanelType, UIManager uiManager) : base(packageName, uiPanelType, uiManager)
     {
     }
 

@@ -43,7 +43,7 @@ public class ScanitImagePanel : BasePanel
     private TrackerObjectManager trackerObjectManager;
     private float mouseExtendScale = 1f;
 
-    public ScanitImagePanel(String packageName, UIPanelType uiPanelType, UIMananger uiManager) : base(packageName, uiPanelType, uiManager)
+    public ScanitImagePanel(String packageName, UIPanelType uiPanelType, UIManager uiManager) : base(packageName, uiPanelType, uiManager)
     {
     }
 

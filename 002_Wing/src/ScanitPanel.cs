@@ -30,7 +30,7 @@ public class ScanitPanel : BasePanel
     private bool flashON = true;
     private readonly DeviceModelSystem GetPlatform = PlatformUtils.DeviceSystem;
 
-    public ScanitPanel(string packageName, UIPanelType uiPanelType, UIMananger uiManager) : base(packageName, uiPanelType, uiManager)
+    public ScanitPanel(string packageName, UIPanelType uiPanelType, UIManager uiManager) : base(packageName, uiPanelType, uiManager)
     {
     }
 

@@ -9,7 +9,7 @@ public class ScreenShotImgPanel : BasePanel
 {
     private string trackerObjectNmae;
 
-    public ScreenShotImgPanel(string packageName, UIPanelType uiPanelType, UIMananger uiManager) : base(packageName, uiPanelType, uiManager)
+    public ScreenShotImgPanel(string packageName, UIPanelType uiPanelType, UIManager uiManager) : base(packageName, uiPanelType, uiManager)
     {
     }
 

@@ -148,7 +148,7 @@ namespace Wing.Tests
             Assert.Equal(icon.width / (float)res.width * res.height, icon.height, 0.01);
             Assert.True(Scene.Visible("ListAtlasDetailsPanel/ButtonImageDown"));
             Scene.Click("ListAtlasDetailsPanel/ButtonVR");
-            Scene.Until(() => Scene.Find("ShwoModelPanel") != null);
+            Scene.Until(() => Scene.Find("ShowModelPanel") != null);
         }
 
         [Fact]

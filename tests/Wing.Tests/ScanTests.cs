@@ -71,8 +71,8 @@ namespace Wing.Tests
         public void FreeModelCardLoadsWithProgressThenFromItsFile()
         {
             StartScan("C001");
-            Scene.Until(() => Scene.Text("ScanItLoadingasPanel/TextLoadingName") == Scene.Store.Card("C001").name);
-            var seen = Progress("ScanItLoadingasPanel/ProgressBarLoading", () => Scene.Find("ScanitPanel") != null && Config.TrackerObject != null);
+            Scene.Until(() => Scene.Text("ScanItLoadingPanel/TextLoadingName") == Scene.Store.Card("C001").name);
+            var seen = Progress("ScanItLoadingPanel/ProgressBarLoading", () => Scene.Find("ScanitPanel") != null && Config.TrackerObject != null);
             Assert.Contains(seen, v => v > 0 && v < 100);
             Assert.Equal(1f, Config.TrackerObjectTarget.GetComponent<InstantiateModelPrefab>().LoadProgress);
             var model = Config.TrackerObject;
@@ -87,7 +87,7 @@ namespace Wing.Tests
             Scene.Click("ScanitPanel/ButtonRemake");
             Assert.True(model == null);
             bool loadingShown = false;
-            Scene.Until(() => (loadingShown |= Scene.Find("ScanItLoadingasPanel") != null) || Config.TrackerObject != null);
+            Scene.Until(() => (loadingShown |= Scene.Find("ScanItLoadingPanel") != null) || Config.TrackerObject != null);
             Assert.False(loadingShown);
             Assert.Equal(written, File.GetLastWriteTimeUtc(bundle));
         }
@@ -115,7 +115,7 @@ namespace Wing.Tests
             // No narration: the viewer opens with nothing to download.
             Show("C004");
             bool loadingShown = false;
-            Scene.Until(() => (loadingShown |= Scene.Find("ScanItLoadingasPanel") != null) | Scene.Text("ScanitImagePanel/Name") == Scene.Store.Card("C004").name);
+            Scene.Until(() => (loadingShown |= Scene.Find("ScanItLoadingPanel") != null) | Scene.Text("ScanitImagePanel/Name") == Scene.Store.Card("C004").name);
             Assert.False(loadingShown);
             Assert.False(File.Exists(Data("AssetBundle", "C004.mp3")));
         }
@@ -368,24 +368,24 @@ namespace Wing.Tests
             OpenCardDetail();
             Scene.Until(() => Scene.Visible("ListAtlasDetailsPanel/ButtonVR"));
             Scene.Click("ListAtlasDetailsPanel/ButtonVR");
-            Scene.Until(() => Scene.Text("ShwoModelPanel/TextLoadingName") == Scene.Store.Card("C001").name);
-            var seen = Progress("ShwoModelPanel/ProgressBarLoading", () => !Scene.Visible("ShwoModelPanel/GroupDownImage") && Config.TrackerObject != null);
+            Scene.Until(() => Scene.Text("ShowModelPanel/TextLoadingName") == Scene.Store.Card("C001").name);
+            var seen = Progress("ShowModelPanel/ProgressBarLoading", () => !Scene.Visible("ShowModelPanel/GroupDownImage") && Config.TrackerObject != null);
             Assert.Contains(seen, v => v > 0 && v < 100);
             var model = Config.TrackerObject;
             Assert.Equal("ShowCamera", model.transform.parent.name);
-            Assert.Equal("ui://Panel_ShowModel/" + Scene.Store.Card("C001").vrBackground, ((GLoader)Scene.Find("ShwoModelPanel/VRBackground")).url);
+            Assert.Equal("ui://Panel_ShowModel/" + Scene.Store.Card("C001").vrBackground, ((GLoader)Scene.Find("ShowModelPanel/VRBackground")).url);
 
-            Scene.Click("ShwoModelPanel/ButtonDetails");
-            Scene.Until(() => Scene.Visible("ShwoModelPanel/GroupTextDetail"));
-            Assert.Equal(Scene.Store.Card("C001").name, Scene.Text("ShwoModelPanel/DetailName"));
-            Assert.Equal(Scene.Store.Card("C001").intro, Scene.Text("ShwoModelPanel/ListTextDetail/0"));
-            Scene.Click("ShwoModelPanel/ButtonHideTextDetail");
-            Scene.Click("ShwoModelPanel/ButtonAutoRotation");
+            Scene.Click("ShowModelPanel/ButtonDetails");
+            Scene.Until(() => Scene.Visible("ShowModelPanel/GroupTextDetail"));
+            Assert.Equal(Scene.Store.Card("C001").name, Scene.Text("ShowModelPanel/DetailName"));
+            Assert.Equal(Scene.Store.Card("C001").intro, Scene.Text("ShowModelPanel/ListTextDetail/0"));
+            Scene.Click("ShowModelPanel/ButtonHideTextDetail");
+            Scene.Click("ShowModelPanel/ButtonAutoRotation");
             Assert.False(model.GetComponent<TrackerObjectManager>().AutoRotate);
-            Assert.Equal("ui://Panel_ScanitPage/FreeRotation", Scene.Find("ShwoModelPanel/ButtonAutoRotation").icon);
+            Assert.Equal("ui://Panel_ScanitPage/FreeRotation", Scene.Find("ShowModelPanel/ButtonAutoRotation").icon);
 
-            Scene.Click("ShwoModelPanel/ButtonBack");
-            Scene.Until(() => Scene.Find("ShwoModelPanel") == null && Scene.Find("ListAtlasDetailsPanel") != null);
+            Scene.Click("ShowModelPanel/ButtonBack");
+            Scene.Until(() => Scene.Find("ShowModelPanel") == null && Scene.Find("ListAtlasDetailsPanel") != null);
             Assert.True(model == null);
         }
 

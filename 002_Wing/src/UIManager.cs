@@ -1,5 +1,5 @@
 /*
- * UIMananger owns one instance of every screen, keyed by UIPanelType, and panels reach each other
+ * UIManager owns one instance of every screen, keyed by UIPanelType, and panels reach each other
  * through it. MainUIManager rebuilds the whole set, disposing any earlier panels first. It then
  * opens the atlas list full screen and starts an update check. The check's result is handled two
  * seconds after the reply on FairyGUI's timer, fills static update fields and may open the update
@@ -12,14 +12,14 @@ using UnityEngine;
 using System.Threading.Tasks;
 using Debug = UnityEngine.Debug;
 
-public class UIMananger
+public class UIManager
 {
     /// <summary>
     /// Public so panels can look up other panels, such as LoginPanel, by type.
     /// </summary>
     public Dictionary<UIPanelType, BasePanel> UIPanelDict;
     //panel的type--》panel
-    public UIMananger()
+    public UIManager()
     {
         UIPanelDict = new Dictionary<UIPanelType, BasePanel>();
 
@@ -44,7 +44,7 @@ public class UIMananger
             ClearDict();
         }
         UIPanelDict.Add(UIPanelType.ScanitPanel, new ScanitPanel("Panel_ScanitPage", UIPanelType.ScanitPanel, this));//扫描页面
-        UIPanelDict.Add(UIPanelType.ScanitPanelLoading, new ScanItLoadingasPanel("Panel_ScanItLoadingPage", UIPanelType.ScanitPanelLoading, this));//扫描加载页面
+        UIPanelDict.Add(UIPanelType.ScanitPanelLoading, new ScanItLoadingPanel("Panel_ScanItLoadingPage", UIPanelType.ScanitPanelLoading, this));//扫描加载页面
         UIPanelDict.Add(UIPanelType.LoginPanel, new LoginPanel("Panel_LoginPage", UIPanelType.LoginPanel, this));//登录界面
         UIPanelDict.Add(UIPanelType.ListAtlasPanel, new ListAtlasPanel("Panel_ListAtlas", UIPanelType.ListAtlasPanel, this));//图册界面
         UIPanelDict.Add(UIPanelType.ListAtlasDetailsPanel, new ListAtlasDetailsPanel("Panel_ListAtlasDetails", UIPanelType.ListAtlasDetailsPanel, this));//图册详情界面
@@ -53,7 +53,7 @@ public class UIMananger
         UIPanelDict.Add(UIPanelType.ScreenShotImgPanel, new ScreenShotImgPanel("Panel_ScreenShotImg", UIPanelType.ScreenShotImgPanel, this));//截屏页面
         UIPanelDict.Add(UIPanelType.DownloadingPanel, new DownloadingPanel("Panel_Downloading", UIPanelType.DownloadingPanel, this));//下载页面
         UIPanelDict.Add(UIPanelType.ScanitImagePanel, new ScanitImagePanel("Panel_ScanitImage", UIPanelType.ScanitImagePanel, this));//图片识图
-        UIPanelDict.Add(UIPanelType.ShowModelPanel, new ShwoModelPanel("Panel_ShowModel", UIPanelType.ShowModelPanel, this));//显示模型3D模型界面
+        UIPanelDict.Add(UIPanelType.ShowModelPanel, new ShowModelPanel("Panel_ShowModel", UIPanelType.ShowModelPanel, this));//显示模型3D模型界面
         UIPanelDict.Add(UIPanelType.LoginTips, new LoginTips("Panel_LoginTips", UIPanelType.LoginTips, this));//登录提示界面
         UIPanelDict.Add(UIPanelType.ProviderPanel, new ProviderPanel("Panel_Provider", UIPanelType.ProviderPanel, this));//提供者界面
         //显示面板

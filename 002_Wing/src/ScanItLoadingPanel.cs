@@ -10,11 +10,11 @@ using System.Collections.Generic;
 using UnityEngine;
 using Wing.Tools.UWebCache;
 
-public class ScanItLoadingasPanel : BasePanel
+public class ScanItLoadingPanel : BasePanel
 {
     private GTextField textLoadingName;
 
-    public ScanItLoadingasPanel(String packageName, UIPanelType uiPanelType, UIMananger uiManager) : base(packageName, uiPanelType, uiManager)
+    public ScanItLoadingPanel(String packageName, UIPanelType uiPanelType, UIManager uiManager) : base(packageName, uiPanelType, uiManager)
     {
     }
 

@@ -12,7 +12,7 @@ using System.Threading.Tasks;
 /// <summary>
 /// vr自动控制
 /// </summary>
-public class ShwoModelPanel : BasePanel
+public class ShowModelPanel : BasePanel
 {
     GLoader VRBackground;
     GTextField textLoadingName;
@@ -28,7 +28,7 @@ public class ShwoModelPanel : BasePanel
     GList textDetailList;
     GTextField textName;
     string textDetai;
-    public ShwoModelPanel(string packageName, UIPanelType uiPanelType, UIMananger uiManager) : base(packageName, uiPanelType, uiManager)
+    public ShowModelPanel(string packageName, UIPanelType uiPanelType, UIManager uiManager) : base(packageName, uiPanelType, uiManager)
     {
     }
     protected override void OnInitPanel()
@@ -255,7 +255,7 @@ public class ShwoModelPanel : BasePanel
 
         vRShowModelBundle = GameObject.Find("3D/ShowCamera").GetComponent<VRShowModelBundle>();
         vRShowModelBundle.SetAsyncAssets();
-        PlatformUtils.IsShwoModelPanel = true;
+        PlatformUtils.IsShowModelPanel = true;
         Timers.inst.AddUpdate(ProgressBars);//读取进度
         Timers.inst.AddUpdate(VRBackgrounds);//加载vr背景
         Timers.inst.AddUpdate(ShowAudioCnEn);//加载 听语音按钮
@@ -266,7 +266,7 @@ public class ShwoModelPanel : BasePanel
         PlatformUtils.TDAA_PAGE_TrackPageEnd("关闭VR预览");
 
         BrileVel.Configuration.Current.TrackerType = BrileVel.Configuration.TargetTrackerType.Nothing;
-        PlatformUtils.IsShwoModelPanel = false;
+        PlatformUtils.IsShowModelPanel = false;
         Timers.inst.Remove(VRBackgrounds);
         Timers.inst.Remove(ProgressBars);
         Timers.inst.Remove(ShowAudioCnEn);
