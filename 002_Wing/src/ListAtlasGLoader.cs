@@ -25,9 +25,9 @@ public class ListAtlasGLoader: GLoader
         PlatformUtils.Downloading = true;
         HttpTexture.HttpTexture httpTexture = new HttpTexture.HttpTexture();
         
-        byte[] shit = httpTexture.GetBytes(url);
+        byte[] bytes = httpTexture.GetBytes(url);
         Texture2D textureImage = new Texture2D(0, 0);
-        UnityEngine.ImageConversion.LoadImage(textureImage, shit);
+        UnityEngine.ImageConversion.LoadImage(textureImage, bytes);
         textureImage.Apply();
         if (textureImage!= null)
         {

@@ -661,7 +661,7 @@ public class ListAtlasPanel : BasePanel
                 {
                     // 出现错误的原因可能不是 url 不存在
                     // 有可能是 6s 超时了
-                    if (error != "Request aborted")
+                    if (error != Request.ERR_CANCELED)
                     {
                         DYQDebug.LogError("error:" + error);
                     }
@@ -814,7 +814,7 @@ public class ListAtlasPanel : BasePanel
                 {
                     // 出现错误的原因可能不是 url 不存在
                     // 有可能是 6s 超时了
-                    if (error != "Request aborted")
+                    if (error != Request.ERR_CANCELED)
                     {
                         DYQDebug.LogError("error:" + error);
                     }
@@ -1177,7 +1177,7 @@ public class ListAtlasPanel : BasePanel
                 {
                     // 出现错误的原因可能不是 url 不存在
                     // 有可能是 6s 超时了
-                    if (error != "Request aborted")
+                    if (error != Request.ERR_CANCELED)
                     {
                         DYQDebug.LogError("error:" + error);
                     }
@@ -1624,7 +1624,7 @@ public class ListAtlasPanel : BasePanel
                 {
                     // 出现错误的原因可能不是 url 不存在
                     // 有可能是 6s 超时了
-                    if (error != "Request aborted")
+                    if (error != Request.ERR_CANCELED)
                     {
                         DYQDebug.LogError("error:" + error);
                     }

@@ -479,7 +479,7 @@ public class MyPagePanel : BasePanel
                 }
                 else
                 {
-                    if (error != "Request aborted")
+                    if (error != Request.ERR_CANCELED)
                         DYQDebug.LogError("error:" + error);
                 }
             }).Load();
@@ -823,7 +823,7 @@ public class MyPagePanel : BasePanel
                 }
                 else
                 {
-                    if (error != "Request aborted")
+                    if (error != Request.ERR_CANCELED)
                         DYQDebug.LogError("error:" + error);
                 }
             }).Load();
@@ -1077,7 +1077,7 @@ public class MyPagePanel : BasePanel
                 }
                 else
                 {
-                    if (error != "Request aborted")
+                    if (error != Request.ERR_CANCELED)
                         DYQDebug.LogError("error:" + error);
                 }
             }).Load();
@@ -1321,7 +1321,7 @@ public class MyPagePanel : BasePanel
                 }
                 else
                 {
-                    if (error != "Request aborted")
+                    if (error != Request.ERR_CANCELED)
                         DYQDebug.LogError("error:" + error);
                 }
             }).Load();

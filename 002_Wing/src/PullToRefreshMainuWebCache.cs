@@ -239,7 +239,7 @@ public class PullToRefreshMainuWebCache : MonoBehaviour
                 }
                 else
                 {
-                    if (error!= "Request aborted")
+                    if (error!= Request.ERR_CANCELED)
                     {
                         Debug.LogError("error:" + error);
                     }

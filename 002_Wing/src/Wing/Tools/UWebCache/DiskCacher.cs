@@ -200,17 +200,17 @@ namespace Wing.Tools.UWebCache
 			{
 				if (updateInfo)
 				{
-					var cacheInfoDirty = _cacheInfo._files[key];
-					cacheInfoDirty.utime = Utils.ConvertDateTimeInt(DateTime.Now);
-					if (overwrite) cacheInfoDirty.size = data.Length;
-					cacheInfoDirty.cacheinfo.expires = cacheInfo.expires;
+					var dcInfo = _cacheInfo._files[key];
+					dcInfo.utime = Utils.ConvertDateTimeInt(DateTime.Now);
+					if (overwrite) dcInfo.size = data.Length;
+					dcInfo.cacheinfo.expires = cacheInfo.expires;
 					if (!string.IsNullOrEmpty(cacheInfo.etag))
 					{
-						cacheInfoDirty.cacheinfo.etag = cacheInfo.etag;
+						dcInfo.cacheinfo.etag = cacheInfo.etag;
 					}
 					if (!string.IsNullOrEmpty(cacheInfo.lastmodified))
 					{
-						cacheInfoDirty.cacheinfo.lastmodified = cacheInfo.lastmodified;
+						dcInfo.cacheinfo.lastmodified = cacheInfo.lastmodified;
 					}
 					_cacheInfoDirty = true;
 				}

@@ -19,8 +19,7 @@ namespace Wing.Tools.UWebCache
         public bool IsInTime(string key)
         {
             var data = _cacheDatas[key];
-            var inTime = data.CacheInfo.expires > Utils.ConvertDateTimeInt(DateTime.Now);
-            return inTime;
+            return data.CacheInfo.expires > Utils.ConvertDateTimeInt(DateTime.Now);
         }
 
         public void RemoveKey(string key)

@@ -33,8 +33,8 @@ namespace Wing.Tools.UWebCache
         private ESourceType _sourceType;
         private byte[] _responseRaw;
         private Type _targetType;
-        private RequestEventHanlder _callback;
-        private RequestProgressEventHanlder _progress;
+        private RequestEventHandler _callback;
+        private RequestProgressEventHandler _progress;
 
         private string _keyGeneratePatten = KEY_PATTEN_DEFAULT;
 
@@ -170,13 +170,13 @@ namespace Wing.Tools.UWebCache
             return this;
         }
 
-        public Request SetCallback(RequestEventHanlder callback)
+        public Request SetCallback(RequestEventHandler callback)
         {
             this._callback = callback;
             return this;
         }
 
-        public Request SetProgress(RequestProgressEventHanlder progress)
+        public Request SetProgress(RequestProgressEventHandler progress)
         {
             this._progress = progress;
             return this;
@@ -306,17 +306,17 @@ namespace Wing.Tools.UWebCache
     //for load text,json,binary
     public class TextRequest : Request
     {
-        private Encoding _encodeing = Encoding.UTF8;
+        private Encoding _encoding = Encoding.UTF8;
 
         public TextRequest(string url, object tag = null, string method = "GET", Encoding encoding=null) : base(url, typeof(string), tag, method)
         {
-            _encodeing = encoding != null ? encoding : CacherSettings.DefaultEncoding;
+            _encoding = encoding != null ? encoding : CacherSettings.DefaultEncoding;
         }
 
         public override object GetData(UnityWebRequest webRequest)
         {
             if (webRequest != null && webRequest.downloadHandler != null)
-                return _encodeing.GetString(webRequest.downloadHandler.data);
+                return _encoding.GetString(webRequest.downloadHandler.data);
 
             return null;
         }
@@ -326,7 +326,7 @@ namespace Wing.Tools.UWebCache
     public class Texture2DRequest : Request
     {
         private Texture2DRequest _thumbRequest;
-        private RequestThumbnailEventHanlder _onloadThumbnail;
+        private RequestThumbnailEventHandler _onloadThumbnail;
         private bool _readable;
 
         public Texture2DRequest(string url, object tag = null, string method = "GET", bool readable = false) :base(url,typeof(Texture2D),tag,method)
@@ -334,7 +334,7 @@ namespace Wing.Tools.UWebCache
             this._readable = readable;
         }
 
-        public Texture2DRequest LoadThumbnail(string url, RequestThumbnailEventHanlder callback, string method = "GET")
+        public Texture2DRequest LoadThumbnail(string url, RequestThumbnailEventHandler callback, string method = "GET")
         {
             if (!Utils.CheckUrl(url))
             {
@@ -354,7 +354,7 @@ namespace Wing.Tools.UWebCache
             return this;
         }
 
-        public Texture2DRequest SetThumbnail(string url, RequestThumbnailEventHanlder callback, string method = "GET")
+        public Texture2DRequest SetThumbnail(string url, RequestThumbnailEventHandler callback, string method = "GET")
         {
             _onloadThumbnail = callback;
             if (!Utils.CheckUrl(url))

@@ -10,7 +10,7 @@ namespace Wing.Tools.UWebCache
 
         public bool Used
         {
-            get { return _tick > 0; }
+            get { return _refCount > 0; }
         }
 
         public bool Locked
@@ -21,7 +21,7 @@ namespace Wing.Tools.UWebCache
 
         public string ETag;
         public string LastModified;
-        private int _tick = 0;
+        private int _refCount = 0;
         private long _size = 0;
         public long MemorySize = 0;
         private float _hitTime = Time.realtimeSinceStartup;
@@ -40,7 +40,7 @@ namespace Wing.Tools.UWebCache
 
         public void Ref()
         {
-            ++_tick;
+            ++_refCount;
             this.Refresh();
         }
 
@@ -51,7 +51,7 @@ namespace Wing.Tools.UWebCache
 
         public void UnRef()
         {
-            _tick = Mathf.Max(0, _tick - 1);
+            _refCount = Mathf.Max(0, _refCount - 1);
         }
 
         //Release the asset
