@@ -3,7 +3,7 @@ using FairyGUI;
 
 public class DownloadingPanel : BasePanel
 {
-    private Transition controller;
+    private Transition rotate;
 
     public DownloadingPanel(string packageName, UIPanelType uiPanelType, UIManager uiManager)
         : base(packageName, uiPanelType, uiManager)
@@ -16,8 +16,8 @@ public class DownloadingPanel : BasePanel
     protected override void OnShown()
     {
         PlatformUtils.TDAA_PAGE_TrackPageBegin("打开下载资源页面");
-        controller = this.contentPane.GetTransition("Rotate");
-        controller.Play();
+        rotate = this.contentPane.GetTransition("Rotate");
+        rotate.Play();
 
         Timers.inst.Add(0.001f, 0, ProgressBar);
 
@@ -34,7 +34,7 @@ public class DownloadingPanel : BasePanel
         if (!PlatformUtils.Downloading)
         {
             Timers.inst.Remove(ProgressBar);
-            controller.Stop();
+            rotate.Stop();
             Hide();
         }
     }

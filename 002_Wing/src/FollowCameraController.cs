@@ -22,7 +22,7 @@ public class FollowCameraController : MonoBehaviour, IPointerClickHandler
     /// Per-second Lerp factor for off-card moves; at 60 fps, 10 × 0.0167 covers about a sixth of
     /// the remaining gap each frame.
     /// </summary>
-    private float offCardSeppt = 10;
+    private float offCardSpeed = 10;
     bool mDoAnimationTo2D;
     bool mDoAnimationTo3D;
     /// <summary>
@@ -131,8 +131,8 @@ public class FollowCameraController : MonoBehaviour, IPointerClickHandler
             if (Configuration.Current.TrackerObject != null)
             {
                 cameraFollowObjectIndex = Configuration.Current.TrackerObject.GetComponent<TrackerObjectManager>().cameraFollowObjectIndex;
-                Configuration.Current.TrackerObjectTarget.transform.localPosition = Vector3.Lerp(Configuration.Current.TrackerObjectTarget.transform.localPosition, OverlayPosition[cameraFollowObjectIndex].transform.localPosition, Time.deltaTime * offCardSeppt);
-                Configuration.Current.TrackerObjectTarget.transform.localRotation = Quaternion.Slerp(Configuration.Current.TrackerObjectTarget.transform.localRotation, OverlayPosition[cameraFollowObjectIndex].transform.localRotation, Time.deltaTime * offCardSeppt);
+                Configuration.Current.TrackerObjectTarget.transform.localPosition = Vector3.Lerp(Configuration.Current.TrackerObjectTarget.transform.localPosition, OverlayPosition[cameraFollowObjectIndex].transform.localPosition, Time.deltaTime * offCardSpeed);
+                Configuration.Current.TrackerObjectTarget.transform.localRotation = Quaternion.Slerp(Configuration.Current.TrackerObjectTarget.transform.localRotation, OverlayPosition[cameraFollowObjectIndex].transform.localRotation, Time.deltaTime * offCardSpeed);
 
                 if (Configuration.Current.ResourceCateImage)
                 {
@@ -151,8 +151,8 @@ public class FollowCameraController : MonoBehaviour, IPointerClickHandler
             if (Configuration.Current.TrackerObject != null)
             {
                 cameraFollowObjectIndex = Configuration.Current.TrackerObject.GetComponent<TrackerObjectManager>().cameraFollowObjectIndex;
-                mAugmentationObject.transform.localPosition = Vector3.Lerp(mAugmentationObject.transform.localPosition, OverlayPosition[cameraFollowObjectIndex].transform.localPosition, Time.deltaTime * offCardSeppt);
-                mAugmentationObject.transform.localRotation = Quaternion.Slerp(mAugmentationObject.transform.localRotation, OverlayPosition[cameraFollowObjectIndex].transform.localRotation, Time.deltaTime * offCardSeppt);
+                mAugmentationObject.transform.localPosition = Vector3.Lerp(mAugmentationObject.transform.localPosition, OverlayPosition[cameraFollowObjectIndex].transform.localPosition, Time.deltaTime * offCardSpeed);
+                mAugmentationObject.transform.localRotation = Quaternion.Slerp(mAugmentationObject.transform.localRotation, OverlayPosition[cameraFollowObjectIndex].transform.localRotation, Time.deltaTime * offCardSpeed);
                 // Distance <= 0 ends only on an exact match; a factor of 1 or more, clamped by
                 // Lerp, lands on it at once.
                 if (Vector3.Distance(mAugmentationObject.transform.localPosition, OverlayPosition[cameraFollowObjectIndex].transform.localPosition) <= 0)

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class IOSScreenBrightnes : MonoBehaviour
 {
-    private float brightnesValue = 0.3f;
+    private float brightnessValue = 0.3f;
 
     private float startScreenBrightness ;
     [HideInInspector]
@@ -20,15 +20,15 @@ public class IOSScreenBrightnes : MonoBehaviour
 
         if (ArService.CameraDevice().enabled)
         {
-            brightnesValue = Mathf.Lerp(brightnesValue, 0.8f, Time.deltaTime);
-            this.SetApplicationBrightnessTo( brightnesValue);
+            brightnessValue = Mathf.Lerp(brightnessValue, 0.8f, Time.deltaTime);
+            this.SetApplicationBrightnessTo( brightnessValue);
             if (isPaused)
             {
                 this.SetApplicationBrightnessTo(-1);
             }
             else
             {
-                this.SetApplicationBrightnessTo( brightnesValue);
+                this.SetApplicationBrightnessTo( brightnessValue);
             }
           
         }

@@ -28,7 +28,7 @@ public class InstantiateModelPrefab : MonoBehaviour
 
     private string getPath;
 
-    private string assetBunldeName;
+    private string assetBundleName;
 
     [HideInInspector]public HttpDownLoad downLoad;
 
@@ -38,7 +38,7 @@ public class InstantiateModelPrefab : MonoBehaviour
 
     private Vector3 resourcesLoPosition;
     private Vector3 resourcesScale;
-    private Vector3 resourcesRotion;
+    private Vector3 resourcesRotation;
     private string imageAudio;
     private readonly DeviceModelSystem GetPlatform = PlatformUtils.DeviceSystem;
 
@@ -91,16 +91,16 @@ public class InstantiateModelPrefab : MonoBehaviour
                     {
                         AppConfig.Current.ResourceCateImage = false;
                         PlatformUtils.ModelName = rlt.Result.name;
-                        assetBunldeName = rlt.Result.resource.name;
+                        assetBundleName = rlt.Result.resource.name;
                         resourcesLoPosition = new Vector3(rlt.Result.arConfig.arPosX,rlt.Result.arConfig.arPosY,rlt.Result.arConfig.arPosZ);
-                        resourcesRotion = new Vector3(rlt.Result.arConfig.arRotateX,rlt.Result.arConfig.arRotateY,rlt.Result.arConfig.arRotateZ);
+                        resourcesRotation = new Vector3(rlt.Result.arConfig.arRotateX,rlt.Result.arConfig.arRotateY,rlt.Result.arConfig.arRotateZ);
                         resourcesScale = new Vector3(rlt.Result.arConfig.arScaleX,rlt.Result.arConfig.arScaleY,rlt.Result.arConfig.arScaleZ);
                         PlatformUtils.TDAA_CUSTOM("扫描_成功",rlt.Result.name);
-                        var file = new FileInfo(getPath+assetBunldeName);
+                        var file = new FileInfo(getPath+assetBundleName);
                         if (file.Exists && rlt.Result.resource.size == file.Length && rlt.Result.resource.addTime <= DateTimeToLong(file.CreationTime))
                         {
                             DYQDebug.Log("本地加载 服务器上传时间："+rlt.Result.resource.addTime+"本地新建时间："+DateTimeToLong(file.CreationTime));
-                            StartCoroutine(GetModelBundle(getPath + assetBunldeName));
+                            StartCoroutine(GetModelBundle(getPath + assetBundleName));
                         }
                         else if (!file.Exists || (file.Exists && rlt.Result.resource.size != file.Length))
                         {
@@ -109,11 +109,11 @@ public class InstantiateModelPrefab : MonoBehaviour
                             {
                                 DYQDebug.Log("服务器文件大小："+rlt.Result.resource.size);
                                 DYQDebug.Log("本地文件大小"+file.Length);
-                                File.Delete(getPath+assetBunldeName);
+                                File.Delete(getPath+assetBundleName);
                             }
                             isInfoLoadingPanel = true;
                             downLoad = new HttpDownLoad();
-                            downLoad.DownLoad(rlt.Result.resource.key,getPath, assetBunldeName, GetModel, ThreadPriority.Normal);
+                            downLoad.DownLoad(rlt.Result.resource.key,getPath, assetBundleName, GetModel, ThreadPriority.Normal);
                             FairyGUI.Timers.inst.AddUpdate(AssetBundleProgressBar);
                         }
                         else if (!file.Exists || (file.Exists && rlt.Result.resource.addTime > DateTimeToLong(file.CreationTime)))
@@ -123,11 +123,11 @@ public class InstantiateModelPrefab : MonoBehaviour
                             {
                                 DYQDebug.Log("服务器文件创建时间："+rlt.Result.resource.addTime);
                                 DYQDebug.Log("本地文件创建时间："+DateTimeToLong(file.CreationTime));
-                                File.Delete(getPath+assetBunldeName);
+                                File.Delete(getPath+assetBundleName);
                             }
                             isInfoLoadingPanel = true;
                             downLoad = new HttpDownLoad();
-                            downLoad.DownLoad(rlt.Result.resource.key,getPath, assetBunldeName, GetModel, ThreadPriority.Normal);
+                            downLoad.DownLoad(rlt.Result.resource.key,getPath, assetBundleName, GetModel, ThreadPriority.Normal);
                             FairyGUI.Timers.inst.AddUpdate(AssetBundleProgressBar);
                         }
                     }
@@ -143,7 +143,7 @@ public class InstantiateModelPrefab : MonoBehaviour
                         PlatformUtils.ModelUrl = rlt.Result.resource.key;
                         resourcesLoPosition = new Vector3(rlt.Result.arConfig.arPosX, rlt.Result.arConfig.arPosY,
                             rlt.Result.arConfig.arPosZ);
-                        resourcesRotion = new Vector3(rlt.Result.arConfig.arRotateX, rlt.Result.arConfig.arRotateY,
+                        resourcesRotation = new Vector3(rlt.Result.arConfig.arRotateX, rlt.Result.arConfig.arRotateY,
                             rlt.Result.arConfig.arRotateZ);
                         resourcesScale = new Vector3(rlt.Result.arConfig.arScaleX, rlt.Result.arConfig.arScaleY,
                             rlt.Result.arConfig.arScaleZ);
@@ -174,7 +174,7 @@ public class InstantiateModelPrefab : MonoBehaviour
                             isInfoLoadingPanel = true;
                             downLoad = new HttpDownLoad();
                             downLoad.DownLoad(rlt.Result.audio,getPath, gameObject.name+".mp3", GetModel, ThreadPriority.Normal);
-                            FairyGUI.Timers.inst.AddUpdate(AssetImageAuidoProgressBar);
+                            FairyGUI.Timers.inst.AddUpdate(AssetImageAudioProgressBar);
                         }
                         else if (!file.Exists || (file.Exists && rlt.Result.resource.addTime > DateTimeToLong(file.CreationTime)))
                         {
@@ -196,7 +196,7 @@ public class InstantiateModelPrefab : MonoBehaviour
                             isInfoLoadingPanel = true;
                             downLoad = new HttpDownLoad();
                             downLoad.DownLoad(rlt.Result.audio,getPath, gameObject.name+".mp3", GetModel, ThreadPriority.Normal);
-                            FairyGUI.Timers.inst.AddUpdate(AssetImageAuidoProgressBar);
+                            FairyGUI.Timers.inst.AddUpdate(AssetImageAudioProgressBar);
                         }
                     }
                     
@@ -207,7 +207,7 @@ public class InstantiateModelPrefab : MonoBehaviour
                         PlatformUtils.ModelName = rlt.Result.name;
                         resourcesLoPosition = new Vector3(rlt.Result.arConfig.arPosX, rlt.Result.arConfig.arPosY,
                             rlt.Result.arConfig.arPosZ);
-                        resourcesRotion = new Vector3(rlt.Result.arConfig.arRotateX, rlt.Result.arConfig.arRotateY,
+                        resourcesRotation = new Vector3(rlt.Result.arConfig.arRotateX, rlt.Result.arConfig.arRotateY,
                             rlt.Result.arConfig.arRotateZ);
                         resourcesScale = new Vector3(rlt.Result.arConfig.arScaleX, rlt.Result.arConfig.arScaleY,
                             rlt.Result.arConfig.arScaleZ);
@@ -270,7 +270,7 @@ public class InstantiateModelPrefab : MonoBehaviour
                     
                         resourcesLoPosition = new Vector3(rlt.Result.arConfig.arPosX, rlt.Result.arConfig.arPosY,
                             rlt.Result.arConfig.arPosZ);
-                        resourcesRotion = new Vector3(rlt.Result.arConfig.arRotateX, rlt.Result.arConfig.arRotateY,
+                        resourcesRotation = new Vector3(rlt.Result.arConfig.arRotateX, rlt.Result.arConfig.arRotateY,
                             rlt.Result.arConfig.arRotateZ);
                         resourcesScale = new Vector3(rlt.Result.arConfig.arScaleX, rlt.Result.arConfig.arScaleY,
                             rlt.Result.arConfig.arScaleZ);
@@ -355,14 +355,14 @@ public class InstantiateModelPrefab : MonoBehaviour
         });
     }
 
-    void GetDownFishImage()
+    void GetDownFinishImage()
     {
         DYQDebug.Log("图片资源下载完成:" + imageAudio);
         Timers.inst.Add(0.001f, 1, param =>
         {
             downLoad = new HttpDownLoad();
             downLoad.DownLoad(imageAudio,getPath, name + ".mp3", GetModel, ThreadPriority.Normal);
-            FairyGUI.Timers.inst.AddUpdate(AssetImageAuidoProgressBar);
+            FairyGUI.Timers.inst.AddUpdate(AssetImageAudioProgressBar);
         });
     }
 
@@ -380,7 +380,7 @@ public class InstantiateModelPrefab : MonoBehaviour
             else if (webRequest.isDone)
             {
                 AssetBundle bundle = DownloadHandlerAssetBundle.GetContent(webRequest);
-                var instModel = Instantiate(bundle.LoadAsset<GameObject>(assetBunldeName));
+                var instModel = Instantiate(bundle.LoadAsset<GameObject>(assetBundleName));
                 instModel.name = name;
                 instModel.transform.parent = transform;
                 instModel.transform.localPosition = Vector3.zero;
@@ -394,9 +394,9 @@ public class InstantiateModelPrefab : MonoBehaviour
                     child.transform.localPosition = resourcesLoPosition;
                 }
 
-                if (resourcesRotion != Vector3.zero)
+                if (resourcesRotation != Vector3.zero)
                 {
-                    child.transform.localEulerAngles = resourcesRotion;
+                    child.transform.localEulerAngles = resourcesRotation;
                 }
 
                 if (resourcesScale!=Vector3.one)
@@ -435,7 +435,7 @@ public class InstantiateModelPrefab : MonoBehaviour
                 instImage.transform.localScale = Vector3.zero;
 
                 instImage.transform.GetChild(0).transform.localPosition = resourcesLoPosition;
-                instImage.transform.GetChild(0).transform.localEulerAngles = resourcesRotion;
+                instImage.transform.GetChild(0).transform.localEulerAngles = resourcesRotation;
                 instImage.transform.GetChild(0).transform.localScale = resourcesScale;
                 instImage.transform.GetChild(0).GetComponent<MeshRenderer>().material.mainTexture = t2d;
                 yield return new WaitForEndOfFrame();
@@ -512,7 +512,7 @@ public class InstantiateModelPrefab : MonoBehaviour
 
         instTransparencyVideo.transform.GetChild(0).GetComponent<VideoPlayerAgent>().VideoInPath = name + ".mp4";
         instTransparencyVideo.transform.GetChild(0).transform.localPosition = resourcesLoPosition;
-        instTransparencyVideo.transform.GetChild(0).transform.localEulerAngles = resourcesRotion;
+        instTransparencyVideo.transform.GetChild(0).transform.localEulerAngles = resourcesRotation;
         instTransparencyVideo.transform.GetChild(0).transform.localScale = resourcesScale;
         
         yield return new WaitForEndOfFrame();
@@ -551,7 +551,7 @@ public class InstantiateModelPrefab : MonoBehaviour
 
         instVideo.transform.GetChild(0).GetComponent<VideoPlayerAgent>().VideoInPath = name + ".mp4";
         instVideo.transform.GetChild(0).transform.localPosition = resourcesLoPosition;
-        instVideo.transform.GetChild(0).transform.localEulerAngles = resourcesRotion;
+        instVideo.transform.GetChild(0).transform.localEulerAngles = resourcesRotation;
         instVideo.transform.GetChild(0).transform.localScale = resourcesScale;
         AppConfig.Current.TrackerObject = instVideo;
         yield return new WaitForEndOfFrame();
@@ -644,7 +644,7 @@ public class InstantiateModelPrefab : MonoBehaviour
             {
                 DYQDebug.Log("下载完成后如果在卡上就加载");
                 Timers.inst.Remove(AssetBundleProgressBar);
-                StartCoroutine(GetModelBundle(getPath + assetBunldeName));
+                StartCoroutine(GetModelBundle(getPath + assetBundleName));
                 if (AppConfig.Current.TrackerType==AppConfig.TargetTrackerType.OffTarget)
                 {
                     GameObject.Find("3D").GetComponent<FollowCameraController>().isOffTarget = true;
@@ -670,14 +670,14 @@ public class InstantiateModelPrefab : MonoBehaviour
         }
     }
 
-    void AssetImageAuidoProgressBar(object param)
+    void AssetImageAudioProgressBar(object param)
     {
         if (downLoad != null)
         {
             LoadProgress =  downLoad.progress;
             if (downLoad.isDone)
             {
-                Timers.inst.Remove(AssetImageAuidoProgressBar);
+                Timers.inst.Remove(AssetImageAudioProgressBar);
                 StartCoroutine(GetAudio(getPath+name));
             }
         }

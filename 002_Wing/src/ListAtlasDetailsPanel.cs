@@ -214,7 +214,7 @@ public class ListAtlasDetailsPanel : BasePanel
         listMap.numItems = listMoreText.numItems = 0;
         buttonShopping.visible = buttonLocking.visible = false;
         buttonShowModel.visible = false;
-        PlatformUtils.IsAtlasIamgeName = PlatformUtils.IsAtlasImage = String.Empty;
+        PlatformUtils.IsAtlasImageName = PlatformUtils.IsAtlasImage = String.Empty;
     }
 
     void GetFail(string errorMsg)

@@ -51,7 +51,7 @@ public class ListAtlasPanel : BasePanel
     /// <summary>
     /// 科普图录名称
     /// </summary>
-    List<string> atLasNameH;
+    List<string> atlasNameH;
 
     /// <summary>
     /// 文博图录所有链接
@@ -154,7 +154,7 @@ public class ListAtlasPanel : BasePanel
     /// <summary>
     /// 水平列表item
     /// </summary>
-    FairyGUI.GButton clickTiemHorizontalList;
+    FairyGUI.GButton clickItemHorizontalList;
 
     /// <summary>
     /// 点击水平列表item
@@ -164,7 +164,7 @@ public class ListAtlasPanel : BasePanel
     /// <summary>
     /// 判断是不是激活提示的从激活面板进入的
     /// </summary>
-    bool clickTiemProviderList;
+    bool clickItemProviderList;
 
     /// <summary>
     /// 搜索输入框
@@ -267,11 +267,11 @@ public class ListAtlasPanel : BasePanel
        });
 
         InputFind = contentPane.GetChild("InputFind").asTextInput;
-        InputFind.onTouchBegin.Set(SearchOnThouch);
+        InputFind.onTouchBegin.Set(SearchOnTouch);
 
         ListFind = contentPane.GetChild("ListFind").asList;
 
-        InputFind.onChanged.Add(EnterSerarch);
+        InputFind.onChanged.Add(EnterSearch);
 
         contentPane.GetChild("ButtonDeletInput").onClick.Add(() =>
         {
@@ -336,7 +336,7 @@ public class ListAtlasPanel : BasePanel
 
     }
 
-    private void SearchOnThouch()
+    private void SearchOnTouch()
     {
 
         DYQDebug.Log("准备输入文字");
@@ -356,7 +356,7 @@ public class ListAtlasPanel : BasePanel
 
     }
 
-    private void EnterSerarch()
+    private void EnterSearch()
     {
 
         //每次进入搜索列表就全部清零
@@ -385,14 +385,14 @@ public class ListAtlasPanel : BasePanel
             }
         }
         //获取科普列表的所有listitem数
-        for (int i = 0; atLasNameH != null && i < atLasNameH.Count; i++)
+        for (int i = 0; atlasNameH != null && i < atlasNameH.Count; i++)
         {
-            if (InputFind.text != string.Empty && atLasNameH[i].Contains(InputFind.text))
+            if (InputFind.text != string.Empty && atlasNameH[i].Contains(InputFind.text))
             {
-                DYQDebug.Log("包含该定符串是：" + atLasNameH[i]);
+                DYQDebug.Log("包含该定符串是：" + atlasNameH[i]);
                 ListItemCount++;
 
-                FindName.Add(atLasNameH[i]);
+                FindName.Add(atlasNameH[i]);
                 FindNum.Add(numbering[i]);
             }
         }
@@ -470,7 +470,7 @@ public class ListAtlasPanel : BasePanel
 
         PlatformUtils.IsProviderSuccess = false;
 
-        if (contentPane.GetChild("GroupProvider").visible && clickTiemProviderList)
+        if (contentPane.GetChild("GroupProvider").visible && clickItemProviderList)
         {
             ArService.CameraDevice().enabled = true;
 
@@ -480,11 +480,11 @@ public class ListAtlasPanel : BasePanel
         }
 
         //添加的垂直列表
-        if (!clickTiemProviderList)
+        if (!clickItemProviderList)
         {
             if (isClickToHorizontal)
             {
-                InfoListAtlasDetailPanel(clickTiemHorizontalList);
+                InfoListAtlasDetailPanel(clickItemHorizontalList);
             }
             else
             {
@@ -512,7 +512,7 @@ public class ListAtlasPanel : BasePanel
 
         if (listMap != null)
         {
-            listMap.onClickItem.Remove(ClickItemLisMap);
+            listMap.onClickItem.Remove(ClickItemListMap);
         }
 
         if (listAtlasDetailsPanel != null)
@@ -541,13 +541,13 @@ public class ListAtlasPanel : BasePanel
 
                         imageUrlRecommend = new List<string>();
                         numbering = new List<string>();
-                        atLasNameH = new List<string>();
+                        atlasNameH = new List<string>();
 
                         for (int i = 0; i < x.Result.Count; i++)
                         {
                             imageUrlRecommend.Add(x.Result[i].cover + PlatformUtils.Thumb);
                             numbering.Add(x.Result[i].num);
-                            atLasNameH.Add(x.Result[i].name);
+                            atlasNameH.Add(x.Result[i].name);
 
                         }
 
@@ -624,18 +624,18 @@ public class ListAtlasPanel : BasePanel
             {
 
                 //获取进入的该图录item的编号和名称
-                clickTiemHorizontalList = ButtonAtlas.sender as FairyGUI.GButton;
-                DYQDebug.Log("图的Num:" + clickTiemHorizontalList.GetChild("title").text);
+                clickItemHorizontalList = ButtonAtlas.sender as FairyGUI.GButton;
+                DYQDebug.Log("图的Num:" + clickItemHorizontalList.GetChild("title").text);
 
-                PlatformUtils.TDAA_CUSTOM("图录名称", clickTiemHorizontalList.GetChild("name").text);
+                PlatformUtils.TDAA_CUSTOM("图录名称", clickItemHorizontalList.GetChild("name").text);
 
                 isClickToHorizontal = true;
 
-                clickTiemProviderList = false;
+                clickItemProviderList = false;
 
 
                 //现在开始改为根据列表进入详细图录界面
-                InfoListAtlasDetailPanel(clickTiemHorizontalList);
+                InfoListAtlasDetailPanel(clickItemHorizontalList);
 
             });
 
@@ -654,7 +654,7 @@ public class ListAtlasPanel : BasePanel
                         FairyGUI.NTexture texture = new FairyGUI.NTexture(req.Data.Data as Texture2D);
                         button.GetChild("icon").asLoader.texture = texture;
                         button.GetChild("title").text = numbering[index];
-                        button.GetChild("name").text = atLasNameH[index];
+                        button.GetChild("name").text = atlasNameH[index];
                     }
                 }
                 else
@@ -786,7 +786,7 @@ public class ListAtlasPanel : BasePanel
 
                 isClickToHorizontal = false;
 
-                clickTiemProviderList = false;
+                clickItemProviderList = false;
                 //现在开始改为根据列表进入详细图录界面
                 InfoListAtlasDetailPanel(clickItemVerticalList);
 
@@ -1025,12 +1025,12 @@ public class ListAtlasPanel : BasePanel
                  listMap.itemRenderer = RenderDetailListItem;
 
                  //卡片列表点击事件
-                 listMap.onClickItem.Add(ClickItemLisMap);
+                 listMap.onClickItem.Add(ClickItemListMap);
 
                  listMap.numItems = x.Result.detail.Count;
 
                  //详情界面的名字
-                 listAtlasDetailsPanel.contentPane.GetChild("Name").text = PlatformUtils.IsAtlasIamgeName = listAtlasDetailsPanelDetailName.text = x.Result.name;
+                 listAtlasDetailsPanel.contentPane.GetChild("Name").text = PlatformUtils.IsAtlasImageName = listAtlasDetailsPanelDetailName.text = x.Result.name;
                  //详情界面的详情
                  listAtlasDetailsPanelDetails.text = x.Result.intro;
 
@@ -1051,7 +1051,7 @@ public class ListAtlasPanel : BasePanel
                  listAtlasDetailsPanel.contentPane.GetChild("HeatCollect").text = x.Result.favCount.ToString();
                  if (listAtlasDetailsPanelDetails.text != null)
                  {
-                     textDetailList.itemRenderer = RederListItemTextDetail;
+                     textDetailList.itemRenderer = RenderListItemTextDetail;
                      textDetailList.numItems = 1;
                      textDetailList.scrollPane.posY = 0;
                  }
@@ -1195,7 +1195,7 @@ public class ListAtlasPanel : BasePanel
     /// 图录详情点击识别图下载识别图详情进行扫描识别
     /// </summary>
     /// <param name="context"></param>
-    void ClickItemLisMap(EventContext context)
+    void ClickItemListMap(EventContext context)
     {
 
         clickItem = (GButton)context.data;
@@ -1225,14 +1225,14 @@ public class ListAtlasPanel : BasePanel
         else
         {
             groupARCadeDetail.visible = true;
-            aRCadrDetailList.itemRenderer = RederListARCadrDetail;
+            aRCadrDetailList.itemRenderer = RenderListARCardDetail;
             /*每次进入详情界面显示相关AR内容的时候要回到列表的最顶部*/
             aRCadrDetailList.numItems = 1;
             aRCadrDetailList.ScrollToView(0);
         }
     }
 
-    void RederListItemTextDetail(int index, GObject obj)
+    void RenderListItemTextDetail(int index, GObject obj)
     {
         FairyGUI.GButton item = (FairyGUI.GButton)obj;
 
@@ -1253,7 +1253,7 @@ public class ListAtlasPanel : BasePanel
 
     }
 
-    void RederListARCadrDetail(int index, GObject obj)
+    void RenderListARCardDetail(int index, GObject obj)
     {
         var item = (GButton)obj;
 
@@ -1279,7 +1279,7 @@ public class ListAtlasPanel : BasePanel
                         if (rlt.Exception == null)
                         {
 
-                            float defailtWidth = item.GetChild("icon").width;
+                            float defaultWidth = item.GetChild("icon").width;
 
                             float currentImageWidth = rlt.Result.width;
 
@@ -1287,11 +1287,11 @@ public class ListAtlasPanel : BasePanel
 
                             if (currentImageWidth == 0 || currentImageHeight == 0)
                             {
-                                item.GetChild("icon").height = defailtWidth;
+                                item.GetChild("icon").height = defaultWidth;
                             }
                             else
                             {
-                                item.GetChild("icon").height = defailtWidth / currentImageWidth * currentImageHeight;
+                                item.GetChild("icon").height = defaultWidth / currentImageWidth * currentImageHeight;
                             }
 
                             item.GetChild("icon").SetPosition(0, 0, 0);
@@ -1500,7 +1500,7 @@ public class ListAtlasPanel : BasePanel
                     ProviderList = contentPane.GetChild("providerList").asList;
 
 
-                    ProviderList.itemRenderer = RenderProvideristItem;
+                    ProviderList.itemRenderer = RenderProviderListItem;
 
                     ProviderList.SetVirtual();
 
@@ -1540,7 +1540,7 @@ public class ListAtlasPanel : BasePanel
 
     }
 
-    void RenderProvideristItem(int index, GObject obj)
+    void RenderProviderListItem(int index, GObject obj)
     {
         var item = obj.asButton;
 
@@ -1574,18 +1574,18 @@ public class ListAtlasPanel : BasePanel
             {
 
                 //获取进入的该图录item的编号和名称
-                FairyGUI.GButton ProvideristBtn = PButtonAtlas.sender as FairyGUI.GButton;
-                DYQDebug.Log("图的Num:" + ProvideristBtn.GetChild("title").text);
+                FairyGUI.GButton ProviderListBtn = PButtonAtlas.sender as FairyGUI.GButton;
+                DYQDebug.Log("图的Num:" + ProviderListBtn.GetChild("title").text);
 
-                PlatformUtils.TDAA_CUSTOM("图录名称", ProvideristBtn.GetChild("num").text);
+                PlatformUtils.TDAA_CUSTOM("图录名称", ProviderListBtn.GetChild("num").text);
 
-                clickTiemProviderList = true;
+                clickItemProviderList = true;
 
-                PlatformUtils.IsGetAsyncNum = ProvideristBtn.GetChild("title").text;
+                PlatformUtils.IsGetAsyncNum = ProviderListBtn.GetChild("title").text;
                 ToDownLoading(UIPanelType.ProviderPanel);
-                DYQDebug.Log("弹出激活提示:" + ProvideristBtn.GetChild("title").text);
+                DYQDebug.Log("弹出激活提示:" + ProviderListBtn.GetChild("title").text);
 
-                DYQDebug.Log("显示要激活图录的名字：" + ProvideristBtn.GetChild("num").text);
+                DYQDebug.Log("显示要激活图录的名字：" + ProviderListBtn.GetChild("num").text);
 
                 BasePanel providePanel = uiManager.UIPanelDict[UIPanelType.ProviderPanel];
 
@@ -1595,9 +1595,9 @@ public class ListAtlasPanel : BasePanel
                 FairyGUI.GTextField providerGTf = providePanel.contentPane.GetChild("BigImageName").asTextField;
                 FairyGUI.GTextField providerGTfTwo = providePanel.contentPane.GetChild("BigImageNameTwo").asTextField;
 
-                providerGl.asLoader.texture = providerGLTwo.asLoader.texture = ProvideristBtn.GetChild("icon").asLoader.texture;
+                providerGl.texture = providerGLTwo.texture = ProviderListBtn.GetChild("icon").asLoader.texture;
 
-                providerGTf.text = providerGTfTwo.text = ProvideristBtn.GetChild("num").text;
+                providerGTf.text = providerGTfTwo.text = ProviderListBtn.GetChild("num").text;
 
 
             });
@@ -1725,13 +1725,13 @@ public class ListAtlasPanel : BasePanel
 
                         imageUrlRecommend = new List<string>();
                         numbering = new List<string>();
-                        atLasNameH = new List<string>();
+                        atlasNameH = new List<string>();
 
                         for (int i = 0; i < x.Result.Count; i++)
                         {
                             imageUrlRecommend.Add(x.Result[i].cover + PlatformUtils.Thumb);
                             numbering.Add(x.Result[i].num);
-                            atLasNameH.Add(x.Result[i].name);
+                            atlasNameH.Add(x.Result[i].name);
 
                         }
 

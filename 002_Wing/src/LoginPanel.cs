@@ -22,7 +22,7 @@ public class LoginPanel : BasePanel
 
     GTextField loginTips;
 
-    GButton btnCapthca;
+    GButton btnCaptcha;
 
     GButton btnLogin;
 
@@ -60,7 +60,7 @@ public class LoginPanel : BasePanel
         iphoneNumber = contentPane.GetChild("PhoneNumber").asTextInput;
         captcha = contentPane.GetChild("Captcha").asTextInput;
         loginTips = contentPane.GetChild("LoginTips").asTextField;
-        btnCapthca = contentPane.GetChild("BtnCaptcha").asButton;
+        btnCaptcha = contentPane.GetChild("BtnCaptcha").asButton;
         //清空
         iphoneNumber.onFocusIn.Add(delegate ()
         {
@@ -90,7 +90,7 @@ public class LoginPanel : BasePanel
             loginTips.text = "正在发送";
             // Disabled at once so repeated taps cannot send several requests while the first is
             // pending; every failure path below re-enables it.
-            btnCapthca.enabled = false;
+            btnCaptcha.enabled = false;
             // The continuation runs on the main thread's synchronization context; the result is
             // then handed to a one-shot FairyGUI timer and processed in a frame update.
             ArApiProvider.Instance.App.SendLoginSmsAsync(iphoneNumber.text).ContinueWith(x => Timers.inst.Add(0.001f, 1, param =>
@@ -105,7 +105,7 @@ public class LoginPanel : BasePanel
                         {
                             loginTips.text = "";
                         });
-                        btnCapthca.enabled = false;
+                        btnCaptcha.enabled = false;
                         //获取验证码60秒倒计时
                         contentPane.GetChild("BtnCaptcha").text = "60秒";
                         int countdown = 60;
@@ -114,11 +114,11 @@ public class LoginPanel : BasePanel
                         // the retry caption.
                         Timers.inst.Add(1f, 60, (object param2) =>
                         {
-                            btnCapthca.enabled = false;
+                            btnCaptcha.enabled = false;
                             contentPane.GetChild("BtnCaptcha").text = --countdown + "秒";
                             if (countdown == 0)
                             {
-                                btnCapthca.enabled = true;
+                                btnCaptcha.enabled = true;
                                 contentPane.GetChild("BtnCaptcha").text = "重新获取";
                             }
                         });
@@ -135,7 +135,7 @@ public class LoginPanel : BasePanel
                         {
                             NoNetworkPanel noNetworkPanel = new NoNetworkPanel();
                             noNetworkPanel.Show();
-                            btnCapthca.enabled = true;
+                            btnCaptcha.enabled = true;
                         });
                         return;
                     }
@@ -145,7 +145,7 @@ public class LoginPanel : BasePanel
                     {
                         loginTips.text = "";
                     });
-                    btnCapthca.enabled = true;
+                    btnCaptcha.enabled = true;
                 }
             }), TaskScheduler.FromCurrentSynchronizationContext());
         });

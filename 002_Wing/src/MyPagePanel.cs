@@ -19,7 +19,7 @@ public class MyPagePanel : BasePanel
     GButton buttonMore;//打开文本
     GButton buttonTextDetail;//详情文本图标
     GButton buttonTurnOnSound;//配置弹窗中静音按钮
-    GTextField detaisText;//文本
+    GTextField detailsText;//文本
     GTextField clearBuffer;//清除缓冲
     GTextField phoneNumber;//手机号
     Controller controllerMystatus;//界面管理
@@ -29,7 +29,7 @@ public class MyPagePanel : BasePanel
     List<string> favoritesDetails;//收藏图册图片详情
     List<string> myAtlasImageUrlAll;//我的图册获取图片
     List<string> myAtlasName;//我的图册名称
-    List<string> myAtlasDestails;//我的图册详情
+    List<string> myAtlasDetails;//我的图册详情
     List<string> scanRecordImageUrlAll;//扫描记录获取图片
     List<string> scanRecordName;//扫描记录名称
     List<string> scanRecordDetails;//扫描记录详情
@@ -49,7 +49,7 @@ public class MyPagePanel : BasePanel
     List<bool> isShowModel;//收藏图册是否显示ARCardNum
     string imagBytesDownLink = string.Empty;//获取保存的图片
     string imagScreenName = string.Empty;//保存的图片名称
-    bool isOnSound;//打开关闭音效
+    bool isSoundOff;//打开关闭音效
     string defaultScanRecordUrl = "";
     string defaultFavoritesUrl = "";
     string defaultDetailUrl = "";
@@ -93,7 +93,7 @@ public class MyPagePanel : BasePanel
         buttonMore = contentPane.GetChild("ButtonMore").asButton;
         buttonTurnOnSound = contentPane.GetChild("ButtonTurnOnSound").asButton;
         textDetailList = contentPane.GetChild("ListTextDetail").asList;
-        detaisText = contentPane.GetChild("Detais").asTextField;
+        detailsText = contentPane.GetChild("Detais").asTextField;
         clearBuffer = contentPane.GetChild("ClearBuffer").asTextField;
         phoneNumber = contentPane.GetChild("PhoneNumber").asTextField;
         buttonSignOut = contentPane.GetChild("ButtonSignOut").asButton;
@@ -105,7 +105,7 @@ public class MyPagePanel : BasePanel
         contentPane.GetChild("ButtonMyAtlas").onClick.Add(() =>
         {
             PlatformUtils.TDAA_CUSTOM("我的_激活图册", "我的图册");
-            contentPane.GetChild("ListConut").text = contentPane.GetChild("Name").text = detaisText.text = string.Empty;
+            contentPane.GetChild("ListConut").text = contentPane.GetChild("Name").text = detailsText.text = string.Empty;
             controllerMystatus.selectedPage = "图册";
             ButtonMyAtlasList();
             buttonMore.visible = false;
@@ -113,7 +113,7 @@ public class MyPagePanel : BasePanel
         contentPane.GetChild("ButtonScanRecord").onClick.Add(() =>
         {
             PlatformUtils.TDAA_CUSTOM("我的_扫描记录", "扫描记录");
-            contentPane.GetChild("ListConut").text = contentPane.GetChild("Name").text = detaisText.text = string.Empty;
+            contentPane.GetChild("ListConut").text = contentPane.GetChild("Name").text = detailsText.text = string.Empty;
             controllerMystatus.selectedPage = "记录";
             ButtonListScanRecord();
             buttonMore.visible = false;
@@ -121,7 +121,7 @@ public class MyPagePanel : BasePanel
         contentPane.GetChild("ButtonMyFavorites").onClick.Add(() =>
         {
             PlatformUtils.TDAA_CUSTOM("我的_收藏图录", "我的收藏");
-            contentPane.GetChild("ListConut").text = contentPane.GetChild("Name").text = detaisText.text = string.Empty;
+            contentPane.GetChild("ListConut").text = contentPane.GetChild("Name").text = detailsText.text = string.Empty;
             controllerMystatus.selectedPage = "收藏";
             ButtonMyFavoritesList();
             buttonMore.visible = false;
@@ -201,8 +201,8 @@ public class MyPagePanel : BasePanel
 
         buttonTurnOnSound.onClick.Add(() =>
         {
-            isOnSound = !isOnSound;
-            if (isOnSound)
+            isSoundOff = !isSoundOff;
+            if (isSoundOff)
             {
                 PlatformUtils.TDAA_CUSTOM("我的_配置", "关闭音效");
                 buttonTurnOnSound.title = "开启音效";
@@ -286,7 +286,7 @@ public class MyPagePanel : BasePanel
         base.OnShown();
         //开始统计
         PlatformUtils.TDAA_PAGE_TrackPageBegin("我的");
-        contentPane.GetChild("ListConut").text = contentPane.GetChild("Name").text = detaisText.text = string.Empty;
+        contentPane.GetChild("ListConut").text = contentPane.GetChild("Name").text = detailsText.text = string.Empty;
         controllerMystatus.selectedPage = "记录";
         ButtonListScanRecord();
         buttonMore.visible = false;
@@ -325,7 +325,7 @@ public class MyPagePanel : BasePanel
         //再打开识别图再一次更新图册的加载和播放问题
         if (listMap != null)
         {
-            listMap.onClickItem.Remove(ClickItemLisMap);
+            listMap.onClickItem.Remove(ClickItemListMap);
         }
     }
     #endregion 
@@ -376,7 +376,7 @@ public class MyPagePanel : BasePanel
                             scanRecordIsShowModel.Add(x.Result[i].isVr);
                         }
 
-                        listScanRecord.itemRenderer = RenderProvideristItem;
+                        listScanRecord.itemRenderer = RenderScanRecordListItem;
                         listScanRecord.numItems = x.Result.Count;
                         listScanRecord.scrollPane.onScroll.Add(() =>
                         {
@@ -385,7 +385,7 @@ public class MyPagePanel : BasePanel
                         listScanRecord.ScrollToView(listScanRecord.numItems);
 
 
-                        textDetailList.itemRenderer = RederListItemTextDetail;
+                        textDetailList.itemRenderer = RenderListItemTextDetail;
                         textDetailList.numItems = 1;
                         textDetailList.scrollPane.posY = 0;
                     }
@@ -411,9 +411,9 @@ public class MyPagePanel : BasePanel
 
     }
 
-    private void RenderProvideristItem(int index, GObject obj)
+    private void RenderScanRecordListItem(int index, GObject obj)
     {
-        GButton item = (GButton)obj.asButton;
+        GButton item = obj.asButton;
         if (defaultScanRecordUrl == "")
         {
             defaultScanRecordUrl = item.icon;
@@ -454,7 +454,7 @@ public class MyPagePanel : BasePanel
                 groupARCadeDetail = listAtlasDetailsPanel.contentPane.GetChild("GroupARCadeDetail").asGroup;
                 aRCadrDetailList = listAtlasDetailsPanel.contentPane.GetChild("ARCadrDetail").asList;
                 groupARCadeDetail.visible = true;
-                aRCadrDetailList.itemRenderer = RederMyListARCadrDetail;
+                aRCadrDetailList.itemRenderer = RenderMyListARCardDetail;
                 aRCadrDetailList.numItems = 1;
                 aRCadrDetailList.ScrollToView(0);
             });
@@ -491,7 +491,7 @@ public class MyPagePanel : BasePanel
         }
     }
 
-    private void RederMyListARCadrDetail(int index, GObject obj)
+    private void RenderMyListARCardDetail(int index, GObject obj)
     {
         GButton item = (GButton)obj;
         DYQDebug.Log("打开卡片详情");
@@ -511,10 +511,10 @@ public class MyPagePanel : BasePanel
                 {
                     if (rlt.Exception == null)
                     {
-                        float height = item.GetChild("icon").width;
-                        float width = rlt.Result.width;
-                        float height2 = rlt.Result.height;
-                        item.GetChild("icon").height = height / width * height2;
+                        float iconWidth = item.GetChild("icon").width;
+                        float imageWidth = rlt.Result.width;
+                        float imageHeight = rlt.Result.height;
+                        item.GetChild("icon").height = iconWidth / imageWidth * imageHeight;
                         item.GetChild("icon").SetPosition(0, 0, 0);
                         item.title = scanRecordName[0];
                         item.GetChild("details").text = scanRecordDetails[0];
@@ -597,10 +597,10 @@ public class MyPagePanel : BasePanel
                 {
                     if (rlt.Exception == null)
                     {
-                        float height = item.GetChild("icon").width;
-                        float width = rlt.Result.width;
-                        float height2 = rlt.Result.height;
-                        item.GetChild("icon").height = height / width * height2;
+                        float iconWidth = item.GetChild("icon").width;
+                        float imageWidth = rlt.Result.width;
+                        float imageHeight = rlt.Result.height;
+                        item.GetChild("icon").height = iconWidth / imageWidth * imageHeight;
                         item.GetChild("icon").SetPosition(0, 0, 0);
                         item.title = scanRecordName[(listScanRecord.GetFirstChildInView() + 1)];
                         item.GetChild("details").text = scanRecordDetails[(listScanRecord.GetFirstChildInView() + 1)];
@@ -756,7 +756,7 @@ public class MyPagePanel : BasePanel
                         DYQDebug.Log("显示第几个：" + listFavorite.numItems);
 
 
-                        textDetailList.itemRenderer = RederListItemTextDetail;
+                        textDetailList.itemRenderer = RenderListItemTextDetail;
                         textDetailList.numItems = 1;
                         textDetailList.scrollPane.posY = 0;
                     }
@@ -779,14 +779,14 @@ public class MyPagePanel : BasePanel
     }
     private void RenderFavoriteListItem(int index, GObject obj)
     {
-        GButton item = (GButton)obj.asButton;
+        GButton item = obj.asButton;
         if (defaultFavoritesUrl == "")
         {
             defaultFavoritesUrl = item.icon;
         }
-        string favoritesImageUrlAll2 = favoritesImageUrlAll[(index)] + PlatformUtils.ThumbWYE;
-        item.visible = favoritesImageUrlAll2 != null;
-        if (favoritesImageUrlAll2 != null)
+        string favoritesImageUrl = favoritesImageUrlAll[(index)] + PlatformUtils.ThumbWYE;
+        item.visible = favoritesImageUrl != null;
+        if (favoritesImageUrl != null)
         {
             if (item.data is Request)
             {
@@ -801,8 +801,8 @@ public class MyPagePanel : BasePanel
                 }
             }
             item.icon = defaultFavoritesUrl;
-            item.GetChild("icon").data = favoritesImageUrlAll2;
-            Texture2DRequest req2 = new Texture2DRequest(favoritesImageUrlAll2, item);
+            item.GetChild("icon").data = favoritesImageUrl;
+            Texture2DRequest req2 = new Texture2DRequest(favoritesImageUrl, item);
             item.data = req2;
             req2.SetCallback((Request req, bool success, long code, string error) =>
             {
@@ -841,11 +841,11 @@ public class MyPagePanel : BasePanel
     #endregion
 
     #region 图册详情
-    private void RederListItemTextDetail(int index, GObject obj)
+    private void RenderListItemTextDetail(int index, GObject obj)
     {
         buttonTextDetail = (GButton)obj;
         obj.height = 0;
-        buttonTextDetail.title = obj.parent == textDetailList ? detaisText.text : listAtlasDetailsPanelDetails.text;
+        buttonTextDetail.title = obj.parent == textDetailList ? detailsText.text : listAtlasDetailsPanelDetails.text;
         float textHeight = buttonTextDetail.GetChild("title").height;
         float maxHeight = 730;
         if (obj.height < textHeight)
@@ -968,10 +968,10 @@ public class MyPagePanel : BasePanel
 
                     //加载ItemList
                     listMap.itemRenderer = RenderDetailListItem;
-                    listMap.onClickItem.Add(ClickItemLisMap);
+                    listMap.onClickItem.Add(ClickItemListMap);
                     listMap.numItems = x.Result.arCount;
                     //加载详情
-                    listAtlasDetailsPanel.contentPane.GetChild("Name").text = listAtlasDetailsPanel.contentPane.GetChild("DetailName").text = PlatformUtils.IsAtlasIamgeName = x.Result.name;
+                    listAtlasDetailsPanel.contentPane.GetChild("Name").text = listAtlasDetailsPanel.contentPane.GetChild("DetailName").text = PlatformUtils.IsAtlasImageName = x.Result.name;
                     listAtlasDetailsPanelDetails.text = x.Result.intro;
                     if (listAtlasDetailsPanelDetails.text.Length > 48)
                     {
@@ -988,7 +988,7 @@ public class MyPagePanel : BasePanel
                     //文本详情
                     if (listAtlasDetailsPanelDetails.text != null)
                     {
-                        textDetailList.itemRenderer = RederListItemTextDetail;
+                        textDetailList.itemRenderer = RenderListItemTextDetail;
                         textDetailList.numItems = 1;
                         textDetailList.scrollPane.posY = 0;
                     }
@@ -1012,7 +1012,7 @@ public class MyPagePanel : BasePanel
     }
     private void RenderDetailListItem(int index, GObject obj)
     {
-        GButton item = (GButton)obj.asButton;
+        GButton item = obj.asButton;
         if (defaultDetailUrl == "")
         {
             defaultDetailUrl = item.icon;
@@ -1087,7 +1087,7 @@ public class MyPagePanel : BasePanel
             DYQDebug.LogError("index error:" + index);
         }
     }
-    private void ClickItemLisMap(EventContext context)
+    private void ClickItemListMap(EventContext context)
     {
         clickItem = (GButton)context.data;
         isDownload = clickItem.GetChild("isDownTips").visible;
@@ -1106,12 +1106,12 @@ public class MyPagePanel : BasePanel
         else
         {
             groupARCadeDetail.visible = true;
-            aRCadrDetailList.itemRenderer = RederListARCadrDetail;
+            aRCadrDetailList.itemRenderer = RenderListARCardDetail;
             aRCadrDetailList.numItems = 1;
             aRCadrDetailList.ScrollToView(0);
         }
     }
-    private void RederListARCadrDetail(int index, GObject obj)
+    private void RenderListARCardDetail(int index, GObject obj)
     {
         GButton item = (GButton)obj;
         listAtlasDetailsPanel.contentPane.GetChild("ButtonVR").visible = listAtlasDetailsPanel.contentPane.GetChild("ButtonImageDown").visible = false;
@@ -1128,10 +1128,10 @@ public class MyPagePanel : BasePanel
             {
                 if (rlt.Exception == null)
                 {
-                    float height = item.GetChild("icon").width;
-                    float width = rlt.Result.width;
-                    float height2 = rlt.Result.height;
-                    item.GetChild("icon").height = height / width * height2;
+                    float iconWidth = item.GetChild("icon").width;
+                    float imageWidth = rlt.Result.width;
+                    float imageHeight = rlt.Result.height;
+                    item.GetChild("icon").height = iconWidth / imageWidth * imageHeight;
                     item.GetChild("icon").SetPosition(0, 0, 0);
                     item.icon = downLoadLink[(listMap.GetChildIndex(clickItem))] + PlatformUtils.ThumbW;
                     item.title = aRCardName[(listMap.GetChildIndex(clickItem))];
@@ -1232,14 +1232,14 @@ public class MyPagePanel : BasePanel
                         listMyAtlas.SetVirtualAndLoop();
                         myAtlasImageUrlAll = new List<string>();
                         myAtlasName = new List<string>();
-                        myAtlasDestails = new List<string>();
+                        myAtlasDetails = new List<string>();
                         numberingAll = new List<string>();
 
                         for (int i = 0; i < x.Result.Count; i++)
                         {
                             myAtlasImageUrlAll.Add(x.Result[i].cover);
                             myAtlasName.Add(x.Result[i].name);
-                            myAtlasDestails.Add(x.Result[i].intro);
+                            myAtlasDetails.Add(x.Result[i].intro);
                             numberingAll.Add(x.Result[i].num);
                         }
 
@@ -1253,7 +1253,7 @@ public class MyPagePanel : BasePanel
                             DoSpecialEffect(listMyAtlas);
                         });
 
-                        textDetailList.itemRenderer = RederListItemTextDetail;
+                        textDetailList.itemRenderer = RenderListItemTextDetail;
                         textDetailList.numItems = 1;
                         textDetailList.scrollPane.posY = 0;
                     }
@@ -1277,14 +1277,14 @@ public class MyPagePanel : BasePanel
     }
     private void RenderMyAtlasListItem(int index, GObject obj)
     {
-        GButton item = (GButton)obj.asButton;
+        GButton item = obj.asButton;
         if (defaultMyAtlasUrl == "")
         {
             defaultMyAtlasUrl = item.icon;
         }
-        string myAtlasImageUrlAll2 = myAtlasImageUrlAll[(index)] + PlatformUtils.ThumbWYE;
-        item.visible = myAtlasImageUrlAll2 != null;
-        if (myAtlasImageUrlAll2 != null)
+        string myAtlasImageUrl = myAtlasImageUrlAll[(index)] + PlatformUtils.ThumbWYE;
+        item.visible = myAtlasImageUrl != null;
+        if (myAtlasImageUrl != null)
         {
             if (item.data is Request)
             {
@@ -1299,8 +1299,8 @@ public class MyPagePanel : BasePanel
                 }
             }
             item.icon = defaultMyAtlasUrl;
-            item.GetChild("icon").data = myAtlasImageUrlAll2;
-            Texture2DRequest req2 = new Texture2DRequest(myAtlasImageUrlAll2, item);
+            item.GetChild("icon").data = myAtlasImageUrl;
+            Texture2DRequest req2 = new Texture2DRequest(myAtlasImageUrl, item);
             item.data = req2;
             req2.SetCallback((Request req, bool success, long code, string error) =>
             {
@@ -1314,7 +1314,7 @@ public class MyPagePanel : BasePanel
                         NTexture nt = new NTexture((Texture2D)(req.Data.Data));
                         item2.GetChild("icon").asLoader.texture = nt;                        
                         item2.GetChild("name").text = myAtlasName[(index)];
-                        item2.GetChild("title").text = myAtlasDestails[(index)];
+                        item2.GetChild("title").text = myAtlasDetails[(index)];
                         item2.GetChild("num").text = numberingAll[(index)];
                         DoSpecialEffect(listMyAtlas);
                     }
@@ -1376,7 +1376,7 @@ public class MyPagePanel : BasePanel
                             controllerMystatus.selectedPage = "记录";
                             ButtonListScanRecord();
                             buttonMore.visible = false;
-                            contentPane.GetChild("ListConut").text = contentPane.GetChild("Name").text = detaisText.text = string.Empty;
+                            contentPane.GetChild("ListConut").text = contentPane.GetChild("Name").text = detailsText.text = string.Empty;
                             //跳转登录
                             ToDownLoading(UIPanelType.LoginPanel);
 
@@ -1458,13 +1458,13 @@ public class MyPagePanel : BasePanel
             {
                 float ss = 1 + (1 - dist / obj.width) * 0.24f;
                 obj.SetScale(ss, ss);
-                detaisText.text = item.GetChild("title").text;
+                detailsText.text = item.GetChild("title").text;
                 if (buttonTextDetail != null)
                 {
                     buttonTextDetail.title = item.GetChild("title").text;
                 }
                 contentPane.GetChild("Name").text = contentPane.GetChild("DetailName").text = item.GetChild("name").text;
-                if (detaisText.text.Length > 48)
+                if (detailsText.text.Length > 48)
                 {
                     buttonMore.visible = true;
                 }

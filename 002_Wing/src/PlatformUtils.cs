@@ -186,11 +186,11 @@ public static class PlatformUtils
     #region 属性方法
 
     //将"/n"替换为换行符并转为大写
-    public static string RemoveSpecialCharacter(string hexData)
+    public static string RemoveSpecialCharacter(string text)
     {
         // Matches the two literal characters slash and n, not an escape sequence. For example,
         // "ab/ncd" becomes "AB", a real line break, then "CD".
-        return Regex.Replace(hexData, "/n", "\n").ToUpper();
+        return Regex.Replace(text, "/n", "\n").ToUpper();
     }
 
     //时间转换为时间戳（秒）
@@ -258,7 +258,7 @@ public static class PlatformUtils
 
     #region "热点图标反传属性" //20181010修改
     public static string IsAtlasImage = string.Empty;
-    public static string IsAtlasIamgeName = string.Empty;
+    public static string IsAtlasImageName = string.Empty;
     #endregion
 
     #endregion

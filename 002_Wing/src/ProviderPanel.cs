@@ -47,12 +47,12 @@ public class ProviderPanel : BasePanel
         });
 
         tips1Tips = contentPane.GetChild("Tips1Tips").asTextField;
-        // OnShown and LoadTexure rewrite both tip texts before they are seen, so these first
+        // OnShown and LoadTexture rewrite both tip texts before they are seen, so these first
         // values only cover the initial layout.
-        tips1Tips.text = $"您将激活[color=#3478F7]【{PlatformUtils.IsAtlasIamgeName}】 [/color]\n[color=#762A41]请确认当前激活和您购买的图录为同一本。[/color]";
+        tips1Tips.text = $"您将激活[color=#3478F7]【{PlatformUtils.IsAtlasImageName}】 [/color]\n[color=#762A41]请确认当前激活和您购买的图录为同一本。[/color]";
 
         tipsOK = contentPane.GetChild("TipsOK").asTextField;
-        tipsOK.text = $"成功激活[color=#762A41]【{PlatformUtils.IsAtlasIamgeName}】 [/color]";
+        tipsOK.text = $"成功激活[color=#762A41]【{PlatformUtils.IsAtlasImageName}】 [/color]";
 
         providerNum = contentPane.GetChild("ProviderNums").asTextInput;
         messageTips = contentPane.GetChild("MessageTips").asTextField;
@@ -187,7 +187,7 @@ public class ProviderPanel : BasePanel
         PlatformUtils.TDAA_PAGE_TrackPageBegin("ProviderPanel");
         DYQDebug.Log("进入牛B激活逻辑");
         if(!uiManager.UIPanelDict[UIPanelType.ListAtlasPanel].contentPane.GetChild("GroupProvider").visible){
-            LoadTexure();
+            LoadTexture();
         }else{
             tips1Tips.text = $"您将激活[color=#3478F7]【{bigImageName.text}】 [/color]\n[color=#762A41]请确认当前激活和您购买的图录为同一本。[/color]";
             tipsOK.text = $"成功激活[color=#762A41]【{bigImageName.text}】 [/color]";
@@ -195,17 +195,14 @@ public class ProviderPanel : BasePanel
     }
     /// <summary>
     /// Clears both names and icons so the previous catalogue is not left on screen, and cancels the
-    /// request that LoadTexure stored in bigImageicon.data.
+    /// request that LoadTexture stored in bigImageicon.data.
     /// </summary>
     protected override void OnHide(){
         base.OnHide();
         PlatformUtils.TDAA_PAGE_TrackPageEnd("ProviderPanel");
-        GLoader page1 = this.bigImageicon;
-        GLoader page2 = this.bigImageiconTwo;
-        string str2 = string.Empty;
         bigImageName.text = bigImageNameTwo.text = string.Empty;
-        page2.icon = str2;
-        page1.icon = str2;
+        bigImageiconTwo.icon = string.Empty;
+        bigImageicon.icon = string.Empty;
 
         Request req = this.bigImageicon.data as Request;
         if (req != null)
@@ -219,8 +216,8 @@ public class ProviderPanel : BasePanel
     /// one stored in bigImageicon.data, so a reply to an older, replaced request does not overwrite
     /// the image.
     /// </summary>
-    private void LoadTexure(){
-        bigImageName.text = bigImageNameTwo.text = PlatformUtils.IsAtlasIamgeName;
+    private void LoadTexture(){
+        bigImageName.text = bigImageNameTwo.text = PlatformUtils.IsAtlasImageName;
         tips1Tips.text = $"您将激活[color=#3478F7]【{bigImageName.text}】 [/color]\n[color=#762A41]请确认当前激活和您购买的图录为同一本。[/color]";
         tipsOK.text = $"成功激活[color=#762A41]【{bigImageName.text}】 [/color]";
 

@@ -53,8 +53,7 @@ public class ScanItLoadingPanel : BasePanel
     private void ProgressBar(object param) {
         GProgressBar progressBarLoad = contentPane.GetChild("ProgressBarLoading") as GProgressBar;
         if (progressBarLoad != null) {
-            float t = BrileVel.Configuration.Current.TrackerObjectTarget.GetComponent<InstantiateModelPrefab>().LoadProgress;
-            progressBarLoad.value = t * 100;
+            progressBarLoad.value = BrileVel.Configuration.Current.TrackerObjectTarget.GetComponent<InstantiateModelPrefab>().LoadProgress * 100;
             if (progressBarLoad.value == progressBarLoad.max) {
                 Timers.inst.Remove(ProgressBar);
                 progressBarLoad.value = 0;

@@ -77,8 +77,8 @@ public class ScanitImagePanel : BasePanel
         contentPane.GetChild("ButtonCloseSelf").onClick.Add(() => {
             // Every DestroyModelPrefab under the tracker target removes its object, so no model
             // stays in the scene once the scan screen returns.
-            DestroyModelPrefab[] image = BrileVel.Configuration.Current.TrackerObjectTarget.GetComponentsInChildren<DestroyModelPrefab>();
-            foreach (var item in image)
+            DestroyModelPrefab[] destroyModelPrefabs = BrileVel.Configuration.Current.TrackerObjectTarget.GetComponentsInChildren<DestroyModelPrefab>();
+            foreach (var item in destroyModelPrefabs)
             {
                 item.DestroyGameObject();
             }
@@ -100,7 +100,7 @@ public class ScanitImagePanel : BasePanel
             // to the top each time it opens.
             groupTextDetail.visible = true;
             detailName.text = PlatformUtils.ModelTipsName;
-            textDetailList.itemRenderer = RederListItemTextDetail;
+            textDetailList.itemRenderer = RenderListItemTextDetail;
             textDetailList.numItems = 1;
             textDetailList.scrollPane.posY = 0;
         });
@@ -199,9 +199,9 @@ public class ScanitImagePanel : BasePanel
             // distance going from 200 to 250 gives 0.5, which takes scale 1 to 1.5.
             float offset = (newDistance - oldDistance) / 100;
 
-            Vector2 imageSocale = gButtonImage.GetChild("icon").scale;
+            Vector2 iconScale = gButtonImage.GetChild("icon").scale;
             
-            Vector2 tempScale = new Vector2(imageSocale.x + offset, imageSocale.y + offset);
+            Vector2 tempScale = new Vector2(iconScale.x + offset, iconScale.y + offset);
 
             // A step that would leave the 0.5 to 5 range is dropped entirely rather than clamped,
             // so a scale of 4.8 with an offset of 0.5 stays at 4.8.
@@ -224,7 +224,7 @@ public class ScanitImagePanel : BasePanel
     /// the item then takes the title's height, so a 1200-high title gives 1200. A title height of
     /// zero falls back to 730.
     /// </summary>
-    private void RederListItemTextDetail(int index,GObject obj) {
+    private void RenderListItemTextDetail(int index,GObject obj) {
         GButton button = (GButton)obj;
         obj.height = 0;
         button.title = PlatformUtils.ModelInfo;

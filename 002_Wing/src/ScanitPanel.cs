@@ -22,7 +22,7 @@ public class ScanitPanel : BasePanel
     private GList textDetailList;
 
     private GTextField textName;
-    private string textDetai;
+    private string textDetail;
     private GButton buttonAnim;
 
     private TrackerObjectManager trackerObjectManager;
@@ -111,7 +111,7 @@ public class ScanitPanel : BasePanel
             ArService.CameraDevice().enabled = false;
             if (Configuration.Current.TrackerObject != null)
             {
-                DestoryModelPrefabs();
+                DestroyModelPrefabs();
             }
 
             ToOtherPanel(UIPanelType.ListAtlasPanel);
@@ -132,7 +132,7 @@ public class ScanitPanel : BasePanel
 
             if (Configuration.Current.TrackerObject != null)
             {
-                DestoryModelPrefabs();
+                DestroyModelPrefabs();
             }
 
             ToOtherPanel(UIPanelType.MyPagePanel);
@@ -191,7 +191,7 @@ public class ScanitPanel : BasePanel
             PlatformUtils.TDAA_CUSTOM("扫描_重置", "重置");
             if (Configuration.Current.TrackerObject != null)
             {
-                DestoryModelPrefabs();
+                DestroyModelPrefabs();
                 ctrPopUpBack.SetSelectedPage("Default");
                 Timers.inst.AddUpdate(ControllerModelManager);
             }
@@ -207,8 +207,8 @@ public class ScanitPanel : BasePanel
                     if (x.Exception == null)
                     {
                         textName.text = x.Result.name;
-                        textDetai = x.Result.intro;
-                        textDetailList.itemRenderer = RederListItemTextDetail;
+                        textDetail = x.Result.intro;
+                        textDetailList.itemRenderer = RenderListItemTextDetail;
                         textDetailList.numItems = 1;
                     }
                     else
@@ -229,7 +229,7 @@ public class ScanitPanel : BasePanel
         {
             if (Configuration.Current.TrackerObject != null)
             {
-                DestoryModelPrefabs();
+                DestroyModelPrefabs();
             }
 
             ToOtherPanel(UIPanelType.ListAtlasMyPanel);
@@ -287,7 +287,7 @@ public class ScanitPanel : BasePanel
         //语言音频
         contentPane.GetChild("ButtonAudioEn").onClick.Add(() =>
         {
-            if (((int)Configuration.Current.TrackerType == 0) || Configuration.Current.TrackerObject == null)
+            if ((Configuration.Current.TrackerType == Configuration.TargetTrackerType.Nothing) || Configuration.Current.TrackerObject == null)
             {
                 return;
             }
@@ -309,7 +309,7 @@ public class ScanitPanel : BasePanel
 
         contentPane.GetChild("ButtonAudioCn").onClick.Add(() =>
         {
-            if (((int)Configuration.Current.TrackerType == 0) || Configuration.Current.TrackerObject == null)
+            if ((Configuration.Current.TrackerType == Configuration.TargetTrackerType.Nothing) || Configuration.Current.TrackerObject == null)
             {
                 return;
             }
@@ -350,7 +350,7 @@ public class ScanitPanel : BasePanel
         //未登录跳往登录界面
         if (PlatformUtils.IsProviderList)
         {
-            Timers.inst.Add(0.001f, 0, IsProvderList);
+            Timers.inst.Add(0.001f, 0, IsProviderList);
         }
         //查看大图缩放手势控制
         if (PlatformUtils.IsInfoScanitImagePanel == true)
@@ -424,16 +424,16 @@ public class ScanitPanel : BasePanel
         PlatformUtils.IsInfoScanitImagePanel = false;
         ToOtherPanel(UIPanelType.ScanitImagePanel);
     }
-    private void IsProvderList(object param)
+    private void IsProviderList(object param)
     {
-        Timers.inst.Remove(IsProvderList);
+        Timers.inst.Remove(IsProviderList);
         PlatformUtils.IsProviderList = false;
         if (ArService.IsLogin())
         {
             PlatformUtils.ModelName = string.Empty;
             if (Configuration.Current.TrackerObject != null)
             {
-                DestoryModelPrefabs();
+                DestroyModelPrefabs();
                 Configuration.Current.TrackerObjectTarget = null;
             }
             ToOtherPanel(UIPanelType.ListAtlasPanel);
@@ -505,10 +505,10 @@ public class ScanitPanel : BasePanel
         }
     }
 
-    void RederListItemTextDetail(int index, GObject obj)
+    void RenderListItemTextDetail(int index, GObject obj)
     {
         GButton item = (GButton)obj;
-        item.title = textDetai;
+        item.title = textDetail;
         float height = item.GetChild("title").height;
         if (obj.height < height)
         {
@@ -534,7 +534,7 @@ public class ScanitPanel : BasePanel
         }
     }
 
-    private void DestoryModelPrefabs()
+    private void DestroyModelPrefabs()
     {
         DestroyModelPrefab[] destroyModelPrefabs = Configuration.Current.TrackerObjectTarget.GetComponentsInChildren<DestroyModelPrefab>();
         foreach (var destroyModelPrefab in destroyModelPrefabs)
@@ -567,8 +567,8 @@ public class ScreenShotImgGloader : MonoBehaviour
         StartCoroutine(ScreenshotManager.SaveTexture(shotImg, "MagicCard", "MagicCard", true));
     }
 
-    public void ImageDownTip(Texture2D shotImg, String imagName, string albumNmae)  //合影下载保存 下一个panel
+    public void ImageDownTip(Texture2D shotImg, String imageName, string albumName)  //合影下载保存 下一个panel
     {
-        StartCoroutine(ScreenshotManager.SaveTexture(shotImg, imagName, albumNmae, true));
+        StartCoroutine(ScreenshotManager.SaveTexture(shotImg, imageName, albumName, true));
     }
 }

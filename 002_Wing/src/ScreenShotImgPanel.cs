@@ -7,7 +7,7 @@ using UnityEngine;
 
 public class ScreenShotImgPanel : BasePanel
 {
-    private string trackerObjectNmae;
+    private string trackerObjectName;
 
     public ScreenShotImgPanel(string packageName, UIPanelType uiPanelType, UIManager uiManager) : base(packageName, uiPanelType, uiManager)
     {
@@ -44,7 +44,7 @@ public class ScreenShotImgPanel : BasePanel
 
         contentPane.GetChild("ButtonPhtotTips").visible = false;
 
-        trackerObjectNmae = Configuration.Current.TrackerObjectTarget.name;
+        trackerObjectName = Configuration.Current.TrackerObjectTarget.name;
 
         Timers.inst.AddUpdate(InfoScanitPanel);
     }
@@ -81,7 +81,7 @@ public class ScreenShotImgPanel : BasePanel
     }
     private void InfoScanitPanel(object param)
     {
-        if (Configuration.Current.TrackerObjectTarget != null && Configuration.Current.TrackerObjectTarget.name != trackerObjectNmae)
+        if (Configuration.Current.TrackerObjectTarget != null && Configuration.Current.TrackerObjectTarget.name != trackerObjectName)
         {
             Timers.inst.Remove(InfoScanitPanel);
             ToOtherPanel(UIPanelType.ScanitPanel);

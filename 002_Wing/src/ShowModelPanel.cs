@@ -27,7 +27,7 @@ public class ShowModelPanel : BasePanel
 
     GList textDetailList;
     GTextField textName;
-    string textDetai;
+    string textDetail;
     public ShowModelPanel(string packageName, UIPanelType uiPanelType, UIManager uiManager) : base(packageName, uiPanelType, uiManager)
     {
     }
@@ -125,9 +125,9 @@ public class ShowModelPanel : BasePanel
                        {
                            vRShowModelBundle.gameObject.GetComponent<Camera>().depth = 0;
                            textName.text = x.Result.name;
-                           textDetai = x.Result.intro;
+                           textDetail = x.Result.intro;
 
-                           textDetailList.itemRenderer = RederListItemTextDetail;
+                           textDetailList.itemRenderer = RenderListItemTextDetail;
                            textDetailList.numItems = 1;
                        }
                        else
@@ -282,8 +282,7 @@ public class ShowModelPanel : BasePanel
             var mProgress = contentPane.GetChild("ProgressBarLoading") as GProgressBar;
             if (mProgress != null)
             {
-                var num = vRShowModelBundle.LoadProgress;
-                mProgress.value = num * 100;
+                mProgress.value = vRShowModelBundle.LoadProgress * 100;
                 if (mProgress.value == mProgress.max)
                 {
                     Timers.inst.Remove(ProgressBars);
@@ -407,14 +406,14 @@ public class ShowModelPanel : BasePanel
         }
     }
 
-    void RederListItemTextDetail(int index, GObject obj)
+    void RenderListItemTextDetail(int index, GObject obj)
     {
         var li = (GButton)obj;
-        li.title = textDetai;
-        var textheigth = li.GetChild("title").height;
-        if (obj.height < textheigth)
+        li.title = textDetail;
+        var textHeight = li.GetChild("title").height;
+        if (obj.height < textHeight)
         {
-            obj.height = textheigth;
+            obj.height = textHeight;
         }
     }
 }

@@ -54,7 +54,7 @@ public class TrackerObjectManager : MonoBehaviour
     private float tempMouseXh = 0;
     //-------------------OFF 模式-----------------------//
 
-    private float tempCentimters = 0;
+    private float lastTouchDistance = 0;
     private Transform pickedObject = null;
     //-----------OFF 模型移动范围-------
     private float startPositionZ;
@@ -314,7 +314,7 @@ public class TrackerObjectManager : MonoBehaviour
                         }
                         else if (touch.phase == TouchPhase.Moved)
                         { 
-                            if (pickedObject != null && Math.Abs(Math.Abs(currDist) - Math.Abs(tempCentimters)) < 10)
+                            if (pickedObject != null && Math.Abs(Math.Abs(currDist) - Math.Abs(lastTouchDistance)) < 10)
                             {
                                 Vector2 delta = touch.deltaPosition; //触摸手指移动位置
                                 float screenWidth = Screen.width; //屏幕宽度
@@ -341,7 +341,7 @@ public class TrackerObjectManager : MonoBehaviour
                             pickedObject = null;
                         }
                     }
-                    tempCentimters = onCreateDis;
+                    lastTouchDistance = onCreateDis;
                 }
             }
         }

@@ -23,12 +23,12 @@ public class VRShowModelBundle : MonoBehaviour
     /// <summary>
     /// bundle资源名称
     /// </summary>
-    string assetBunldeName;
+    string assetBundleName;
 
 
 
     //自动显示模型旋转
-    Vector3 resourcesRotion;
+    Vector3 resourcesRotation;
     [HideInInspector]
     public HttpDownLoad downLoad;
     
@@ -43,7 +43,7 @@ public class VRShowModelBundle : MonoBehaviour
         {
             Directory.CreateDirectory(getPath);
         }
-        var result = ArApiProvider.Instance.Ar
+        ArApiProvider.Instance.Ar
                .ImageSearchAsync(PlatformUtils.IsArImageNum, GetPlatform, false)
                .ContinueWith(rlt => {
                    Timers.inst.Add(0.001f, 1, (object param2) => {
@@ -51,15 +51,15 @@ public class VRShowModelBundle : MonoBehaviour
                        {
                            PlatformUtils.VRBackground = rlt.Result.vrBackground;
                            PlatformUtils.ModelName = rlt.Result.name;
-                           assetBunldeName = rlt.Result.resource.name;
-                           resourcesRotion = new Vector3(rlt.Result.arConfig.vrRotateX, rlt.Result.arConfig.vrRotateY, rlt.Result.arConfig.vrRotateZ);
-                           FileInfo fileInfo = new FileInfo(getPath + assetBunldeName);
+                           assetBundleName = rlt.Result.resource.name;
+                           resourcesRotation = new Vector3(rlt.Result.arConfig.vrRotateX, rlt.Result.arConfig.vrRotateY, rlt.Result.arConfig.vrRotateZ);
+                           FileInfo fileInfo = new FileInfo(getPath + assetBundleName);
                            if (fileInfo.Exists && rlt.Result.resource.size== fileInfo.Length && rlt.Result.resource.addTime <= PlatformUtils.DateTimeToLong(fileInfo.CreationTime))
                            {
                                DYQDebug.Log("本地加载 服务器上传时间："+ rlt.Result.resource.addTime + "本地新建时间：" +
                                    PlatformUtils.DateTimeToLong(fileInfo.CreationTime));
                                //如果本地文件存在直接调用
-                               StartCoroutine(GetModelBundle(getPath+ assetBunldeName));
+                               StartCoroutine(GetModelBundle(getPath+ assetBundleName));
                            }
                            else if (!fileInfo.Exists || (fileInfo.Exists && rlt.Result.resource.size != fileInfo.Length || 
                                fileInfo.Exists && rlt.Result.resource.addTime > PlatformUtils.DateTimeToLong(fileInfo.CreationTime)))
@@ -67,11 +67,11 @@ public class VRShowModelBundle : MonoBehaviour
                                DYQDebug.Log("网络下载");
                                if (fileInfo.Exists)
                                {
-                                   File.Delete(getPath + assetBunldeName);
+                                   File.Delete(getPath + assetBundleName);
                                }
                                isInfoLoadingPanel = true;
                                downLoad = new HttpDownLoad();
-                               downLoad.DownLoad(rlt.Result.resource.key, getPath, assetBunldeName, GetModel, System.Threading.ThreadPriority.Normal);
+                               downLoad.DownLoad(rlt.Result.resource.key, getPath, assetBundleName, GetModel, System.Threading.ThreadPriority.Normal);
                                Timers.inst.AddUpdate(AssetBundleProgressBar);
                            }
 
@@ -112,15 +112,15 @@ public class VRShowModelBundle : MonoBehaviour
             else if (webRequest.isDone)
             {
                 var bundle = DownloadHandlerAssetBundle.GetContent(webRequest);
-                var dog = bundle.LoadAsset<GameObject>(assetBunldeName);
-                GameObject model = Instantiate(dog);//将模型实例化到场景中
+                var prefab = bundle.LoadAsset<GameObject>(assetBundleName);
+                GameObject model = Instantiate(prefab);//将模型实例化到场景中
                 model.transform.parent = gameObject.transform;
                 model.transform.localPosition = new Vector3(0, 0, 2);
                 model.transform.localRotation = Quaternion.identity;
                 model.transform.localScale = Vector3.one;
-                if (resourcesRotion!=Vector3.zero)
+                if (resourcesRotation!=Vector3.zero)
                 {
-                    model.transform.localEulerAngles = resourcesRotion;
+                    model.transform.localEulerAngles = resourcesRotation;
                 }
                 yield return new WaitForEndOfFrame();
 
@@ -144,7 +144,7 @@ public class VRShowModelBundle : MonoBehaviour
                 DYQDebug.Log("下载完成后如果在卡上就加载");
                 Timers.inst.Remove(AssetBundleProgressBar);
                
-                StartCoroutine(GetModelBundle(getPath + assetBunldeName));
+                StartCoroutine(GetModelBundle(getPath + assetBundleName));
                 var followCamera = GameObject.Find("3D").GetComponent<FollowCameraController>();
                 followCamera.isOffTarget = false;
                 PlatformUtils.ModelName = string.Empty;
@@ -165,8 +165,8 @@ public class VRShowModelBundle : MonoBehaviour
         else if (uwr.isDone)
         {
             AssetBundle bundle = DownloadHandlerAssetBundle.GetContent(uwr);
-            var dog = bundle.LoadAsset<GameObject>("BL_1_DongFangWeiNaSi");
-            GameObject model = Instantiate(dog);
+            var prefab = bundle.LoadAsset<GameObject>("BL_1_DongFangWeiNaSi");
+            GameObject model = Instantiate(prefab);
             model.transform.parent = gameObject.transform;
             model.transform.localPosition = new Vector3(0, 0, 2);
             model.transform.localEulerAngles = Vector3.zero;
