@@ -315,7 +315,7 @@ public class InstantiateModelPrefab : MonoBehaviour
                 {
                     GetModel();
                     if(PlatformUtils.GetNetworkState()==false){
-                        Timers.inst.Add(0.001f, 1, parsam =>
+                        Timers.inst.Add(0.001f, 1, param =>
                         {
                             NoNetworkPanel dialog = new NoNetworkPanel();
                             dialog.Show();

@@ -75,7 +75,7 @@ public class ListAtlasDetailsPanel : BasePanel
                         {
                             if (!PlatformUtils.GetNetworkState())
                             {
-                                Timers.inst.Add(0.001f, 1, (object parsam) =>
+                                Timers.inst.Add(0.001f, 1, (object param) =>
                                 {
                                     NoNetworkPanel noNetworkPanel = new NoNetworkPanel();
                                     noNetworkPanel.Show();
@@ -114,7 +114,7 @@ public class ListAtlasDetailsPanel : BasePanel
                         {
                             if (!PlatformUtils.GetNetworkState())
                             {
-                                Timers.inst.Add(0.001f, 1, (object parsam) =>
+                                Timers.inst.Add(0.001f, 1, (object param) =>
                                 {
                                     NoNetworkPanel noNetworkPanel = new NoNetworkPanel();
                                     noNetworkPanel.Show();
@@ -146,7 +146,7 @@ public class ListAtlasDetailsPanel : BasePanel
                         {
                             if (!PlatformUtils.GetNetworkState())
                             {
-                                Timers.inst.Add(0.001f, 1, (object parsam) =>
+                                Timers.inst.Add(0.001f, 1, (object param) =>
                                 {
                                     NoNetworkPanel noNetworkPanel = new NoNetworkPanel();
                                     noNetworkPanel.Show();

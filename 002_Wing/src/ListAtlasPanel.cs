@@ -566,7 +566,7 @@ public class ListAtlasPanel : BasePanel
 
                 if (!PlatformUtils.GetNetworkState())
                 {
-                    Timers.inst.Add(0.001f, 1, parsam =>
+                    Timers.inst.Add(0.001f, 1, param =>
                     {
                         NoNetworkPanel noNetworkPanel = new NoNetworkPanel();
                         noNetworkPanel.Show();
@@ -721,7 +721,7 @@ public class ListAtlasPanel : BasePanel
 
                     if (!PlatformUtils.GetNetworkState())
                     {
-                        Timers.inst.Add(0.001f, 1, parsam =>
+                        Timers.inst.Add(0.001f, 1, param =>
                         {
                             NoNetworkPanel noNetworkPanel = new NoNetworkPanel();
                             noNetworkPanel.Show();
@@ -855,7 +855,7 @@ public class ListAtlasPanel : BasePanel
         taskF.ContinueWith(x =>
         {
 
-            Timers.inst.Add(0.001f, 1, pamar => {
+            Timers.inst.Add(0.001f, 1, param => {
 
                 if (x.Exception == null)
                 {
@@ -874,7 +874,7 @@ public class ListAtlasPanel : BasePanel
                 {
                     if (!PlatformUtils.GetNetworkState())
                     {
-                        Timers.inst.Add(0.001f, 1, parsam =>
+                        Timers.inst.Add(0.001f, 1, param =>
                         {
                             NoNetworkPanel noNetworkPanel = new NoNetworkPanel();
                             noNetworkPanel.Show();
@@ -1062,7 +1062,7 @@ public class ListAtlasPanel : BasePanel
 
                  if (!PlatformUtils.GetNetworkState())
                  {
-                     Timers.inst.Add(0.001f, 1, parsam =>
+                     Timers.inst.Add(0.001f, 1, param =>
                      {
                          NoNetworkPanel noNetworkPanel = new NoNetworkPanel();
                          noNetworkPanel.Show();
@@ -1271,7 +1271,7 @@ public class ListAtlasPanel : BasePanel
         task.ContinueWith(rlt =>
             {
 
-                Timers.inst.Add(0.001f, 1, parsam =>
+                Timers.inst.Add(0.001f, 1, param =>
                     {
 
 
@@ -1336,7 +1336,7 @@ public class ListAtlasPanel : BasePanel
                             searchTask.ContinueWith(x =>
                             {
 
-                                Timers.inst.Add(0.001f, 1, parsams =>
+                                Timers.inst.Add(0.001f, 1, param =>
                                 {
                                     listAtlasDetailsPanel.contentPane.GetChild("ButtonVR").visible = false;
                                     PlatformUtils.IsArImageNum = string.Empty;
@@ -1512,7 +1512,7 @@ public class ListAtlasPanel : BasePanel
 
                     if (!PlatformUtils.GetNetworkState())
                     {
-                        Timers.inst.Add(0.001f, 1, parsam =>
+                        Timers.inst.Add(0.001f, 1, param =>
                         {
                             NoNetworkPanel noNetworkPanel = new NoNetworkPanel();
                             noNetworkPanel.Show();
@@ -1765,7 +1765,7 @@ public class ListAtlasPanel : BasePanel
 
                     if (!PlatformUtils.GetNetworkState())
                     {
-                        Timers.inst.Add(0.001f, 1, parsam =>
+                        Timers.inst.Add(0.001f, 1, param =>
                         {
                             NoNetworkPanel noNetworkPanel = new NoNetworkPanel();
                             noNetworkPanel.Show();

@@ -131,7 +131,7 @@ public class LoginPanel : BasePanel
                     // is re-enabled in the same deferred step.
                     if (!PlatformUtils.GetNetworkState())
                     {
-                        Timers.inst.Add(0.001f, 1, (parsam) =>
+                        Timers.inst.Add(0.001f, 1, (param) =>
                         {
                             NoNetworkPanel noNetworkPanel = new NoNetworkPanel();
                             noNetworkPanel.Show();
@@ -202,7 +202,7 @@ public class LoginPanel : BasePanel
                         {
                             if (!PlatformUtils.GetNetworkState())
                             {
-                                Timers.inst.Add(0.001f, 1, (parsam) =>
+                                Timers.inst.Add(0.001f, 1, (param) =>
                                 {
                                     NoNetworkPanel noNetworkPanel = new NoNetworkPanel();
                                     noNetworkPanel.Show();

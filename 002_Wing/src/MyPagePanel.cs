@@ -394,7 +394,7 @@ public class MyPagePanel : BasePanel
                 {
                     if (!PlatformUtils.GetNetworkState())
                     {
-                        Timers.inst.Add(0.001f, 1, (parsam) =>
+                        Timers.inst.Add(0.001f, 1, (param) =>
                         {
                             NoNetworkPanel noNetworkPanel = new NoNetworkPanel();
                             noNetworkPanel.Show();
@@ -507,7 +507,7 @@ public class MyPagePanel : BasePanel
             ArApiProvider.Instance.App.ResourceByLinkAsync(scanRecordImageUrlAll[0]).ContinueWith(rlt =>
             {
               
-                Timers.inst.Add(0.001f, 1, (parsam) =>
+                Timers.inst.Add(0.001f, 1, (param) =>
                 {
                     if (rlt.Exception == null)
                     {
@@ -549,7 +549,7 @@ public class MyPagePanel : BasePanel
 
                         ArApiProvider.Instance.Ar.ImageSearchAsync(buttonScanRecord.GetChild("num").text, GetPlatform).ContinueWith(x =>
                         {
-                            Timers.inst.Add(0.001f, 1, (parsams) =>
+                            Timers.inst.Add(0.001f, 1, (param) =>
                             {
                                 if (x.Exception == null)
                                 {
@@ -593,7 +593,7 @@ public class MyPagePanel : BasePanel
         {
             ArApiProvider.Instance.App.ResourceByLinkAsync(scanRecordImageUrlAll[listScanRecord.GetFirstChildInView() + 1]).ContinueWith(rlt =>
             {
-                Timers.inst.Add(0.001f, 1, (parsam) =>
+                Timers.inst.Add(0.001f, 1, (param) =>
                 {
                     if (rlt.Exception == null)
                     {
@@ -636,7 +636,7 @@ public class MyPagePanel : BasePanel
 
                         ArApiProvider.Instance.Ar.ImageSearchAsync(buttonScanRecord.GetChild("num").text, GetPlatform).ContinueWith(x =>
                         {
-                            Timers.inst.Add(0.001f, 1, (parsams) =>
+                            Timers.inst.Add(0.001f, 1, (param) =>
                             {
                                 if (x.Exception == null)
                                 {
@@ -765,7 +765,7 @@ public class MyPagePanel : BasePanel
                 {
                     if (!PlatformUtils.GetNetworkState())
                     {
-                        Timers.inst.Add(0.001f, 1, (parsam) =>
+                        Timers.inst.Add(0.001f, 1, (param) =>
                         {
                             NoNetworkPanel noNetworkPanel = new NoNetworkPanel();
                             noNetworkPanel.Show();
@@ -997,7 +997,7 @@ public class MyPagePanel : BasePanel
                 {
                     if (!PlatformUtils.GetNetworkState())
                     {
-                        Timers.inst.Add(0.001f, 1, (parsam) =>
+                        Timers.inst.Add(0.001f, 1, (param) =>
                         {
                             NoNetworkPanel noNetworkPanel = new NoNetworkPanel();
                             noNetworkPanel.Show();
@@ -1124,7 +1124,7 @@ public class MyPagePanel : BasePanel
         imagScreenName = string.Empty;
         ArApiProvider.Instance.App.ResourceByLinkAsync(downLoadLink[(listMap.GetChildIndex(clickItem))]).ContinueWith(rlt =>
         {
-            Timers.inst.Add(0.001f, 1, (parsam) =>
+            Timers.inst.Add(0.001f, 1, (param) =>
             {
                 if (rlt.Exception == null)
                 {
@@ -1168,7 +1168,7 @@ public class MyPagePanel : BasePanel
 
                     ArApiProvider.Instance.Ar.ImageSearchAsync(clickItem.GetChild("ARImageNum").text, GetPlatform).ContinueWith(x =>
                     {
-                        Timers.inst.Add(0.001f, 1, (parsams) =>
+                        Timers.inst.Add(0.001f, 1, (param) =>
                         {
                             if (x.Exception == null)
                             {
@@ -1262,7 +1262,7 @@ public class MyPagePanel : BasePanel
                 {
                     if (!PlatformUtils.GetNetworkState())
                     {
-                        Timers.inst.Add(0.001f, 1, (parsam) =>
+                        Timers.inst.Add(0.001f, 1, (param) =>
                         {
                             NoNetworkPanel noNetworkPanel = new NoNetworkPanel();
                             noNetworkPanel.Show();

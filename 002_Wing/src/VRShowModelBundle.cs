@@ -81,7 +81,7 @@ public class VRShowModelBundle : MonoBehaviour
                            //资源未使用读取场景中预制体
                            GetModel();
                            if (!PlatformUtils.GetNetworkState()) {
-                               Timers.inst.Add(0.001f, 1, (object parsam) =>
+                               Timers.inst.Add(0.001f, 1, (object param) =>
                                {
                                    NoNetworkPanel nonetworkPanel = new NoNetworkPanel();
                                    nonetworkPanel.Show();
