@@ -76,8 +76,7 @@ namespace Potato.Ar.Api.Sdk.Common
         /// </summary>
         /// <returns>A new PotatoArApiFactory, customized by the settings of this PotatoArApiBuilder</returns>
         public PotatoArApiFactory Build() {
-            var factory = new PotatoArApiFactory(_appKey, _appSecret, _authToken, _clientInfo, _baseUrl);
-            return factory;
+            return new PotatoArApiFactory(_appKey, _appSecret, _authToken, _clientInfo, _baseUrl);
         }
     }
 }
